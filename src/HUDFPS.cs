@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+[AddComponentMenu("Utilities/HUDFPS")]
+public class HUDFPS : MonoBehaviour
+{
+}
