@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using MIVEFEN.LitJson;
+using LitJson;
 
 public class ConfigDownloader : MonoBehaviour {
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 
-using MIVEFEN.LitJson;
+using LitJson;
 
 namespace MIVEFEN.ProjectPluginParameters
 {

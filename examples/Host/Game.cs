@@ -1,0 +1,80 @@
+// The host's side of the game: the fixed step, the player's touches through Input (so that they
+// reach TouchManager as a finger's would), and what the screen shows.
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Game
+    {
+        public const float Step = 1f / 30f;
+
+        public static void Start()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Run(8f);
+        }
+
+        public static void Run(float seconds) { PlayerLoop.Run(seconds, Step); }
+
+        public static GameObject Find(string name) =>
+            Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.gameObject).FirstOrDefault(g => g.name == name)
+            ?? GameObject.Find(name);
+
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            var cam = Camera.main;
+            var col = go.GetComponent<Collider>();
+            return cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
+        }
+
+        // Presses an object with one finger and lifts it on the next frame.
+        public static bool Tap(string name)
+        {
+            if (!Hold(name)) return false;
+            Release();
+            return true;
+        }
+
+        public static bool Hold(string name)
+        {
+            var go = Find(name);
+            if (go == null) return false;
+            Input.touchList.Clear();
+            Input.touchList.Add(new Touch { fingerId = 0, phase = TouchPhase.Began, position = ScreenPoint(go) });
+            PlayerLoop.RunFrame(Step);
+            return true;
+        }
+
+        public static void Release()
+        {
+            Input.touchList.Clear();
+            Run(0.5f);
+        }
+
+        public static void Back()
+        {
+            Input.keysDown.Add(KeyCode.Escape);
+            Run(0.5f);
+        }
+
+        public static void Tilt(float x)
+        {
+            Input.acceleration = new Vector3(x, Input.acceleration.y, Input.acceleration.z);
+            Run(0.5f);
+        }
+
+        // The scene, and the texts of the active labels.
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("== " + SceneManager.GetActiveScene().name + " ==");
+            foreach (var t in Object.FindObjectsOfType<TextMesh>())
+                if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
+            return sb.ToString().TrimEnd();
+        }
+    }
+}

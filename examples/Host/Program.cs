@@ -1,0 +1,43 @@
+// The start: does Unity's part for the game's scripts. It registers the scenes and prefabs, sets a
+// data folder, loads the first scene and runs the player loop at a fixed step, taking the player's
+// touches as typed commands on standard input.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "player-data");
+            Debug.quiet = Environment.GetEnvironmentVariable("GAME_LOG") == null;
+            Game.Start();
+            Console.WriteLine(Game.Screen());
+            Console.WriteLine("commands: tap <object>, back, hold <object>, release, tilt <x>, run <seconds>, quit");
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length == 0) continue;
+                string arg = parts.Length > 1 ? parts[1] : "";
+                switch (parts[0])
+                {
+                    case "tap": if (!Game.Tap(arg)) Console.WriteLine("nothing to tap named " + arg); break;
+                    case "hold": if (!Game.Hold(arg)) Console.WriteLine("nothing to hold named " + arg); break;
+                    case "release": Game.Release(); break;
+                    case "back": Game.Back(); break;
+                    case "tilt": Game.Tilt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case "run": Game.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case "quit": Application.Quit(); return 0;
+                    default: Console.WriteLine("unknown command " + parts[0]); continue;
+                }
+                Console.WriteLine(Game.Screen());
+                if (Application.quitRequested) return 0;
+            }
+            return 0;
+        }
+    }
+}
