@@ -842,8 +842,7 @@ public class GameInterface : MonoBehaviour
 
         ReviveWindow.s_CanRevive = true;
 
-        // A scene type not listed here starts no load, and the loading window stays up.
-        if (Global.sceneType == Global.SceneType.sunny_day)
+        if (Global.sceneType == Global.SceneType.suburbs)
         {
             Global.sceneToLoad = "Hawaii_Final";
             Global.loadingOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("loader_scene");
@@ -1021,7 +1020,7 @@ public class GameInterface : MonoBehaviour
         popupBuyHard.GetComponent<BuyMoneyPopupController>().RefillGas();
     }
 
-    public void ShowBuyPopup(string name, int price, EmptyDelegate completeAction, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.money)
+    public void ShowBuyPopup(string name, int price, EmptyDelegate completeAction, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.soft)
     {
         popupBuy.gameObject.SetActive(true);
         popupBuy.SetTexts(name, price, currencyType);
@@ -1041,7 +1040,7 @@ public class GameInterface : MonoBehaviour
         }
         BuyPopupBack();
     }
-    public void ShowBuyHardPopup(int money, ShopManager.CurrencyType currency = ShopManager.CurrencyType.money)
+    public void ShowBuyHardPopup(int money, ShopManager.CurrencyType currency = ShopManager.CurrencyType.hard)
     {
         Global.noAds = true;
         popupBuyHard.SetActive(true);

@@ -1,5 +1,4 @@
 using System;
-using ModelShop;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using System.Collections;

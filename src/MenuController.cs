@@ -780,7 +780,7 @@ public class MenuController : MonoBehaviour {
     /// onCancel may be null. Combining it with BuyMoneyPopupBack still gives a valid delegate, so
     /// Back always closes the popup.
     /// </summary>
-    public void ShowBuyMoneyPopup(int money, ShopManager.CurrencyType currency = ShopManager.CurrencyType.coins, EmptyDelegate onCancel = null) {
+    public void ShowBuyMoneyPopup(int money, ShopManager.CurrencyType currency = ShopManager.CurrencyType.soft, EmptyDelegate onCancel = null) {
         Global.noAds = true;
         buyMoneyPopupController.gameObject.SetActive(true);
         buyMoneyPopupController.SetMoney(money, currency);
@@ -796,7 +796,7 @@ public class MenuController : MonoBehaviour {
         SetBackAction();
     }
 
-    public void ShowBuyPopup(string name, int price, EmptyDelegate completeAction, EmptyDelegate cancelAction, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.coins) {
+    public void ShowBuyPopup(string name, int price, EmptyDelegate completeAction, EmptyDelegate cancelAction, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.soft) {
         popupBuy.gameObject.SetActive(true);
         popupBuy.SetTexts(name, price, currencyType);
         backAction = BuyPopupBack;

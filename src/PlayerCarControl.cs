@@ -300,7 +300,7 @@ public partial class PlayerCarControl : CarController
 
 			if(!Global.isStoryMode)
 			{
-				if(Global.playModeType == Global.PlayModeType.single_player || Global.playModeType == Global.PlayModeType.two_line)
+				if(Global.playModeType == Global.PlayModeType.one_line || Global.playModeType == Global.PlayModeType.two_line)
 					LifeAmount = GarageController.CurrentCarInfo.totalLives;
 			}
 			
@@ -612,7 +612,7 @@ public partial class PlayerCarControl : CarController
 			if(!Global.isStoryMode)
 				LifeAmount--;
 
-			GameController.instance.carCamera.Crash(turnValue > 0 ? CarCamera.CrashDirection.Right : CarCamera.CrashDirection.Left);
+			GameController.instance.carCamera.Crash(turnValue > 0 ? CarCamera.CrashDirection.Crash_Right : CarCamera.CrashDirection.Crash_Left);
 			if(deathAnimation != null) deathAnimation.Play();
 
 			CarCollision(trafficCar);
@@ -650,7 +650,7 @@ public partial class PlayerCarControl : CarController
         
 		trafficCar.BlackOut();
 		trafficCar.Jump(3f);
-		GameController.instance.carCamera.Crash(turnValue > 0 ? CarCamera.CrashDirection.Right : CarCamera.CrashDirection.Left);
+		GameController.instance.carCamera.Crash(turnValue > 0 ? CarCamera.CrashDirection.Crash_Right : CarCamera.CrashDirection.Crash_Left);
 		if(deathAnimation != null)
 		{
 			deathAnimation.Play();

@@ -468,7 +468,7 @@ public class ResultWindow : MonoBehaviour {
 			bool wrongWayUsed = false;
 			foreach (StageMission mission in StageController.Current.AvailableMissions)
 			{
-				if (mission.Type == StageMission.MissionType.OVERTAKES)
+				if (mission.Type == StageMission.MissionType.OVERTAKE)
 				{
 					overtakesUsed = true;
 				}

@@ -26,7 +26,7 @@ namespace Host
 
         static Vector2 ScreenPoint(GameObject go)
         {
-            var cam = Camera.main;
+            var cam = TouchManager.instance != null && TouchManager.instance.interfaceCamera != null ? TouchManager.instance.interfaceCamera : Camera.main;
             var col = go.GetComponent<Collider>();
             return cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
         }

@@ -189,8 +189,16 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Vector2 min => new Vector2(x, y);
-        public Vector2 max => new Vector2(x + width, y + height);
+        public Vector2 min
+        {
+            get { return new Vector2(x, y); }
+            set { width += x - value.x; height += y - value.y; x = value.x; y = value.y; }
+        }
+        public Vector2 max
+        {
+            get { return new Vector2(x + width, y + height); }
+            set { width = value.x - x; height = value.y - y; }
+        }
         public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
     }
 
