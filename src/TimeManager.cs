@@ -14,6 +14,7 @@ public class TimeManager : MonoBehaviour
     void Awake()
     {
         instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public TimeSpan TimeToReset

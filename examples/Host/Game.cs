@@ -11,11 +11,20 @@ namespace Host
     {
         public const float Step = 1f / 30f;
 
+        // Loads the first scene and runs it until the privacy notice is up.
         public static void Start()
         {
             Scenes.Register();
             SceneManager.LoadScene(0);
-            Run(8f);
+            Run(1f);
+        }
+
+        // Runs until the main menu is up and the loader is gone, at most the given time.
+        public static void RunUntilMenu(float maxSeconds = 30f)
+        {
+            for (float t = 0; t < maxSeconds && !(SceneManager.GetActiveScene().buildIndex == 1 && Global.loaderDone); t += Step)
+                PlayerLoop.RunFrame(Step);
+            Run(1f);
         }
 
         public static void Run(float seconds) { PlayerLoop.Run(seconds, Step); }
@@ -73,6 +82,8 @@ namespace Host
             var sb = new StringBuilder();
             sb.AppendLine("== " + SceneManager.GetActiveScene().name + " ==");
             foreach (var t in Object.FindObjectsOfType<TextMesh>())
+                if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
+            foreach (var t in Object.FindObjectsOfType<UnityEngine.UI.Text>())
                 if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
             return sb.ToString().TrimEnd();
         }

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -15,6 +16,13 @@ namespace Host
             Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "player-data");
             Debug.quiet = Environment.GetEnvironmentVariable("GAME_LOG") == null;
             Game.Start();
+            Console.WriteLine(Game.Screen());
+            if (Object.FindObjectOfType<MIVEFEN.Other.Info.PrivacyPolicy>() != null)
+            {
+                Console.WriteLine("(closing the privacy notice with the back key)");
+                Game.Back();
+            }
+            Game.RunUntilMenu();
             Console.WriteLine(Game.Screen());
             Console.WriteLine("commands: tap <object>, back, hold <object>, release, tilt <x>, run <seconds>, quit");
             string line;

@@ -130,6 +130,7 @@ namespace UnityEngine
             var t = new Transform();
             t.Attach(this);
             components.Add(t);
+            transform = t;
         }
         public GameObject(string name, params Type[] types) : this(name)
         {
@@ -160,6 +161,7 @@ namespace UnityEngine
                 rt.CopyFrom(transform);
                 components[0] = rt;
                 rt.Attach(this);
+                transform = rt;
                 return rt;
             }
             var c = (Component)Activator.CreateInstance(type, true);

@@ -205,12 +205,14 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
+    // No Java runtime: calls return the type's default, and a Java object is a blank stand-in.
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default(T);
+        static T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T);
+        public T Call<T>(string methodName, params object[] args) => Default<T>();
         public void Call(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default(T);
+        public T CallStatic<T>(string methodName, params object[] args) => Default<T>();
         public void CallStatic(string methodName, params object[] args) { }
         public void Dispose() { }
     }

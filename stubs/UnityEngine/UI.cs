@@ -5,6 +5,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
