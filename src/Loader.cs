@@ -28,6 +28,7 @@ public class Loader : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
+        Global.IncreaseSessionCount();
 
         Notifications.Init();
         Notifications.RemoveNotification(0);

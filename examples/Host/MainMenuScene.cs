@@ -23,7 +23,12 @@ namespace Host
                 menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu })
                 pane.SetActive(false);
 
-            Add<DailyBonusControllerNew>(menu.paneDaily);
+            var daily = Add<DailyBonusControllerNew>(menu.paneDaily);
+            foreach (var day in daily.buttons)
+            {
+                for (int i = 0; i < 3; i++) day.usedObjects[i].AddComponent<UnityEngine.UI.Image>();
+                day.usedObjects[3].AddComponent<UnityEngine.UI.Text>();
+            }
             Add<GarageController>(menu.paneGarage);
             var leaderboard = Add<LeaderboardUI>(Obj("LeaderboardUI"));
             foreach (var field in Get<FieldUI[]>(leaderboard, "_Fields")) field.gameObject.AddComponent<BoxCollider>();

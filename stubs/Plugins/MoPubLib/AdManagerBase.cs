@@ -47,7 +47,14 @@ namespace MIVEFEN.MoPubLib
         // Test hooks: an ad becomes ready only when a test says so.
         public static void MakeRewardedVideoReady() { rewardedVideoReady = true; RewardedVideoReceivedEvent?.Invoke(); }
         public static void MakeInterstitialReady() { interstitialReady = true; }
-        public static void ResetAds() { rewardedVideoReady = interstitialReady = initialized = false; }
+        public static void ResetAds()
+        {
+            rewardedVideoReady = interstitialReady = initialized = false;
+            instance = null;
+            RewardedVideoReceivedEvent = RewardedVideoReceiveFailedEvent = RewardedVideoDismissedEvent = RewardedVideoShownEvent =
+                RewardedVideoFailedToPlayEvent = RewardedVideoReceivedRewardEvent = InterstitialShownEvent = InterstitialDismissedEvent = null;
+            NetworkStateChangedEvent = null;
+        }
 
         public static bool IsConnected() => Application.internetReachability != NetworkReachability.NotReachable;
         public static bool IsRewardedVideoReady() => rewardedVideoReady && IsConnected();
