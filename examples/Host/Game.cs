@@ -81,6 +81,8 @@ namespace Host
         {
             var sb = new StringBuilder();
             sb.AppendLine("== " + SceneManager.GetActiveScene().name + " ==");
+            if (MenuController.instance != null && MenuController.instance.PaneCurrent != null)
+                sb.AppendLine("  open pane: " + MenuController.instance.PaneCurrent.name);
             foreach (var t in Object.FindObjectsOfType<TextMesh>())
                 if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
             foreach (var t in Object.FindObjectsOfType<UnityEngine.UI.Text>())

@@ -13,13 +13,13 @@ namespace Host
             var cam = InterfaceCamera();
             var menu = Add<MenuController>(Obj("MenuController"));
             menu.interfaceCamera = cam;
-            Add<MainMenuController>(menu.gameObject);
+            var social = Add<MainMenuController>(menu.gameObject);
 
             // Panes start hidden, as the scene keeps them; the menu opens them.
             foreach (var pane in new[] { menu.panePlayerProfile, menu.paneGarage, menu.paneModeSelect, menu.paneFreeModeSelect, menu.paneStageSelect,
                 menu.paneSceneSelect, menu.paneOptions, menu.paneLanguage, menu.paneExtraMoney, menu.paneShop, menu.paneFreeRide, menu.paneLoader,
                 menu.paneGas, menu.blend, menu.paneDaily, menu.loadingNew, menu.paneControllsSelect, menu.paneStageMenu, menu.popupRefillFuel,
-                menu.languagePopup, menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject, menu.popupOneButton.gameObject,
+                menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject, menu.popupOneButton.gameObject,
                 menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu })
                 pane.SetActive(false);
 
@@ -29,25 +29,135 @@ namespace Host
                 for (int i = 0; i < 3; i++) day.usedObjects[i].AddComponent<UnityEngine.UI.Image>();
                 day.usedObjects[3].AddComponent<UnityEngine.UI.Text>();
             }
-            Add<GarageController>(menu.paneGarage);
             var leaderboard = Add<LeaderboardUI>(Obj("LeaderboardUI"));
             foreach (var field in Get<FieldUI[]>(leaderboard, "_Fields")) field.gameObject.AddComponent<BoxCollider>();
+            Button("NextLeaderboard", leaderboard.transform, GPSManager.instance, "NextLeaderboard");
+            Button("PreviousLeaderboard", leaderboard.transform, GPSManager.instance, "PreviousLeaderboard");
 
             // The menu's popups and their buttons.
             Button("TwoButtonsLeft", menu.popupTwoButtons.transform, menu, "TwoButtonPopupLeft");
             Button("TwoButtonsRight", menu.popupTwoButtons.transform, menu, "TwoButtonPopupRight");
+            Button("GpsSignIn", menu.popupTwoButtons.gpsButton.transform, menu, "TwoButtonPopupRight");
             Button("OneButtonOk", menu.popupOneButton.transform, menu, "OneButtonPopup");
             Button("BuyConfirm", menu.popupBuy.transform, menu, "BuyPopupConfirm");
             Button("BuyCancel", menu.popupBuy.transform, menu, "BuyPopupBack");
 
             // The main pane's buttons.
             var main = menu.paneMainMenu.transform;
-            Button("Play", main, menu, "OpenModeSelect");
             Button("Garage", main, menu, "OpenGarage");
             Button("Shop", main, menu, "OpenShop");
+            Button("Gas", main, menu, "OpenGas");
             Button("Options", main, menu, "OpenOptions");
             Button("PlayerStats", menu.buttonPlayerStats.transform, menu, "OpenPlayerStats");
             Button("Back", menu.buttonBack.transform, menu, "Back");
+            Button("Twitter", main, social, "Twitter");
+            Button("Leaderboards", main, social, "LeaderBoards");
+            Button("Achievements", main, social, "Achievments");
+            Button("Rate", main, social, "Rate");
+
+            // The first-launch language popup is the language pane.
+            menu.languagePopup = menu.paneLanguage;
+            var language = Add<LanguageChoose>(menu.paneLanguage);
+            language.flags = new Sprite[language.nameLanguages.Length];
+            language.flagPanel = new FlagPanel[language.nameLanguages.Length];
+            for (int i = 0; i < language.flags.Length; i++)
+            {
+                language.flags[i] = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero, 100);
+                language.flagPanel[i] = Child<FlagPanel>("Flag" + language.nameLanguages[i], menu.paneLanguage.transform);
+                language.flagPanel[i].controller = language;
+            }
+            language.currentLanguage.controller = language;
+
+            var garage = Add<GarageController>(menu.paneGarage);
+            garage.colorButtons = new ColorButton[4];
+            for (int i = 0; i < garage.colorButtons.Length; i++)
+            {
+                garage.colorButtons[i] = Child<ColorButton>("Color" + i, garage.colors.transform);
+                garage.colorButtons[i].id = i;
+                garage.colorButtons[i].garage = garage;
+            }
+            var g = menu.paneGarage.transform;
+            Button("NextCar", g, garage, "NextCar");
+            Button("PreviousCar", g, garage, "PreviousCar");
+            Button("BuyCar", g, garage, "TryBuyCar");
+            Button("BuyCarPremium", g, garage, "TryBuyCarPremium");
+            Button("BuyColor", g, garage, "BuyColor");
+            Button("NextDecal", g, garage, "NextDecal");
+            Button("BuyDecal", g, garage, "TryBuyingDecal");
+            Button("NextDecalColor", g, garage, "NextDecalColor");
+            Button("UpgradeSpeed", g, garage, "TryUpgradeSpeed");
+            Button("UpgradeExtraTime", g, garage, "TryUpgradeExtraTime");
+            Button("UpgradeLives", g, garage, "TryUpgradeLives");
+            Button("GaragePlay", garage.buttonPlay.transform, menu, "OpenModeSelect");
+
+            // Modes: story opens the stage map, the others the free modes and their maps.
+            var free = Add<FreeModeController>(menu.paneFreeRide);
+            Button("Story", menu.paneModeSelect.transform, menu, "OpenStageSelect");
+            Button("FreeModes", menu.paneModeSelect.transform, menu, "OpenFreeModeSelect");
+            foreach (var mode in new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode })
+            {
+                var button = Child<ModeButton>("Mode_" + mode, menu.paneFreeModeSelect.transform);
+                button.menuController = menu;
+                button.gameModeController = free;
+                button.playModeType = mode;
+            }
+            Button("FreeRidePlay", menu.paneFreeRide.transform, menu, "OpenSceneSelectAfterFreeRide");
+            var scenes = Add<SceneSelectController>(menu.paneSceneSelect);
+            var maps = new[] { Global.SceneType.suburbs, Global.SceneType.desert, Global.SceneType.snow, Global.SceneType.night_city };
+            scenes.sceneButtons = new SceneButton[maps.Length];
+            for (int i = 0; i < maps.Length; i++)
+            {
+                scenes.sceneButtons[i] = Child<SceneButton>("Map_" + maps[i], menu.paneSceneSelect.transform);
+                scenes.sceneButtons[i].sceneController = scenes;
+                scenes.sceneButtons[i].sceneType = maps[i];
+                scenes.sceneButtons[i].price = i < 2 ? 0 : 10000 * i;
+            }
+            var steering = Add<SteeringSelect>(menu.paneControllsSelect);
+            Button("SteerTilt", menu.paneControllsSelect.transform, steering, "SelectTilt");
+            Button("SteerButtons", menu.paneControllsSelect.transform, steering, "SelectButtons");
+            Button("SteerSwipe", menu.paneControllsSelect.transform, steering, "SelectSwipe");
+
+            // The stage map: a pin a stage, and the stage menu beside it.
+            var stageMenu = Add<StageMenu>(menu.paneStageMenu);
+            Add<StageMenuBottom>(menu.paneStageMenu);
+            Button("PlayStage", menu.paneStageMenu.transform, stageMenu, "PlayStage");
+            for (int i = 0; i < 10; i++)
+            {
+                var pin = Child<StageController>("Stage" + (i + 1), menu.paneStageSelect.transform);
+                Set(pin, "_StageID", i);
+                Button("Pin" + (i + 1), pin.transform, pin, "SelectStage");
+            }
+
+            // Options and the player's profile.
+            var options = menu.paneOptions.transform;
+            foreach (var mode in new[] { global::Slider.SliderMode.music, global::Slider.SliderMode.sound, global::Slider.SliderMode.graphics, global::Slider.SliderMode.fx })
+            {
+                var slider = Child<global::Slider>("Slider_" + mode, options);
+                slider.sliderMode = mode;
+                slider.sliderBar.AddComponent<SpriteRenderer>();
+                slider.sliderBar.transform.localScale = new Vector3(200, 10, 1);
+                Add<SliderButton>(slider.sliderButton).slider = slider;
+            }
+            Button("Language", options, menu, "OpenLanguage");
+            Add<PlayerProfile>(menu.panePlayerProfile);
+
+            // Shop, gas and the buy popups.
+            foreach (ShopManager.PurchaseType type in System.Enum.GetValues(typeof(ShopManager.PurchaseType)))
+                Child<ShopButton>("Shop_" + type, menu.paneShop.transform).purchaseType = type;
+            var gas = Add<GasController>(menu.paneGas);
+            Button("UpgradeCapacity", menu.paneGas.transform, gas, "TryUpgradeCapacity");
+            Button("RefillGas", menu.paneGas.transform, gas, "TryRefillGas");
+            Add<RefillFuelPopupContreoller>(menu.popupRefillFuel);
+            var buyMoney = menu.buyMoneyPopupController;
+            Button("BuyMoney1", buyMoney.transform, buyMoney, "Buy1st");
+            Button("BuyMoney2", buyMoney.transform, buyMoney, "Buy2nd");
+            Button("BuyMoneyClose", buyMoney.transform, menu, "BuyMoneyPopupBack");
+
+            // The starter pack, the rewarded-ad slider, the daily quest.
+            Add<StarterPack>(menu.specialOffer);
+            Add<SliderAdPremium>(menu.sliderAdPremium);
+            Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked");
+            Add<DailyQuest>(Obj("DailyQuest", main));
         }
 
         static void LoaderScene()
@@ -65,6 +175,20 @@ namespace Host
 
         static void RegisterPrefabs()
         {
+            foreach (var name in new[] { "Civic", "Mustang", "Supra", "Police" })
+            {
+                Prefabs.Register("Garage/" + name, () =>
+                {
+                    var car = Obj(name);
+                    var garageCar = Add<GarageCar>(car);
+                    garageCar.renderer = car.AddComponent<MeshRenderer>();
+                    foreach (var tire in garageCar.tears) tire.AddComponent<MeshRenderer>();
+                    return car;
+                });
+            }
+            for (int i = 1; i <= 4; i++)
+                foreach (var side in new[] { "_L", "_R" })
+                    Prefabs.Register("Garage/Wheel_" + i + side, () => { var w = Obj("Wheel"); w.AddComponent<MeshRenderer>(); return w; });
         }
     }
 }
