@@ -3,6 +3,7 @@
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -40,9 +41,17 @@ namespace Host
             return cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
         }
 
-        // Presses an object with one finger and lifts it on the next frame.
+        // Presses an object with one finger and lifts it on the next frame. A UI element that takes
+        // clicks gets it as Unity's event system would pass it on.
         public static bool Tap(string name)
         {
+            var clickable = Find(name)?.GetComponent<IPointerClickHandler>();
+            if (clickable != null)
+            {
+                clickable.OnPointerClick(new PointerEventData());
+                Run(0.5f);
+                return true;
+            }
             if (!Hold(name)) return false;
             Release();
             return true;

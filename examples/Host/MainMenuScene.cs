@@ -134,9 +134,11 @@ namespace Host
             {
                 var slider = Child<global::Slider>("Slider_" + mode, options);
                 slider.sliderMode = mode;
+                slider.transform.localPosition = new Vector3(0, -300 - 40 * (int)mode, 0);
                 slider.sliderBar.AddComponent<SpriteRenderer>();
                 slider.sliderBar.transform.localScale = new Vector3(200, 10, 1);
                 Add<SliderButton>(slider.sliderButton).slider = slider;
+                slider.sliderButton.name = "SliderHandle_" + mode;
             }
             Button("Language", options, menu, "OpenLanguage");
             Add<PlayerProfile>(menu.panePlayerProfile);

@@ -1,0 +1,146 @@
+using System.Linq;
+using MIVEFEN.Localization;
+using MIVEFEN.Other.Info;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    public class MenuTests
+    {
+        static MenuController Menu => MenuController.instance;
+
+        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
+
+        // Boots and picks English on the first-launch language pane; the game services sign in
+        // by themselves.
+        static void OpenMainMenu()
+        {
+            BootToMenu();
+            Tap("FlagBritish");
+            Assert.True(Menu.paneMainMenu.activeSelf);
+        }
+
+        [Fact]
+        public void PrivacyPolicyShowsTheBundledTextOfflineAndClosesOnce()
+        {
+            Reset();
+            Run(0.5f);
+            var privacy = Object.FindObjectOfType<PrivacyPolicy>();
+            int closed = 0;
+            PrivacyPolicy.onClosed += _ => closed++;
+
+            privacy.Show();
+            Run(1f);
+            var paragraphs = privacy.contentRect.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToList();
+            Assert.StartsWith("Privacy policy", paragraphs[0]);
+            Assert.True(paragraphs.Count > 1);
+
+            privacy.Close();
+            Run(0.5f);
+            Assert.Equal(1, closed);
+            Assert.Null(Object.FindObjectOfType<PrivacyPolicy>());
+            Assert.Equal(1, PlayerPrefs.GetInt("smigielko"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void BackKeyWalksThePanesBackAndYesOnTheExitPopupQuits()
+        {
+            OpenMainMenu();
+            Tap("Options");
+            Assert.Same(Menu.paneOptions, Menu.PaneCurrent);
+            Host.Game.Back();
+            Assert.True(Menu.paneMainMenu.activeSelf);
+            Assert.False(Menu.paneOptions.activeSelf);
+
+            Tap("PlayerStats");
+            Assert.True(Menu.panePlayerProfile.activeSelf);
+            Host.Game.Back();
+            Assert.False(Menu.panePlayerProfile.activeSelf);
+
+            Host.Game.Back();
+            Assert.True(Menu.popupTwoButtons.gameObject.activeSelf);
+            Assert.Equal("ARE YOU SURE YOU WANT TO QUIT?", Menu.popupTwoButtons.text.text);
+            Assert.False(Application.quitRequested);
+            Tap("TwoButtonsLeft");
+            Assert.True(Application.quitRequested);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndApplied()
+        {
+            OpenMainMenu();
+            Tap("Options");
+            var sliders = Object.FindObjectsOfType<global::Slider>().ToDictionary(s => s.sliderMode);
+
+            // Dragging the music handle to the left end and the graphics handle to the right end.
+            Drag(sliders[global::Slider.SliderMode.music], -1000);
+            Drag(sliders[global::Slider.SliderMode.graphics], 1000);
+            Drag(sliders[global::Slider.SliderMode.fx], -1000);
+
+            Assert.Equal(0f, PlayerPrefs.GetFloat("musicValue", 0.5f), 3);
+            Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
+            Assert.Equal(4, QualitySettings.level);
+            Assert.Equal(0, PlayerPrefs.GetInt("fxEnabled", 1));
+            NoExceptions();
+        }
+
+        static void Drag(global::Slider slider, float dx)
+        {
+            var handle = slider.sliderButton.name;
+            Assert.True(Host.Game.Hold(handle));
+            var cam = TouchManager.instance.interfaceCamera;
+            var p = cam.WorldToScreenPoint(slider.sliderButton.transform.position);
+            Input.touchList[0] = new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(p.x + dx, p.y) };
+            Run(0.1f);
+            Host.Game.Release();
+        }
+
+        [Fact]
+        public void ChoosingALanguageSwitchesTheTextsAndIsKeptForTheNextStart()
+        {
+            OpenMainMenu();
+            Assert.Equal("GARAGE", LocalizationManager.GetText("garage"));
+            Tap("Options");
+            Tap("Language");
+            Tap("FlagGerman");
+
+            Assert.Equal("de", LocalizationManager.currentLangId);
+            Assert.Equal("KAUFEN", LocalizationManager.GetText("button_buy"));
+            Assert.Equal("de", PlayerPrefs.GetString("Lang"));
+            Assert.True(Menu.paneMainMenu.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LocalizationFallsBackForAnUnknownLanguageAMissingIdAndABadFormat()
+        {
+            OpenMainMenu();
+            LocalizationManager.SwitchTo("xx");
+            Assert.Equal("en", LocalizationManager.currentLangId);
+            Assert.Equal("#ARGH", LocalizationManager.GetText("no_such_id"));
+            Assert.Equal("DAY 3", LocalizationManager.GetText("dailyRewards_day", "3"));
+            Assert.Equal("#FOARGH", LocalizationManager.GetText("capacity_gas", new string[0]));
+        }
+
+        [Fact]
+        public void LabelsRefreshWhenTheLanguageChangesAndLangFillsItsTexts()
+        {
+            OpenMainMenu();
+            var label = Host.Build.Obj("Label").AddComponent<TextMesh>().gameObject.AddComponent<LocalizedLabel>();
+            label.id = "garage";
+            label.Refresh();
+            var lang = Host.Build.Obj("LogIn").AddComponent<GetLocalizedString>();
+            Assert.Equal("log in", lang.GetComponent<TextMesh>().text);
+
+            LocalizationManager.SwitchTo("de");
+            Assert.Equal("GARAGE", label.GetComponent<TextMesh>().text);
+            label.id = "button_buy";
+            LocalizationManager.SwitchTo("en");
+            Assert.Equal("BUY", label.GetComponent<TextMesh>().text);
+        }
+    }
+}
