@@ -159,7 +159,8 @@ namespace Host
             Add<StarterPack>(menu.specialOffer);
             Add<SliderAdPremium>(menu.sliderAdPremium);
             Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked");
-            Add<DailyQuest>(Obj("DailyQuest", main));
+            var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
+            Button("DailyQuestPlay", dailyQuest.transform, dailyQuest, "PlayDailyQuest");
         }
 
         static void LoaderScene()

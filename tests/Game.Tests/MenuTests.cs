@@ -144,3 +144,136 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    public class MenuShopTests
+    {
+        static MenuController Menu => MenuController.instance;
+        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
+        static decimal Soft => ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+        static decimal Hard => ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
+
+        static void OpenMainMenu()
+        {
+            BootToMenu();
+            Tap("FlagBritish");
+        }
+
+        [Fact]
+        public void DailyBonusIsOfferedOnTheNextStartAndCreditedOnceADay()
+        {
+            OpenMainMenu();
+            Restart();
+            Assert.True(Menu.paneDaily.activeSelf);
+            Tap("buttons0");
+            Assert.Equal(500, Soft);
+            Assert.False(Menu.paneDaily.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("dailyRewardCount"));
+
+            Restart();
+            Assert.False(Menu.paneDaily.activeSelf);
+            Assert.Equal(500, Soft);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void DailyBonusStreakContinuesFromYesterdayAndRestartsAfterASkippedDay()
+        {
+            OpenMainMenu();
+            Restart(() =>
+            {
+                PlayerPrefs.SetString("dailyLastDate", System.DateTime.Today.AddDays(-1).ToString());
+                PlayerPrefs.SetInt("dailyRewardCount", 3);
+            });
+            Tap("buttons3");
+            Assert.Equal(5, Hard);
+
+            Restart(() =>
+            {
+                PlayerPrefs.SetString("dailyLastDate", System.DateTime.Today.AddDays(-1).ToString());
+                PlayerPrefs.SetInt("dailyRewardCount", 6);
+            });
+            Tap("buttons6");
+            Assert.True(CarsData.carsInfo[2].available);
+
+            Restart(() =>
+            {
+                PlayerPrefs.SetString("dailyLastDate", System.DateTime.Today.AddDays(-3).ToString());
+                PlayerPrefs.SetInt("dailyRewardCount", 5);
+            });
+            Tap("buttons0");
+            Assert.Equal(500, Soft);
+            Assert.Equal(1, PlayerPrefs.GetInt("dailyRewardCount"));
+        }
+
+        [Fact]
+        public void DailyQuestStartsThePoliceRaceOnceADayAndSchedulesItsNotification()
+        {
+            OpenMainMenu();
+            PlayerLoop.SendApplicationPause(true);
+            Assert.True(Notifications.scheduled.ContainsKey(4));
+
+            Tap("DailyQuestPlay");
+            Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
+            Assert.NotNull(Global.loadingOperation);
+            Assert.Equal(System.DateTime.Today.AddDays(1).ToString(), PlayerPrefs.GetString(Global.PlayerPrefsName.lockTime));
+        }
+
+        [Fact]
+        public void DailyQuestIsLockedUntilTomorrowAfterPlaying()
+        {
+            OpenMainMenu();
+            Restart(() => PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString()));
+            Tap("buttons0");
+            Tap("DailyQuestPlay");
+            Assert.Null(Global.loadingOperation);
+        }
+
+        [Fact]
+        public void GarageBuysTheNextCarWithTheConfirmPopupAndKeepsIt()
+        {
+            OpenMainMenu();
+            Tap("Garage");
+            Tap("NextCar");
+            Assert.Equal(1, GarageController.selectedCarIndex);
+            Assert.False(CarsData.carsInfo[1].available);
+
+            // Not enough money opens the buy-money popup.
+            Tap("BuyCar");
+            Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
+            Tap("BuyMoneyClose");
+
+            ShopManager.instance.CreditBalance(6000, ShopManager.CurrencyType.soft);
+            Tap("BuyCar");
+            Assert.True(Menu.popupBuy.gameObject.activeSelf);
+            Assert.Equal("5,000", Menu.popupBuy.GetComponentsInChildren<TextMesh>().First(t => t.name.StartsWith("pricesTexts")).text);
+            Tap("BuyConfirm");
+            Assert.Equal(1000, Soft);
+            Assert.True(CarsData.carsInfo[1].available);
+            Assert.True(CarInfo.Load(CarsData.instance.cars[1]).available);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void GarageUpgradesAreDebitedAndCarsMustBeBoughtInOrder()
+        {
+            OpenMainMenu();
+            Tap("Garage");
+            ShopManager.instance.CreditBalance(1500, ShopManager.CurrencyType.soft);
+            Tap("UpgradeSpeed");
+            Tap("BuyConfirm");
+            Assert.Equal(1, CarsData.carsInfo[0].speed);
+            Assert.Equal(500, Soft);
+
+            // The third car needs the second one first.
+            Tap("NextCar");
+            Tap("NextCar");
+            ShopManager.instance.CreditBalance(100000, ShopManager.CurrencyType.soft);
+            Tap("BuyCar");
+            Assert.True(Menu.popupOneButton.gameObject.activeSelf);
+            Assert.False(CarsData.carsInfo[2].available);
+            NoExceptions();
+        }
+    }
+}

@@ -55,6 +55,18 @@ namespace Game.Tests
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
 
+        // Starts the game again on the same saved data, as the next session; `before` may change
+        // the saved data first.
+        public static void Restart(System.Action before = null)
+        {
+            PlayerPrefs.Save();
+            string data = Application.persistentDataPath;
+            Reset();
+            Application.persistentDataPath = data;
+            before?.Invoke();
+            Host.Game.RunUntilMenu();
+        }
+
         public static void Run(float seconds) => Host.Game.Run(seconds);
 
         public static void NoExceptions() => Assert.Empty(Debug.exceptions);
