@@ -283,7 +283,7 @@ public class TSVManager : MonoBehaviour
     public int GasAddCount(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "upgradeAdds"); }
     public int GasHardCost(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "refillPrice"); }
     public int GasRegen(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "regen"); }
-    public int GasTimeRegen(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "regenSeconds"); }
+    public int GasTimeRegen(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "regenMinutes"); }
     public int GasVideo(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "videoFuel"); }
     public int BonusGas(int currentFuel) { return currentFuel + (int)Setting("BonusGas"); }
     public int BonusHard(int fuel) { return (int)Setting("BonusHardBase") + fuel * (int)Setting("BonusHardPerFuel"); }

@@ -145,10 +145,23 @@ namespace Host
 
             // Shop, gas and the buy popups.
             foreach (ShopManager.PurchaseType type in System.Enum.GetValues(typeof(ShopManager.PurchaseType)))
-                Child<ShopButton>("Shop_" + type, menu.paneShop.transform).purchaseType = type;
+            {
+                var button = Child<ShopButton>("Shop_" + type, menu.paneShop.transform);
+                button.purchaseType = type;
+                // Only the currency packs show an amount.
+                if (type > ShopManager.PurchaseType.Soft3) button.purchaseText = null;
+            }
             var gas = Add<GasController>(menu.paneGas);
-            Button("UpgradeCapacity", menu.paneGas.transform, gas, "TryUpgradeCapacity");
-            Button("RefillGas", menu.paneGas.transform, gas, "TryRefillGas");
+            foreach (var (button, method) in new[] { (gas.buttonMaxGas, "TryUpgradeCapacity"), (gas.buttonRefillGas, "TryRefillGas") })
+            {
+                var upgrade = Add<UpgradeButton>(button);
+                upgrade.control = gas;
+                upgrade.methodName = method;
+                button.name = method.Substring(3);
+            }
+            var unlimited = Add<ShopButton>(gas.buttonUnlimitedGas);
+            unlimited.purchaseType = ShopManager.PurchaseType.Unlimited;
+            unlimited.purchaseText = null;
             Add<RefillFuelPopupContreoller>(menu.popupRefillFuel);
             var buyMoney = menu.buyMoneyPopupController;
             Button("BuyMoney1", buyMoney.transform, buyMoney, "Buy1st");

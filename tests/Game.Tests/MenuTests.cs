@@ -275,5 +275,73 @@ namespace Game.Tests
             Assert.False(CarsData.carsInfo[2].available);
             NoExceptions();
         }
+
+        [Fact]
+        public void ShopShowsInventoryPricesAndAnUnpaidPurchaseCreditsNothing()
+        {
+            OpenMainMenu();
+            Tap("Shop");
+            Assert.Equal("$0.99", Host.Game.Find("Shop_Hard1").GetComponent<ShopButton>().priceText.text);
+            Tap("Shop_Hard1");
+            Assert.True(Menu.popupOneButton.gameObject.activeSelf);
+            Assert.Equal("PURCHASE FAILED. PLEASE TRY AGAIN.", Menu.popupOneButton.text.text);
+            Assert.Equal(0, Hard);
+
+            Tap("OneButtonOk");
+            Tap("Shop");
+            Unibiller.MarkNextPurchasePaid();
+            Tap("Shop_Soft1");
+            Assert.Equal(TSVManager.instance.SoftAmount(3), Soft);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void ShopAndBuyMoneyPopupRefuseToBuyOffline()
+        {
+            OpenMainMenu();
+            Menu.ShowBuyMoneyPopup(100, ShopManager.CurrencyType.soft);
+            Run(0.5f);
+            var popup = Menu.buyMoneyPopupController;
+            Assert.Equal(ShopManager.instance.GetPrice(ShopManager.PurchaseType.Soft1), Host.Build.Get<TextMesh>(popup, "price1").text);
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Unibiller.MarkNextPurchasePaid();
+            Tap("BuyMoney1");
+            Assert.StartsWith("NO INTERNET CONNECTION", Menu.popupOneButton.text.text);
+            Assert.Equal(0, Soft);
+        }
+
+        [Fact]
+        public void FuelRegeneratesByTheTableIntervalAndARefillCostsHardCurrency()
+        {
+            OpenMainMenu();
+            Global.SetFuel(-5);
+            Restart(() => PlayerPrefs.SetString("lastRefillTime", System.DateTime.Now.AddMinutes(-25).ToString()));
+            Tap("buttons0");
+            Run(1.5f);
+            Assert.Equal(12, Global.CurrentFuel);
+
+            ShopManager.instance.CreditBalance(15, ShopManager.CurrencyType.hard);
+            Tap("Gas");
+            Tap("RefillGas");
+            Tap("BuyConfirm");
+            Assert.Equal(Global.MaxGasSize, Global.CurrentFuel);
+            Assert.Equal(5, Hard);
+
+            // A capacity upgrade that cannot be paid opens the buy-money popup.
+            Tap("UpgradeCapacity");
+            Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("fuelCapacity"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void UnlimitedGasStopsTheRefillTimer()
+        {
+            OpenMainMenu();
+            Global.SetFuel(-5);
+            Restart(() => PlayerPrefs.SetInt(Global.PlayerPrefsName.unlimitedGas, 1));
+            Assert.False(Menu.IsInvoking("RefillTimer"));
+        }
     }
 }
