@@ -61,10 +61,12 @@ public class AdManager : AdManagerBase<AdManager>
     {
         bool asGas = false;
         int count = 0;
+        int hard = 0;
 
         if (Global.isUnlimited)
         {
-            ShopManager.instance.CreditBalance(TSVManager.instance.BonusHard(Global.MaxGasSize),ShopManager.CurrencyType.hard);
+            hard = TSVManager.instance.BonusHard(Global.MaxGasSize);
+            ShopManager.instance.CreditBalance(hard,ShopManager.CurrencyType.hard);
         }
         else if (ConfigurationManager.Instancce.configuration.fuelAvailable)
         {
@@ -79,7 +81,8 @@ public class AdManager : AdManagerBase<AdManager>
             }
             else if (Global.ShowAdSliderGasOrHard == 1)
             {
-                ShopManager.instance.CreditBalance(TSVManager.instance.BonusHard(Global.CurrentFuel), ShopManager.CurrencyType.hard);
+                hard = TSVManager.instance.BonusHard(Global.CurrentFuel);
+                ShopManager.instance.CreditBalance(hard, ShopManager.CurrencyType.hard);
             }
             else if (Global.ShowAdSliderGasOrHard == 2)
             {
@@ -89,9 +92,9 @@ public class AdManager : AdManagerBase<AdManager>
                 // instead of BonusGas.
                 if (PlayerPrefs.GetInt("fuelCapacity") >= TSVManager.instance.GasUpdateCount)
                 {
-                    int before = PlayerPrefs.GetInt("fuelCapacity") - 1;
+                    int before = Global.CurrentFuel;
                     Global.SetFuel(TSVManager.instance.GasVideo(PlayerPrefs.GetInt("fuelCapacity") - 1));
-                    count = (PlayerPrefs.GetInt("fuelCapacity") - 1) - before;
+                    count = Global.CurrentFuel - before;
                 }
                 else
                 {
@@ -104,7 +107,8 @@ public class AdManager : AdManagerBase<AdManager>
         }
         else
         {
-            ShopManager.instance.CreditBalance(TSVManager.instance.BonusHard(Global.CurrentFuel), ShopManager.CurrencyType.hard);
+            hard = TSVManager.instance.BonusHard(Global.CurrentFuel);
+            ShopManager.instance.CreditBalance(hard, ShopManager.CurrencyType.hard);
         }
 
         var received = LocalizationManager.GetText("adSlider_received");
@@ -120,7 +124,7 @@ public class AdManager : AdManagerBase<AdManager>
 
             if (!asGas)
             {
-                MenuController.instance.popupReceivedReward.text.text = string.Format("{0} {1} {2}", received, TSVManager.instance.BonusHard(Global.MaxGasSize), receivedHard);
+                MenuController.instance.popupReceivedReward.text.text = string.Format("{0} {1} {2}", received, hard, receivedHard);
             }
             else
             {
@@ -144,7 +148,7 @@ public class AdManager : AdManagerBase<AdManager>
 
                 if (!asGas)
                 {
-                    MenuController.instance.popupReceivedReward.text.text = string.Format("{0} {1} {2}", received, TSVManager.instance.BonusHard(Global.MaxGasSize), receivedHard);
+                    MenuController.instance.popupReceivedReward.text.text = string.Format("{0} {1} {2}", received, hard, receivedHard);
                 }
                 else
                 {

@@ -285,7 +285,14 @@ public class TSVManager : MonoBehaviour
     public int GasRegen(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "regen"); }
     public int GasTimeRegen(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "regenMinutes"); }
     public int GasVideo(int capacityLevel) { return fuel.Int(Fuel(capacityLevel), "videoFuel"); }
-    public int BonusGas(int currentFuel) { return currentFuel + (int)Setting("BonusGas"); }
+    /// <summary>
+    /// The fuel a rewarded video adds: the bonus, as far as the tank takes it (0 when full).
+    /// </summary>
+    public int BonusGas(int currentFuel)
+    {
+        int room = GasMaxCount(PlayerPrefs.GetInt(Global.PlayerPrefsName.fuelCapacity, 0)) - currentFuel;
+        return Mathf.Clamp((int)Setting("BonusGas"), 0, Mathf.Max(room, 0));
+    }
     public int BonusHard(int fuel) { return (int)Setting("BonusHardBase") + fuel * (int)Setting("BonusHardPerFuel"); }
 
     //TRAFFIC: ************************************************************************************

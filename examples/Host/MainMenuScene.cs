@@ -20,7 +20,7 @@ namespace Host
                 menu.paneSceneSelect, menu.paneOptions, menu.paneLanguage, menu.paneExtraMoney, menu.paneShop, menu.paneFreeRide, menu.paneLoader,
                 menu.paneGas, menu.blend, menu.paneDaily, menu.loadingNew, menu.paneControllsSelect, menu.paneStageMenu, menu.popupRefillFuel,
                 menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject, menu.popupOneButton.gameObject,
-                menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu })
+                menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu, menu.sliderAdPremium })
                 pane.SetActive(false);
 
             var daily = Add<DailyBonusControllerNew>(menu.paneDaily);

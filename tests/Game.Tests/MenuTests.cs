@@ -343,5 +343,50 @@ namespace Game.Tests
             Restart(() => PlayerPrefs.SetInt(Global.PlayerPrefsName.unlimitedGas, 1));
             Assert.False(Menu.IsInvoking("RefillTimer"));
         }
+
+        [Fact]
+        public void RewardedVideoFromTheSliderAddsGasAndTellsHowMuch()
+        {
+            OpenMainMenu();
+            Global.SetFuel(-5);
+            Run(1.5f);
+            Assert.False(Menu.sliderAdPremium.activeSelf);
+
+            MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            Run(1.5f);
+            Assert.True(Menu.sliderAdPremium.activeSelf);
+            Tap("AdSlider");
+            Assert.Equal(12, Global.CurrentFuel);
+            Assert.True(Menu.popupReceivedReward.gameObject.activeSelf);
+            Assert.Equal("YOU RECEIVED 2 GAS", Menu.popupReceivedReward.text.text);
+            Assert.False(AdManager.IsRewardedVideoReady());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RewardedVideoRewardShownIsTheRewardCredited()
+        {
+            OpenMainMenu();
+            Global.SetFuel(-5);
+
+            // Without fuel in the game the video pays hard currency for the fuel held.
+            ConfigurationManager.Instancce.configuration.fuelAvailable = false;
+            MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            AdManager.ShowRewardedVideo();
+            int hard = TSVManager.instance.BonusHard(10);
+            Assert.Equal(hard, Hard);
+            Assert.Equal("YOU RECEIVED " + hard + " GOLD", Menu.popupReceivedReward.text.text);
+
+            // At the last capacity level the gas comes from the table, and the popup counts it.
+            ConfigurationManager.Instancce.configuration.fuelAvailable = true;
+            PlayerPrefs.SetInt("fuelCapacity", TSVManager.instance.GasUpdateCount);
+            Global.SetFuel(-20);
+            int before = Global.CurrentFuel;
+            Global.ShowAdSliderGasOrHard = 2;
+            MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            AdManager.ShowRewardedVideo();
+            Assert.Equal("YOU RECEIVED " + (Global.CurrentFuel - before) + " GAS", Menu.popupReceivedReward.text.text);
+            Assert.True(Global.CurrentFuel > before);
+        }
     }
 }
