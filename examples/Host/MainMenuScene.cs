@@ -169,7 +169,12 @@ namespace Host
             Button("BuyMoneyClose", buyMoney.transform, menu, "BuyMoneyPopupBack");
 
             // The starter pack, the rewarded-ad slider, the daily quest.
-            Add<StarterPack>(menu.specialOffer);
+            var pack = Add<StarterPack>(menu.specialOffer);
+            var packPopup = Child<PackPopupController>("PackPopup", menu.transform, false);
+            Set(packPopup, "_StarterPack", pack);
+            Button("StarterPackOpen", pack.transform, packPopup, "Show");
+            Button("PackBuy", packPopup.transform, packPopup, "Buy");
+            Add<OfferBox>(Obj("OfferBox", main));
             Add<SliderAdPremium>(menu.sliderAdPremium);
             Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked");
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));

@@ -388,5 +388,40 @@ namespace Game.Tests
             Assert.Equal("YOU RECEIVED " + (Global.CurrentFuel - before) + " GAS", Menu.popupReceivedReward.text.text);
             Assert.True(Global.CurrentFuel > before);
         }
+
+        [Fact]
+        public void StarterPackIsOfferedWithItsCountdownAndBuyingItAnswersUnpaid()
+        {
+            OpenMainMenu();
+            Assert.Equal(1, StarterPack.CurrentPack.ID);
+            var timer = Host.Build.Get<TextMesh>(Menu.specialOffer.GetComponent<StarterPack>(), "_Timer");
+            Assert.StartsWith("47:59:", timer.text);
+
+            Tap("StarterPackOpen");
+            Tap("PackBuy");
+            Assert.False(CarsData.carsInfo[1].available);
+            Assert.Equal(0, Soft);
+
+            Unibiller.MarkNextPurchasePaid();
+            Tap("StarterPackOpen");
+            Tap("PackBuy");
+            Assert.True(CarsData.carsInfo[1].available);
+            Assert.Equal(5000, Soft);
+            Assert.Equal(2, PlayerPrefs.GetInt("shownPackId"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void StarterPackSkipsOwnedCarsAndOffersThatRanOut()
+        {
+            OpenMainMenu();
+            Assert.Equal(1, TSVManager.instance.GetAvailablePack().ID);
+            PlayerPrefs.SetString("packStart1", System.DateTime.Now.AddHours(-49).ToString("o"));
+            Assert.Equal(2, TSVManager.instance.GetAvailablePack().ID);
+            Assert.True(TSVManager.StarterPack.HideDate > System.DateTime.Now.AddHours(47));
+
+            CarsData.carsInfo[2].available = true;
+            Assert.Null(TSVManager.instance.GetAvailablePack());
+        }
     }
 }
