@@ -18,7 +18,7 @@ namespace Host
             // Panes start hidden, as the scene keeps them; the menu opens them.
             foreach (var pane in new[] { menu.panePlayerProfile, menu.paneGarage, menu.paneModeSelect, menu.paneFreeModeSelect, menu.paneStageSelect,
                 menu.paneSceneSelect, menu.paneOptions, menu.paneLanguage, menu.paneExtraMoney, menu.paneShop, menu.paneFreeRide, menu.paneLoader,
-                menu.paneGas, menu.blend, menu.paneDaily, menu.loadingNew, menu.paneControllsSelect, menu.paneStageMenu, menu.popupRefillFuel,
+                menu.paneGas, menu.blend, menu.paneDaily, menu.loadingNew, menu.paneControllsSelect, menu.popupRefillFuel,
                 menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject, menu.popupOneButton.gameObject,
                 menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu, menu.sliderAdPremium })
                 pane.SetActive(false);
@@ -112,15 +112,15 @@ namespace Host
                 scenes.sceneButtons[i].sceneType = maps[i];
                 scenes.sceneButtons[i].price = i < 2 ? 0 : 10000 * i;
             }
-            var steering = Add<SteeringSelect>(menu.paneControllsSelect);
-            Button("SteerTilt", menu.paneControllsSelect.transform, steering, "SelectTilt");
-            Button("SteerButtons", menu.paneControllsSelect.transform, steering, "SelectButtons");
-            Button("SteerSwipe", menu.paneControllsSelect.transform, steering, "SelectSwipe");
+            // The controls pane only leads on to the race, where the steering is chosen.
+            Button("ControlsContinue", menu.paneControllsSelect.transform, menu, "StartGame");
 
             // The stage map: a pin a stage, and the stage menu beside it.
             var stageMenu = Add<StageMenu>(menu.paneStageMenu);
-            Add<StageMenuBottom>(menu.paneStageMenu);
-            Button("PlayStage", menu.paneStageMenu.transform, stageMenu, "PlayStage");
+            var play = Add<Button>(stageMenu.playButton);
+            play.control = stageMenu;
+            play.methodName = "PlayStage";
+            play.name = "PlayStage";
             for (int i = 0; i < 10; i++)
             {
                 var pin = Child<StageController>("Stage" + (i + 1), menu.paneStageSelect.transform);

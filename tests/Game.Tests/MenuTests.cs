@@ -423,5 +423,96 @@ namespace Game.Tests
             CarsData.carsInfo[2].available = true;
             Assert.Null(TSVManager.instance.GetAvailablePack());
         }
+
+        static void OpenModes()
+        {
+            OpenMainMenu();
+            Tap("Garage");
+            Tap("GaragePlay");
+        }
+
+        [Fact]
+        public void StageMapShowsTheStageAndPlayingItCostsFuelAndStartsTheRace()
+        {
+            OpenModes();
+            Tap("Story");
+            Assert.True(Menu.paneStageSelect.activeSelf);
+            Assert.Equal(0, Host.Game.Find("Stage1").GetComponent<StageController>().Stars);
+            Assert.Equal(-1, Host.Game.Find("Stage2").GetComponent<StageController>().Stars);
+
+            Tap("Pin1");
+            var stageMenu = Menu.paneStageMenu.GetComponent<StageMenu>();
+            Assert.Equal("60", Host.Build.Get<TextMesh>(stageMenu, "_StageTime").text);
+            Assert.Equal("1", Host.Build.Get<TextMesh>(stageMenu, "_FuelCost").text);
+            Assert.Equal("Overtake\nMission: 5", Host.Build.Get<TextMesh>(stageMenu, "_NearMisses").text);
+            Assert.Equal("400", Host.Build.Get<UnityEngine.UI.Text>(Host.Build.Get<StageMenuBottom>(stageMenu, "_stageBottom"), "_3StarsReward").text);
+
+            Tap("PlayStage");
+            Assert.Equal(14, Global.CurrentFuel);
+            Assert.True(Global.isStoryMode);
+            Assert.Equal("Hawaii_Final", Global.sceneToLoad);
+            Assert.NotNull(Global.loadingOperation);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void StageWithoutEnoughFuelOpensTheRefillPopup()
+        {
+            OpenModes();
+            Global.SetFuel(-15);
+            Tap("Story");
+            Tap("Pin1");
+            Tap("PlayStage");
+            Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
+            Assert.Equal("REFILL GAS", Menu.buyMoneyPopupController.reward1.text);
+            Assert.Null(Global.loadingOperation);
+        }
+
+        [Fact]
+        public void FreeModeMapIsBoughtOnceAndTheFirstRaceGoesThroughTheControls()
+        {
+            OpenModes();
+            Tap("FreeModes");
+            Tap("Mode_one_line");
+            Assert.Equal(Global.PlayModeType.one_line, Global.playModeType);
+            Assert.False(Global.isStoryMode);
+
+            ShopManager.instance.CreditBalance(25000, ShopManager.CurrencyType.soft);
+            Tap("Map_snow");
+            Assert.True(Menu.popupBuy.gameObject.activeSelf);
+            Tap("BuyConfirm");
+            Assert.Equal(5000, Soft);
+            Assert.Equal(1, PlayerPrefs.GetInt("snow"));
+
+            Tap("Map_snow");
+            Assert.True(Menu.paneControllsSelect.activeSelf);
+            Tap("ControlsContinue");
+            Assert.Equal("Snow_bis", Global.sceneToLoad);
+            Assert.Equal(1, Global.RacesPlayed);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LockedMapWithoutMoneyOpensTheBuyMoneyPopupAndFreeRideShowsTheBestScores()
+        {
+            Reset();
+            PlayerPrefs.SetInt("scoreTime", 1234);
+            Host.Game.Run(1f);
+            Host.Game.Back();
+            Host.Game.RunUntilMenu();
+            Tap("FlagBritish");
+            Tap("Garage");
+            Tap("GaragePlay");
+            Tap("FreeModes");
+            Tap("Mode_free_mode");
+            Assert.True(Menu.paneFreeRide.activeSelf);
+            Assert.Equal("1234", Menu.paneFreeRide.GetComponent<FreeModeController>().timeScoreText.text);
+
+            Tap("FreeRidePlay");
+            Tap("Map_night_city");
+            Tap("BuyConfirm");
+            Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("night_city"));
+        }
     }
 }
