@@ -414,9 +414,8 @@ public class GPSManager : MonoBehaviour
 		}
 
 		currenLeaderboardIndex++;
-		// Forward navigation cycles through indices 0 and 1 only. Backward navigation wraps to 2,
-		// the Time board, so the two directions reach different pages.
-		if (currenLeaderboardIndex > 1)
+		// Forward navigation cycles through indices 0, 1 and 2, the same pages as backward.
+		if (currenLeaderboardIndex > 2)
 		{
 			currenLeaderboardIndex = 0;
 		}

@@ -33,6 +33,9 @@ namespace Host
             foreach (var field in Get<FieldUI[]>(leaderboard, "_Fields")) field.gameObject.AddComponent<BoxCollider>();
             Button("NextLeaderboard", leaderboard.transform, GPSManager.instance, "NextLeaderboard");
             Button("PreviousLeaderboard", leaderboard.transform, GPSManager.instance, "PreviousLeaderboard");
+            Button("CurrentWeek", leaderboard.transform, leaderboard, "ShowCurrentWeek");
+            Button("LastWeek", leaderboard.transform, leaderboard, "ShowLastWeek");
+            Add<AvatarsCache>(leaderboard.gameObject);
 
             // The menu's popups and their buttons.
             Button("TwoButtonsLeft", menu.popupTwoButtons.transform, menu, "TwoButtonPopupLeft");

@@ -69,6 +69,6 @@ namespace Game.Tests
 
         public static void Run(float seconds) => Host.Game.Run(seconds);
 
-        public static void NoExceptions() => Assert.Empty(Debug.exceptions);
+        public static void NoExceptions() => Assert.True(Debug.exceptions.Count == 0, string.Join("\n", Debug.exceptions));
     }
 }
