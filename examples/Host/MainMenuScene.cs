@@ -144,7 +144,8 @@ namespace Host
                 slider.sliderButton.name = "SliderHandle_" + mode;
             }
             Button("Language", options, menu, "OpenLanguage");
-            Add<PlayerProfile>(menu.panePlayerProfile);
+            Set(leaderboard, "_PlayerProfile", Add<PlayerProfile>(menu.panePlayerProfile));
+            Button("Profile", leaderboard.transform, leaderboard, "ShowPlayerProfile");
 
             // Shop, gas and the buy popups.
             foreach (ShopManager.PurchaseType type in System.Enum.GetValues(typeof(ShopManager.PurchaseType)))

@@ -60,5 +60,82 @@ namespace Game.Tests
             Assert.False(GPSManager.instance.IsLoggedIn());
             Assert.StartsWith("PLEASE CHECK YOUR CONNECTION", Menu.popupOneButton.text.text);
         }
+
+        [Fact]
+        public void RaterShowsWhenTheTriggerAndCountersAllowAndKeepsTheAnswer()
+        {
+            OpenMainMenu();
+            Assert.False(RaterManager.instance.TryShowing());
+
+            // The trigger "3,5" asks for the third session and five games.
+            Restart(() => PlayerPrefs.SetInt(Global.PlayerPrefsName.sessionsCount, 2));
+            SessionInfo.GameCounter = 5;
+            var window = RaterManager.instance.raterWindow;
+            Assert.True(RaterManager.instance.TryShowing());
+            Assert.True(window.activeSelf);
+
+            Tap("RateHigh");
+            Run(1.5f);
+            Assert.False(window.activeSelf);
+            Assert.Equal("THANK YOU FOR YOUR FEEDBACK", Menu.popupOneButton.text.text);
+            Assert.Equal("rated", PlayerPrefs.GetString("rater_answer"));
+            Assert.False(RaterManager.instance.TryShowing());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RaterLaterWaitsForTheNextSessionAndOfflineShowsNothing()
+        {
+            OpenMainMenu();
+            Restart(() => PlayerPrefs.SetInt(Global.PlayerPrefsName.sessionsCount, 2));
+            SessionInfo.GameCounter = 5;
+            RaterManager.instance.TryShowing();
+            Tap("RateLater");
+            Assert.False(RaterManager.instance.TryShowing());
+
+            Restart();
+            SessionInfo.GameCounter = 5;
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Assert.False(RaterManager.instance.TryShowing());
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Assert.True(RaterManager.instance.TryShowing());
+        }
+
+        [Fact]
+        public void PlayerProfileShowsTheNameAndSavedStats()
+        {
+            OpenMainMenu();
+            PlayerPrefs.SetInt("scoreOneWay", 777);
+            PlayerPrefs.SetInt("crashesTotal", 3);
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.favouriteCarIndex, 1);
+            Tap("Profile");
+            var profile = Menu.panePlayerProfile.GetComponent<PlayerProfile>();
+            Assert.True(profile.gameObject.activeSelf);
+            Assert.Equal("Player", Host.Build.Get<TextMesh>(profile, "_Nickname").text);
+            Assert.Equal("777", Host.Build.Get<TextMesh>(profile, "_OneWayScore").text);
+            Assert.Equal("3", Host.Build.Get<TextMesh>(profile, "_TotalCrashes").text);
+            Assert.Equal("MUSTANG", Host.Build.Get<TextMesh>(profile, "_FavouriteCar").text);
+
+            Host.Game.Back();
+            Assert.False(profile.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void FollowLinkPaysOnReturnOnceAndHidesTheButton()
+        {
+            OpenMainMenu();
+            Tap("Twitter");
+            Assert.StartsWith("https://twitter.com/", Application.lastOpenedURL);
+            PlayerLoop.SendApplicationPause(true);
+            PlayerLoop.SendApplicationPause(false);
+            Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
+            Assert.False(Menu.GetComponent<MainMenuController>().twitterButton.activeSelf);
+            PlayerLoop.SendApplicationPause(false);
+            Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
+
+            Restart();
+            Assert.False(Menu.GetComponent<MainMenuController>().twitterButton.activeSelf);
+        }
     }
 }
