@@ -192,14 +192,9 @@ namespace Host
             Add<global::LoaderScene>(Obj("LoaderScene"));
         }
 
-        static void Race()
-        {
-            BeginScene();
-            InterfaceCamera();
-        }
-
         static void RegisterPrefabs()
         {
+            RegisterRacePrefabs();
             foreach (var name in new[] { "Civic", "Mustang", "Supra", "Police" })
             {
                 Prefabs.Register("Garage/" + name, () =>

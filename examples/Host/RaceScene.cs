@@ -1,0 +1,169 @@
+// The race scenes (Hawaii_Final, Desert, Snow_bis, Hawaii_night) and the prefabs they load: the
+// road with its lanes, GameController with the traffic car prefabs, the HUD (GameInterface) with
+// its pedals, the result, revive and tutorial windows, the camera rig and the player cars.
+using VacuumShaders.CurvedWorld;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        public static readonly string[] CarNames = { "Civic", "Mustang", "Supra", "Police" };
+        public const int TrafficCarKinds = 5;
+
+        static void Race()
+        {
+            BeginScene();
+            var ui = InterfaceCamera();
+            ui.tag = "Untagged";
+            Add<MultiTouchManager>(ui.gameObject).interfaceCamera = ui;
+
+            // The 3D camera rig: CarCamera drives it, the holder shakes.
+            var cam = Obj("MainCamera").AddComponent<Camera>();
+            cam.orthographic = false;
+            cam.tag = "MainCamera";
+            Obj("PoliceLightFlares", cam.transform);
+            var carCamera = Add<CarCamera>(cam.gameObject);
+            Add<CurvedWorld_Controller>(cam.gameObject);
+            Add<CurveWorldManager>(cam.gameObject);
+            Add<EngineSoundController>(Obj("EngineSound"));
+
+            // The road: four lanes across z, the leftmost at +6.
+            var game = Add<GameController>(Obj("GameController"));
+            game.carCamera = carCamera;
+            game.tracks = new GameController.Track[4];
+            for (int i = 0; i < game.tracks.Length; i++)
+            {
+                float center = 6f - 4f * i;
+                game.tracks[i] = new GameController.Track
+                {
+                    leftLine = Obj("Lane" + i + "Left", game.transform).transform,
+                    rightLine = Obj("Lane" + i + "Right", game.transform).transform,
+                };
+                game.tracks[i].leftLine.position = new Vector3(0, 0, center + 1.8f);
+                game.tracks[i].rightLine.position = new Vector3(0, 0, center - 1.8f);
+            }
+            game.trafficCars = new GameObject[TrafficCarKinds];
+            for (int i = 0; i < TrafficCarKinds; i++) game.trafficCars[i] = Prefabs.Create(() => TrafficCarPrefab("Traffic" + i));
+            game.policeCar = Prefabs.Create(() => TrafficCarPrefab("PoliceTraffic"));
+            game.startCurve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 0), new Keyframe(1, 1));
+            game.weatherPrefab = Prefabs.Create(() =>
+            {
+                var weather = Obj("Weather");
+                Add<WeatherController>(weather);
+                return weather;
+            });
+            game.TimeGate = Prefabs.Create(() => { var gate = Obj("TimeGate"); gate.AddComponent<BoxCollider>(); return gate; });
+
+            // The HUD and its windows; the windows first, so that the HUD's fields find them.
+            var result = Add<ResultWindow>(Obj("ResultWindow", null, false));
+            var summaryObject = Obj("ResultSummary", null, false);
+            var summary = Add<StageSummary>(summaryObject);
+            summary.resultWindow = summaryObject.AddComponent<ResultWindow>();
+            Fill(summary.resultWindow);
+            var bonus = Add<ResultBonusWindow>(Obj("ResultBonusWindow", null, false));
+            var hud = Add<GameInterface>(Obj("GameInterface"));
+            hud.statTexts = new TextMesh[7];
+            Fill(hud);
+            hud.resultWindow = result.gameObject;
+            hud.resultSummary = summaryObject;
+            hud.resultBonusWindow = bonus.gameObject;
+            foreach (var pane in new[] { hud.pauseWindow, hud.optionWindow, hud.loadingWindow, hud.over100Popup, hud.useBrakeHint, hud.blend,
+                hud.popupInfo, hud.popupBuyHard, hud.brokenGlass, hud.paneControllsSelect, hud.tutorialController.gameObject, hud.reviveWindow.gameObject })
+                pane.SetActive(false);
+            foreach (var pedal in new[] { hud.throttleButton, hud.brakeButton, hud.hornButton, hud.bigBrakeButton })
+                pedal.gameObject.AddComponent<BoxCollider>();
+            hud.throttleButton.name = "Throttle";
+            hud.brakeButton.name = "Brake";
+            hud.hornButton.name = "Horn";
+            hud.bigBrakeButton.name = "BigBrake";
+            hud.leftArrow.AddComponent<BoxCollider>();
+            hud.rightArrow.AddComponent<BoxCollider>();
+            hud.whiteScreen.gameObject.AddComponent<MeshRenderer>();
+            foreach (var control in new[] { hud.throttleButton.gameObject, hud.brakeButton.gameObject, hud.bigBrakeButton.gameObject, hud.leftArrow, hud.rightArrow })
+                control.AddComponent<SpriteRenderer>();
+            Add<SwipeController>(hud.swipe);
+            Add<BuyMoneyPopupController>(hud.popupBuyHard);
+            var tutorial = hud.tutorialController;
+            tutorial.throttleButton = hud.throttleButton.gameObject;
+            tutorial.brakeButton = hud.brakeButton.gameObject;
+            tutorial.leftArrowButton = hud.leftArrow;
+            tutorial.rightArrowButton = hud.rightArrow;
+            tutorial.bigButtonBrakeLeft = hud.bigBrakeButton.gameObject;
+            tutorial.bigButtonBrakeRight = hud.bigBrakeButton.gameObject;
+            Button("Pause", hud.pauseButton.transform, hud, "Pause");
+            Button("Resume", hud.pauseWindow.transform, hud, "EndPause");
+            Button("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
+            Button("PauseRestart", hud.buttonPauseRestart.transform, hud, "Restart");
+            Button("PauseMenu", hud.buttonPauseMenu.transform, hud, "MainMenu");
+
+            foreach (var window in new[] { result, summary.resultWindow })
+            {
+                var t = window.transform;
+                Button("Restart", t, window, "RestartGame");
+                Button("NextStage", t, window, "OpenNextStage");
+                Button("StageSelect", t, window, "StageSelect");
+                Button("ToGarage", t, window, "Garage");
+                Button("DoubleByVideo", t, window, "WatchDoubleMoney");
+                Button("DoubleByPurchase", t, window, "BuyDoubleMoney");
+                Button("Share", t, window, "ShareScore");
+                Button("ToShop", t, window, "OpenShop");
+            }
+            Button("BonusContinue", bonus.button.transform, bonus, "setNewMoney");
+            var revive = hud.reviveWindow;
+            Button("ReviveHard", revive.transform, revive, "HardRevive");
+            Button("ReviveVideo", revive.transform, revive, "VideoRevive");
+            Button("ReviveSkip", revive.transform, revive, "SkipRevive");
+            var steering = Add<SteeringSelect>(hud.paneControllsSelect);
+            Button("SteerTilt", hud.paneControllsSelect.transform, steering, "SelectTilt");
+            Button("SteerButtons", hud.paneControllsSelect.transform, steering, "SelectButtons");
+            Button("SteerSwipe", hud.paneControllsSelect.transform, steering, "SelectSwipe");
+            var options = Add<GameOptionController>(hud.optionWindow);
+            Button("ToggleSteering", hud.optionWindow.transform, options, "ToggleSteering");
+            Button("ToggleAcceleration", hud.optionWindow.transform, options, "ToggleAcceleration");
+            var change = Add<ChangeCamera>(Obj("ChangeCamera", hud.optionWindow.transform));
+            change.control = change;
+            change.methodName = "ChangeCamPerspective";
+
+            Add<StageMissions>(Obj("StageMissions", hud.transform));
+            Add<StageDistance>(Obj("StageDistance", hud.transform));
+            Add<LinesController>(Obj("Lines"));
+        }
+
+        static GameObject TrafficCarPrefab(string name)
+        {
+            var car = Obj(name);
+            car.tag = "TrafficCar";
+            car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
+            var traffic = Add<TrafficCar>(car);
+            traffic.maxSpeed = 80;
+            return car;
+        }
+
+        static GameObject PlayerCarPrefab(string name)
+        {
+            var car = Obj(name);
+            car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
+            var player = Add<PlayerCarControl>(car);
+            player.carName = name;
+            ((BoxCollider)player.tppCollider).size = new Vector3(1.8f, 1.4f, 4f);
+            ((BoxCollider)player.fppCollider).size = new Vector3(1.8f, 1.4f, 4f);
+            player.cameraHolder.gameObject.AddComponent<ShakeCam>();
+            player.bodyRenderers = new Renderer[] { car.AddComponent<MeshRenderer>() };
+            return car;
+        }
+
+        static void RegisterRacePrefabs()
+        {
+            foreach (var name in CarNames)
+                Prefabs.Register("Player/" + name, () => PlayerCarPrefab(name));
+            Prefabs.Register("flareNew", () =>
+            {
+                var flare = Obj("flareNew");
+                Add<VelneroUtils.XPosChanger>(flare);
+                return flare;
+            });
+        }
+    }
+}
