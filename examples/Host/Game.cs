@@ -36,7 +36,7 @@ namespace Host
 
         static Vector2 ScreenPoint(GameObject go)
         {
-            var cam = TouchManager.instance != null && TouchManager.instance.interfaceCamera != null ? TouchManager.instance.interfaceCamera : Camera.main;
+            var cam = go.GetComponent<Multitouchable>() != null ? MultiTouchManager.instance.interfaceCamera : TouchManager.instance.interfaceCamera;
             var col = go.GetComponent<Collider>();
             return cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
         }

@@ -92,39 +92,38 @@ namespace Host
             tutorial.rightArrowButton = hud.rightArrow;
             tutorial.bigButtonBrakeLeft = hud.bigBrakeButton.gameObject;
             tutorial.bigButtonBrakeRight = hud.bigBrakeButton.gameObject;
-            Button("Pause", hud.pauseButton.transform, hud, "Pause");
-            Button("Resume", hud.pauseWindow.transform, hud, "EndPause");
-            Button("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
-            Button("PauseRestart", hud.buttonPauseRestart.transform, hud, "Restart");
-            Button("PauseMenu", hud.buttonPauseMenu.transform, hud, "MainMenu");
+            GameButton("Pause", hud.pauseButton.transform, hud, "Pause");
+            GameButton("Resume", hud.pauseWindow.transform, hud, "EndPause");
+            GameButton("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
+            GameButton("PauseRestart", hud.buttonPauseRestart.transform, hud, "Restart");
+            GameButton("PauseMenu", hud.buttonPauseMenu.transform, hud, "MainMenu");
 
             foreach (var window in new[] { result, summary.resultWindow })
             {
                 var t = window.transform;
-                Button("Restart", t, window, "RestartGame");
-                Button("NextStage", t, window, "OpenNextStage");
-                Button("StageSelect", t, window, "StageSelect");
-                Button("ToGarage", t, window, "Garage");
-                Button("DoubleByVideo", t, window, "WatchDoubleMoney");
-                Button("DoubleByPurchase", t, window, "BuyDoubleMoney");
-                Button("Share", t, window, "ShareScore");
-                Button("ToShop", t, window, "OpenShop");
+                GameButton("Restart", t, window, "RestartGame");
+                GameButton("NextStage", t, window, "OpenNextStage");
+                GameButton("StageSelect", t, window, "StageSelect");
+                GameButton("ToGarage", t, window, "Garage");
+                GameButton("DoubleByVideo", t, window, "WatchDoubleMoney");
+                GameButton("DoubleByPurchase", t, window, "BuyDoubleMoney");
+                GameButton("Share", t, window, "ShareScore");
+                GameButton("ToShop", t, window, "OpenShop");
             }
-            Button("BonusContinue", bonus.button.transform, bonus, "setNewMoney");
+            GameButton("BonusContinue", bonus.button.transform, bonus, "setNewMoney");
             var revive = hud.reviveWindow;
-            Button("ReviveHard", revive.transform, revive, "HardRevive");
-            Button("ReviveVideo", revive.transform, revive, "VideoRevive");
-            Button("ReviveSkip", revive.transform, revive, "SkipRevive");
+            GameButton("ReviveHard", revive.transform, revive, "HardRevive");
+            GameButton("ReviveVideo", revive.transform, revive, "VideoRevive");
+            GameButton("ReviveSkip", revive.transform, revive, "SkipRevive");
             var steering = Add<SteeringSelect>(hud.paneControllsSelect);
-            Button("SteerTilt", hud.paneControllsSelect.transform, steering, "SelectTilt");
-            Button("SteerButtons", hud.paneControllsSelect.transform, steering, "SelectButtons");
-            Button("SteerSwipe", hud.paneControllsSelect.transform, steering, "SelectSwipe");
+            GameButton("SteerTilt", hud.paneControllsSelect.transform, steering, "SelectTilt");
+            GameButton("SteerButtons", hud.paneControllsSelect.transform, steering, "SelectButtons");
+            GameButton("SteerSwipe", hud.paneControllsSelect.transform, steering, "SelectSwipe");
             var options = Add<GameOptionController>(hud.optionWindow);
-            Button("ToggleSteering", hud.optionWindow.transform, options, "ToggleSteering");
-            Button("ToggleAcceleration", hud.optionWindow.transform, options, "ToggleAcceleration");
-            var change = Add<ChangeCamera>(Obj("ChangeCamera", hud.optionWindow.transform));
-            change.control = change;
-            change.methodName = "ChangeCamPerspective";
+            GameButton("ToggleSteering", hud.optionWindow.transform, options, "ToggleSteering");
+            GameButton("ToggleAcceleration", hud.optionWindow.transform, options, "ToggleAcceleration");
+            var change = Add<ChangeCamera>(Obj("ChangeCameraHandler", hud.optionWindow.transform));
+            GameButton("ChangeCamera", hud.optionWindow.transform, change, "ChangeCamPerspective");
 
             Add<StageMissions>(Obj("StageMissions", hud.transform));
             Add<StageDistance>(Obj("StageDistance", hud.transform));
@@ -147,9 +146,13 @@ namespace Host
             car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
             var player = Add<PlayerCarControl>(car);
             player.carName = name;
+            player.changeGearTime = 0.3f;
             ((BoxCollider)player.tppCollider).size = new Vector3(1.8f, 1.4f, 4f);
             ((BoxCollider)player.fppCollider).size = new Vector3(1.8f, 1.4f, 4f);
             player.cameraHolder.gameObject.AddComponent<ShakeCam>();
+            // The front wheels turn on pivots of their own.
+            player.wheelObjs = new Transform[2];
+            for (int i = 0; i < 2; i++) player.wheelObjs[i] = Obj("FrontWheel" + i, Obj("WheelPivot" + i, car.transform).transform).transform;
             player.bodyRenderers = new Renderer[] { car.AddComponent<MeshRenderer>() };
             return car;
         }
