@@ -296,6 +296,19 @@ public class ResultWindow : MonoBehaviour {
 					GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.TwoWay, (int) GameController.instance.score);
 				}
 			}
+			else if (Global.playModeType == Global.PlayModeType.time_challenge)
+			{
+				if (GameController.instance.score > PlayerPrefs.GetInt("scoreTime", 0))
+				{
+					PlayerPrefs.SetInt("scoreTime", (int)GameController.instance.score);
+					highScore.SetActive(true);
+				}
+
+				if (GPSManager.instance.IsLoggedIn())
+				{
+					GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.Time, (int) GameController.instance.score);
+				}
+			}
 		}
 
 
@@ -564,6 +577,7 @@ public class ResultWindow : MonoBehaviour {
 			ShopManager.instance.CreditBalance(money, ShopManager.CurrencyType.soft);
 		}
 
+		LogToFile();
 		UpdateDoubleMoney();
 
 		if (!Global.isStoryMode)
@@ -982,6 +996,11 @@ public class ResultWindow : MonoBehaviour {
 	private void ShareScore()
 	{
 		InvokeAfterCounting("Share");
+	}
+
+	private void Share()
+	{
+		GameServices.Share(string.Format("{0} {1}", Lang.instance.score, ((int)GameController.instance.score).ToString("N0")));
 	}
 
 	private void GoToGarage()

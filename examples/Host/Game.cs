@@ -1,5 +1,6 @@
 // The host's side of the game: the fixed step, the player's touches through Input (so that they
 // reach TouchManager as a finger's would), and what the screen shows.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -24,11 +25,42 @@ namespace Host
         public static void RunUntilMenu(float maxSeconds = 30f)
         {
             for (float t = 0; t < maxSeconds && !(SceneManager.GetActiveScene().buildIndex == 1 && Global.loaderDone); t += Step)
-                PlayerLoop.RunFrame(Step);
+                Frame();
             Run(1f);
         }
 
-        public static void Run(float seconds) { PlayerLoop.Run(seconds, Step); }
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += Step) Frame();
+        }
+
+        // One frame, then the contacts between cars that the physics engine would report.
+        public static void Frame()
+        {
+            PlayerLoop.RunFrame(Step);
+            Contacts();
+        }
+
+        static HashSet<(int, int)> touching = new HashSet<(int, int)>();
+
+        static void Contacts()
+        {
+            var cars = Object.FindObjectsOfType<CarController>().Where(c => c.carCollider != null && c.carCollider.enabled).ToArray();
+            var now = new HashSet<(int, int)>();
+            for (int i = 0; i < cars.Length; i++)
+                for (int j = i + 1; j < cars.Length; j++)
+                {
+                    Bounds a = cars[i].carCollider.bounds, b = cars[j].carCollider.bounds;
+                    bool overlap = a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
+                    if (!overlap) continue;
+                    var pair = (cars[i].GetInstanceID(), cars[j].GetInstanceID());
+                    now.Add(pair);
+                    if (touching.Contains(pair)) continue;
+                    cars[i].gameObject.SendMessage("OnCollisionEnter", new Collision(cars[j].carCollider));
+                    if (cars[j]) cars[j].gameObject.SendMessage("OnCollisionEnter", new Collision(cars[i].carCollider));
+                }
+            touching = now;
+        }
 
         public static GameObject Find(string name) =>
             Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.gameObject).FirstOrDefault(g => g.name == name)
@@ -63,7 +95,7 @@ namespace Host
             if (go == null) return false;
             Input.touchList.Clear();
             Input.touchList.Add(new Touch { fingerId = 0, phase = TouchPhase.Began, position = ScreenPoint(go) });
-            PlayerLoop.RunFrame(Step);
+            Frame();
             return true;
         }
 

@@ -29,20 +29,20 @@ namespace Host
             Add<CurveWorldManager>(cam.gameObject);
             Add<EngineSoundController>(Obj("EngineSound"));
 
-            // The road: four lanes across z, the leftmost at +6.
+            // The road: four lanes 3 wide across z; the car starts in the second, at z = 0.
             var game = Add<GameController>(Obj("GameController"));
             game.carCamera = carCamera;
             game.tracks = new GameController.Track[4];
             for (int i = 0; i < game.tracks.Length; i++)
             {
-                float center = 6f - 4f * i;
+                float center = 3f - 3f * i;
                 game.tracks[i] = new GameController.Track
                 {
                     leftLine = Obj("Lane" + i + "Left", game.transform).transform,
                     rightLine = Obj("Lane" + i + "Right", game.transform).transform,
                 };
-                game.tracks[i].leftLine.position = new Vector3(0, 0, center + 1.8f);
-                game.tracks[i].rightLine.position = new Vector3(0, 0, center - 1.8f);
+                game.tracks[i].leftLine.position = new Vector3(0, 0, center + 1.5f);
+                game.tracks[i].rightLine.position = new Vector3(0, 0, center - 1.5f);
             }
             game.trafficCars = new GameObject[TrafficCarKinds];
             for (int i = 0; i < TrafficCarKinds; i++) game.trafficCars[i] = Prefabs.Create(() => TrafficCarPrefab("Traffic" + i));
@@ -65,6 +65,9 @@ namespace Host
             var bonus = Add<ResultBonusWindow>(Obj("ResultBonusWindow", null, false));
             var hud = Add<GameInterface>(Obj("GameInterface"));
             hud.statTexts = new TextMesh[7];
+            hud.pointsFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("PointsText")).gameObject);
+            hud.cashFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("CashText")).gameObject);
+            hud.timeFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("TimeText")).gameObject);
             Fill(hud);
             hud.resultWindow = result.gameObject;
             hud.resultSummary = summaryObject;
@@ -93,7 +96,7 @@ namespace Host
             tutorial.bigButtonBrakeLeft = hud.bigBrakeButton.gameObject;
             tutorial.bigButtonBrakeRight = hud.bigBrakeButton.gameObject;
             GameButton("Pause", hud.pauseButton.transform, hud, "Pause");
-            GameButton("Resume", hud.pauseWindow.transform, hud, "EndPause");
+            GameButton("Resume", hud.pauseWindow.transform, hud, "Pause");
             GameButton("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
             GameButton("PauseRestart", hud.buttonPauseRestart.transform, hud, "Restart");
             GameButton("PauseMenu", hud.buttonPauseMenu.transform, hud, "MainMenu");

@@ -115,12 +115,20 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
+        // The world-space box around the rotated, scaled collider, as Unity's bounds are.
         public override Bounds bounds
         {
             get
             {
-                var s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(center), new Vector3(System.Math.Abs(size.x * s.x), System.Math.Abs(size.y * s.y), System.Math.Abs(size.z * s.z)));
+                var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+                var max = -min;
+                for (int i = 0; i < 8; i++)
+                {
+                    var corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+                    var p = transform.TransformPoint(corner);
+                    for (int a = 0; a < 3; a++) { min[a] = System.Math.Min(min[a], p[a]); max[a] = System.Math.Max(max[a], p[a]); }
+                }
+                return new Bounds((min + max) * 0.5f, max - min);
             }
         }
     }

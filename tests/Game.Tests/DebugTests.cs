@@ -7,11 +7,11 @@ public class DebugTests {
   [Fact] public void Dbg() {
     TestGame.BootToMenu(); Host.Game.Tap("FlagBritish"); PlayerPrefs.SetInt("tutorialAutoTilt",1); PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
     foreach (var n in new[]{"Garage","GaragePlay","FreeModes","Mode_one_line","Map_suburbs"}) Host.Game.Tap(n);
-    for (int i = 0; i < 8; i++) {
-      TestGame.Run(0.5f);
+    for (int i = 0; i < 40; i++) {
+      TestGame.Run(1f);
       var g = GameController.instance; if (g == null) { o.WriteLine("no game " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name); continue; }
       var p = g.playerObj;
-      o.WriteLine($"t{i} scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name} ready {g.gameReady} start {g.starting} tut {g.tutorial} moving {p.isMoving} speed {p.currentSpeed:F1} pos {p.transform.position} dist {g.distanceTravelled} score {g.score:F0} turn {p.turnValue:F2} rot {p.transform.eulerAngles} q {p.transform.rotation.x:F2},{p.transform.rotation.y:F2},{p.transform.rotation.w:F2} inv {p.IsInvoking("RestartCar")} par {p.transform.parent?.name} bar {p.barierCollision} brakesOn {p.isBrakesOn} thr {p.isThrottleOn} auto {p.autoAcceleration} tutOn {TutorialController.tutorialOn} traffic {GameObject.FindGameObjectsWithTag("TrafficCar").Length} steerpane {GameInterface.instance.paneControllsSelect.activeSelf} tutpane {GameInterface.instance.tutorialController.gameObject.activeSelf}");
+      o.WriteLine($"t{i} {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name} over {g.gameOver} speed {p.currentSpeed:F1} gear {p.GetCurrentGear()} x {p.transform.position.x:F0} z {p.transform.position.z:F1} dist {g.distanceTravelled} score {g.score:F0} ov {p.overTaked} lives {PlayerCarControl.Life_amount} crashes {g.crashes} traffic {GameObject.FindGameObjectsWithTag("TrafficCar").Length} revive {GameInterface.instance.reviveWindow.gameObject.activeSelf} result {GameInterface.instance.resultWindow.activeSelf} time {g.gameTime:F0}");
     }
     foreach (var e in Debug.exceptions) o.WriteLine(e.ToString());
   }
