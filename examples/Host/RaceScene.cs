@@ -104,6 +104,7 @@ namespace Host
             foreach (var window in new[] { result, summary.resultWindow })
             {
                 var t = window.transform;
+                Add<SliderAdPremium>(window.sliderAdPremium);
                 GameButton("Restart", t, window, "RestartGame");
                 GameButton("NextStage", t, window, "OpenNextStage");
                 GameButton("StageSelect", t, window, "StageSelect");
@@ -137,8 +138,10 @@ namespace Host
         {
             var car = Obj(name);
             car.tag = "TrafficCar";
-            car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
+            var box = car.AddComponent<BoxCollider>();
+            box.size = new Vector3(1.8f, 1.4f, 4f);
             var traffic = Add<TrafficCar>(car);
+            traffic.carCollider = box;
             traffic.maxSpeed = 80;
             return car;
         }
@@ -152,6 +155,7 @@ namespace Host
             player.changeGearTime = 0.3f;
             ((BoxCollider)player.tppCollider).size = new Vector3(1.8f, 1.4f, 4f);
             ((BoxCollider)player.fppCollider).size = new Vector3(1.8f, 1.4f, 4f);
+            player.carCollider = player.tppCollider;
             player.cameraHolder.gameObject.AddComponent<ShakeCam>();
             // The front wheels turn on pivots of their own.
             player.wheelObjs = new Transform[2];

@@ -1,0 +1,346 @@
+using System;
+using System.IO;
+using System.Linq;
+using GooglePlayGames;
+using MIVEFEN.MoPubLib;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    public class RaceTests
+    {
+        static GameController Race => GameController.instance;
+        static PlayerCarControl Player => Race.playerObj;
+        static GameInterface Hud => GameInterface.instance;
+        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
+        static decimal Soft => ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+
+        // Runs until done; with an open road the traffic ahead is taken away, so that no car is hit
+        // by chance.
+        static void RunUntil(Func<bool> done, float seconds = 40f, bool openRoad = false)
+        {
+            for (float t = 0; t < seconds && !done(); t += Host.Game.Step)
+            {
+                if (openRoad)
+                    foreach (var car in UnityEngine.Object.FindObjectsOfType<TrafficCar>()) UnityEngine.Object.Destroy(car.gameObject);
+                Host.Game.Frame();
+            }
+            Assert.True(done(), "not reached in " + seconds + " s");
+        }
+
+        static void Drive(float seconds)
+        {
+            float end = Time.time + seconds;
+            RunUntil(() => Time.time >= end, seconds + 1f, openRoad: true);
+        }
+
+        // From the menu's buttons into a race, with the tutorial already done unless asked.
+        static void ToRace(string mode = "Mode_one_line", string map = "Map_suburbs", Action before = null, bool tutorialDone = true)
+        {
+            BootToMenu();
+            Tap("FlagBritish");
+            if (tutorialDone)
+            {
+                PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+                PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+                PlayerPrefs.SetInt("FirstTutEnd", 1);
+            }
+            before?.Invoke();
+            Tap("Garage");
+            Tap("GaragePlay");
+            Tap("FreeModes");
+            Tap(mode);
+            Tap(map);
+            if (!tutorialDone) Tap("ControlsContinue");
+            RunUntil(() => Race != null && !Race.starting);
+        }
+
+        // A traffic car in the player's lane just ahead, as the spawner would place one; an
+        // oncoming one crashes into the player.
+        static TrafficCar TrafficAhead(float dx, bool oncoming = false)
+        {
+            var car = UnityEngine.Object.Instantiate(Race.trafficCars[0]);
+            car.transform.position = new Vector3(Player.transform.position.x + dx, 0, Player.transform.position.z);
+            var traffic = car.GetComponent<TrafficCar>();
+            traffic.trackIndex = 1;
+            traffic.backward = oncoming;
+            return traffic;
+        }
+
+        [Fact]
+        public void RaceStartsWithThePlayersCarPaintAndUpgradesFromTheMenu()
+        {
+            ToRace(before: () =>
+            {
+                var info = CarsData.carsInfo[1];
+                info.available = true;
+                info.color = 2;
+                info.colors[2] = true;
+                info.speed = 1;
+                info.Save();
+                CarsData.carsInfo[1] = info;
+                PlayerPrefs.SetInt("car", 1);
+            });
+            Assert.Equal("Hawaii_Final", SceneManager.GetActiveScene().name);
+            Assert.Equal("Mustang", Player.carName);
+            Assert.Equal(CarsData.instance.cars[1].paintColors[2], Player.bodyRenderers[0].material.GetColor("_Color"));
+            Assert.Equal(TSVManager.instance.GetVelocityMax(1, 0) * TSVManager.instance.GetCarSpeedMod(1, 1), Player.gears[0].maxVel, 3);
+            Assert.True(Player.isMoving);
+            Assert.False(TutorialController.tutorialOn);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void FirstRaceAsksForSteeringAndStartsTheTutorial()
+        {
+            ToRace(tutorialDone: false);
+            RunUntil(() => Hud.paneControllsSelect.activeSelf);
+            Tap("SteerButtons");
+            Assert.Equal(1, PlayerPrefs.GetInt("steering"));
+            Assert.False(Player.tiltSteering);
+            Run(1f);
+            Assert.True(Race.tutorial);
+            Assert.False(Race.gameReady);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void DrivingFollowsTheGearTablesPedalsAndSteering()
+        {
+            ToRace();
+            RunUntil(() => Player.GetCurrentGear() == 2);
+            Assert.True(Player.currentSpeed > TSVManager.instance.GetVelocityMin(0, 1) - 1);
+            RunUntil(() => Player.currentSpeed >= TSVManager.instance.GetVelocityMax(0, 3), 20f, openRoad: true);
+            Assert.Equal(4, Player.GetCurrentGear());
+
+            float before = Player.currentSpeed;
+            Assert.True(Host.Game.Hold("Brake"));
+            Run(1f);
+            Assert.True(Player.currentSpeed < before);
+            Host.Game.Release();
+
+            // Tilting the phone steers toward the next lane.
+            float z = Player.transform.position.z;
+            Host.Game.Tilt(0.4f);
+            Drive(0.5f);
+            Assert.True(Player.turnValue > 0);
+            Assert.NotEqual(z, Player.transform.position.z);
+            Host.Game.Tilt(0f);
+
+            // The curved world bends as the race goes on.
+            Assert.NotEqual(Vector3.zero, Race.carCamera.GetComponent<VacuumShaders.CurvedWorld.CurvedWorld_Controller>().GetBend());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void CameraViewSwitchesBetweenThirdAndFirstPerson()
+        {
+            ToRace();
+            bool fpp = Global.isFPP;
+            Tap("Pause");
+            Tap("PauseOptions");
+            Tap("ChangeCamera");
+            Assert.NotEqual(fpp, Global.isFPP);
+            Assert.Same(Global.isFPP ? Player.fppCollider : Player.tppCollider, Player.carCollider);
+        }
+
+        [Fact]
+        public void TrafficSpawnsInFreeLanesAndIsRemovedBehind()
+        {
+            ToRace();
+            Run(10f);
+            var cars = UnityEngine.Object.FindObjectsOfType<TrafficCar>();
+            Assert.NotEmpty(cars);
+            var lanes = Race.tracks.Select(t => t.GetCenter()).ToArray();
+            Assert.All(cars, c => Assert.Contains(lanes, z => Math.Abs(z - c.transform.position.z) < 1.6f));
+            Assert.All(cars, c => Assert.True(c.transform.position.x > Player.transform.position.x - 200));
+
+            var behind = TrafficAhead(-300);
+            Run(3f);
+            Assert.False(behind);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void ScoreGrowsWithSpeedAndNearMissesAreCountedOnTheHud()
+        {
+            ToRace();
+            Drive(8f);
+            Assert.True(Race.score > 0);
+            Assert.Equal(((int)Race.score).ToString(), Hud.statTexts[1].text);
+            Assert.Equal(PlayerCarControl.Life_amount.ToString(), Hud.statTexts[6].text);
+
+            // A car in the next lane, passed close by, is a near miss with its floating text.
+            int missed = Player.overTaked;
+            var car = TrafficAhead(30);
+            car.transform.position += new Vector3(0, 0, 3);
+            RunUntil(() => Player.overTaked > missed, 5f);
+            Assert.NotNull(GameObject.Find("PointsText(Clone)"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void CrashCostsALifeAndAHardReviveContinuesTheRace()
+        {
+            ToRace();
+            Drive(3f);
+            TrafficAhead(3, oncoming: true);
+            RunUntil(() => Race.gameOver);
+            Assert.Equal(1, Race.crashes);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 3f);
+
+            int cost = TSVManager.instance.ReviveHardCost(0);
+            ShopManager.instance.CreditBalance(cost + 1, ShopManager.CurrencyType.hard);
+            Tap("ReviveHard");
+            Assert.Equal(1, ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
+            RunUntil(() => !Race.isPaused && !Race.gameOver, 5f);
+            Assert.False(Hud.reviveWindow.gameObject.activeSelf);
+            Run(2f);
+            Assert.False(Hud.resultWindow.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void ReviveCountdownRunsOutToTheResultsAndAVideoReviveNeedsAnAd()
+        {
+            ToRace();
+            Drive(3f);
+            TrafficAhead(3, oncoming: true);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            Assert.False(Host.Build.Get<GameButton>(Hud.reviveWindow, "_VideoRevive").gameObject.activeSelf);
+            RunUntil(() => Hud.resultWindow.activeSelf, 8f);
+            Assert.False(Hud.reviveWindow.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ResultsCreditTheMoneySaveTheBestScoreAndReportIt()
+        {
+            ToRace(mode: "Mode_time_challenge");
+            RunUntil(() => Race.gameOver, 120f, openRoad: true);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            Tap("ReviveSkip");
+            RunUntil(() => Hud.resultWindow.activeSelf, 3f);
+            Run(3f);
+            Assert.True(Soft > 0);
+            Assert.Equal((int)Race.score, PlayerPrefs.GetInt("scoreTime"));
+            Assert.Contains(GPSAndroidBoards(), b => b == "LEADERBOARD_ID_BEST_TIME");
+
+            // The share button shares the score; the day's race log holds the race.
+            Tap("Share");
+            Run(1f);
+            Assert.Contains(((int)Race.score).ToString("N0"), GPSAndroid.lastShare);
+            string log = Path.Combine(Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
+            Assert.Contains("Race ID 1 [time_challenge]", File.ReadAllText(log));
+            NoExceptions();
+        }
+
+        static string[] GPSAndroidBoards()
+        {
+            var result = new System.Collections.Generic.List<string>();
+            PlayGamesPlatform.Instance.LoadScores("LEADERBOARD_ID_BEST_TIME", GooglePlayGames.BasicApi.LeaderboardStart.TopScores, 9,
+                GooglePlayGames.BasicApi.LeaderboardCollection.Public, GooglePlayGames.BasicApi.LeaderboardTimeSpan.Weekly,
+                data => { if (data.Scores.Length > 0) result.Add(data.Scores[0].leaderboardID); });
+            return result.ToArray();
+        }
+
+        [Fact]
+        public void ResultsMoneyIsDoubledByAVideoAndTheMenuButtonGoesHome()
+        {
+            ToRace();
+            Drive(6f);
+            TrafficAhead(3, oncoming: true);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            Tap("ReviveSkip");
+            Run(4f);
+            decimal earned = Soft;
+            Assert.True(earned > 0);
+            AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            Run(6f);
+            Tap("DoubleByVideo");
+            Run(4f);
+            Assert.Equal(earned * 2, Soft);
+
+            Tap("ToGarage");
+            RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void PauseStopsTimeAndResumesAfterTheCountdown()
+        {
+            ToRace();
+            Drive(2f);
+            Tap("Pause");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Race.isPaused);
+            float x = Player.transform.position.x;
+            Run(1f);
+            Assert.Equal(x, Player.transform.position.x);
+
+            Tap("Resume");
+            RunUntil(() => !Race.isPaused, 5f);
+            Assert.Equal(1f, Time.timeScale);
+            Run(0.5f);
+            Assert.True(Player.transform.position.x > x);
+
+            Tap("Pause");
+            Tap("PauseRestart");
+            RunUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 5f);
+            RunUntil(() => SceneManager.GetActiveScene().name == "Hawaii_Final", 5f);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void StoryStageWonSavesStarsPaysTheRewardOnceDoubledAndOpensTheNextStage()
+        {
+            BootToMenu();
+            Tap("FlagBritish");
+            PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+            PlayerPrefs.SetInt("FirstTutEnd", 1);
+            Tap("Garage");
+            Tap("GaragePlay");
+            Tap("Story");
+            Tap("Pin1");
+            Tap("PlayStage");
+            RunUntil(() => Race != null && !Race.starting);
+            Assert.True(Global.isStoryMode);
+
+            RunUntil(() => Race.gameOver, 60f, openRoad: true);
+            Assert.True(Race.StageWon);
+            RunUntil(() => Hud.resultSummary.activeSelf, 5f);
+            var summary = Hud.resultSummary.GetComponent<StageSummary>();
+            Assert.True(summary.StarsCount >= 1);
+            Assert.Equal(summary.StarsCount, PlayerPrefs.GetInt("stage0"));
+            Assert.Equal(0, PlayerPrefs.GetInt("stage1", -1));
+            int reward = TSVManager.instance.GetReward(0, summary.StarsCount);
+            Assert.True(Soft >= reward);
+
+            decimal before = Soft;
+            summary.DoubleMoney();
+            summary.DoubleMoney();
+            Assert.Equal(before + reward, Soft);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void InGameInterstitialOnlyAfterEnoughSessionsAndGames()
+        {
+            Global.showInGameAd = true;
+            Assert.False(AdManager.CanShowIngameAd());
+            ToRace();
+            AdManagerBase<AdManager>.MakeInterstitialReady();
+            Global.showInGameAd = true;
+            Assert.False(AdManager.CanShowIngameAd());
+
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.sessionsCount, TSVManager.instance.IngameSessionCounter);
+            SessionInfo.GameCounterForAd = SessionInfo.GameCounter;
+            Assert.True(AdManager.CanShowIngameAd());
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.noAds, 1);
+            Assert.False(AdManager.CanShowIngameAd());
+        }
+    }
+}
