@@ -105,6 +105,13 @@ namespace Host
             {
                 var t = window.transform;
                 Add<SliderAdPremium>(window.sliderAdPremium);
+                // The result rows: each label sits in a row of its own inside a group, as the
+                // scripts that hide a row or place missions under the rows expect.
+                foreach (var label in new[] { window.overtakes, window.over100, window.wrongWay, window.oneWheel, window.overallDistance })
+                {
+                    var row = Obj(label.name + "Row", Obj(label.name + "Group", t).transform);
+                    label.transform.SetParent(row.transform, false);
+                }
                 GameButton("Restart", t, window, "RestartGame");
                 GameButton("NextStage", t, window, "OpenNextStage");
                 GameButton("StageSelect", t, window, "StageSelect");

@@ -176,7 +176,8 @@ namespace Game.Tests
             // A car in the next lane, passed close by, is a near miss with its floating text.
             int missed = Player.overTaked;
             var car = TrafficAhead(30);
-            car.transform.position += new Vector3(0, 0, 3);
+            car.transform.position += new Vector3(0, 0, -3);
+            car.trackIndex = 2;
             RunUntil(() => Player.overTaked > missed, 5f);
             Assert.NotNull(GameObject.Find("PointsText(Clone)"));
             NoExceptions();
@@ -286,10 +287,14 @@ namespace Game.Tests
             Run(0.5f);
             Assert.True(Player.transform.position.x > x);
 
+            // Restart pays the fuel again and starts the race anew through loader_scene.
+            var first = Race;
+            int fuel = Global.CurrentFuel;
             Tap("Pause");
             Tap("PauseRestart");
-            RunUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 5f);
-            RunUntil(() => SceneManager.GetActiveScene().name == "Hawaii_Final", 5f);
+            RunUntil(() => Race != null && Race != first && !Race.starting, 10f);
+            Assert.Equal("Hawaii_Final", SceneManager.GetActiveScene().name);
+            Assert.Equal(fuel - TSVManager.instance.GasCost(0), Global.CurrentFuel);
             NoExceptions();
         }
 

@@ -40,6 +40,7 @@ namespace Game.Tests
             MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ResetAds();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Debug.quiet = true;
+            UnityEngine.Random.InitState(1);
             Debug.exceptions.Clear();
             Scenes.Register();
             SceneManager.LoadScene(0);
