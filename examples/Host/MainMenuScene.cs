@@ -10,9 +10,9 @@ namespace Host
         static void MainMenu()
         {
             BeginScene();
-            var cam = InterfaceCamera();
+            InterfaceCamera("MainCamera");
             var menu = Add<MenuController>(Obj("MenuController"));
-            menu.interfaceCamera = cam;
+            menu.interfaceCamera = TouchManager.instance.GetComponent<Camera>();
             var social = Add<MainMenuController>(menu.gameObject);
 
             // Panes start hidden, as the scene keeps them; the menu opens them.
@@ -134,15 +134,7 @@ namespace Host
             // Options and the player's profile.
             var options = menu.paneOptions.transform;
             foreach (var mode in new[] { global::Slider.SliderMode.music, global::Slider.SliderMode.sound, global::Slider.SliderMode.graphics, global::Slider.SliderMode.fx })
-            {
-                var slider = Child<global::Slider>("Slider_" + mode, options);
-                slider.sliderMode = mode;
-                slider.transform.localPosition = new Vector3(0, -300 - 40 * (int)mode, 0);
-                slider.sliderBar.AddComponent<SpriteRenderer>();
-                slider.sliderBar.transform.localScale = new Vector3(200, 10, 1);
-                Add<SliderButton>(slider.sliderButton).slider = slider;
-                slider.sliderButton.name = "SliderHandle_" + mode;
-            }
+                OptionSlider(mode, options);
             Button("Language", options, menu, "OpenLanguage");
             Set(leaderboard, "_PlayerProfile", Add<PlayerProfile>(menu.panePlayerProfile));
             Button("Profile", leaderboard.transform, leaderboard, "ShowPlayerProfile");
@@ -183,6 +175,20 @@ namespace Host
             Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked");
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
             Button("DailyQuestPlay", dailyQuest.transform, dailyQuest, "PlayDailyQuest");
+        }
+
+        // An options slider: a bar 200 wide and a handle dragged along it, each slider on a row
+        // of its own.
+        static global::Slider OptionSlider(global::Slider.SliderMode mode, Transform parent)
+        {
+            var slider = Child<global::Slider>("Slider_" + mode, parent);
+            slider.sliderMode = mode;
+            slider.transform.localPosition = new Vector3(0, -300 - 40 * (int)mode, 0);
+            slider.sliderBar.AddComponent<SpriteRenderer>();
+            slider.sliderBar.transform.localScale = new Vector3(200, 10, 1);
+            Add<SliderButton>(slider.sliderButton).slider = slider;
+            slider.sliderButton.name = "SliderHandle_" + mode;
+            return slider;
         }
 
         static void LoaderScene()

@@ -51,7 +51,7 @@ namespace Host
             game.weatherPrefab = Prefabs.Create(() =>
             {
                 var weather = Obj("Weather");
-                Add<WeatherController>(weather);
+                Add<WeatherController>(weather).effects = new[] { Obj("Rain", weather.transform) };
                 return weather;
             });
             game.TimeGate = Prefabs.Create(() => { var gate = Obj("TimeGate"); gate.AddComponent<BoxCollider>(); return gate; });
@@ -133,6 +133,8 @@ namespace Host
             var options = Add<GameOptionController>(hud.optionWindow);
             GameButton("ToggleSteering", hud.optionWindow.transform, options, "ToggleSteering");
             GameButton("ToggleAcceleration", hud.optionWindow.transform, options, "ToggleAcceleration");
+            GameButton("OptionsDone", hud.optionWindow.transform, hud, "Pause");
+            OptionSlider(global::Slider.SliderMode.fx, hud.optionWindow.transform);
             var change = Add<ChangeCamera>(Obj("ChangeCameraHandler", hud.optionWindow.transform));
             GameButton("ChangeCamera", hud.optionWindow.transform, change, "ChangeCamPerspective");
 

@@ -36,7 +36,9 @@ namespace Host
         static void First()
         {
             BeginScene();
+            // TouchManager's own camera serves the touches of every scene.
             var touch = InterfaceCamera("TouchManager");
+            touch.tag = "Untagged";
             Add<TouchManager>(touch.gameObject);
 
             var cars = Add<CarsData>(Obj("CarsData"));

@@ -347,5 +347,42 @@ namespace Game.Tests
             PlayerPrefs.SetInt(Global.PlayerPrefsName.noAds, 1);
             Assert.False(AdManager.CanShowIngameAd());
         }
+
+        [Fact]
+        public void RaceOptionsTurnTheEffectsOffAndChangeTheSteeringOnResume()
+        {
+            ToRace();
+            var rain = WeatherController.I.effects[0];
+            Assert.True(rain.activeSelf);
+            Tap("Pause");
+            Tap("PauseOptions");
+            var handle = GameObject.Find("SliderHandle_fx");
+            Assert.True(Host.Game.Hold(handle.name));
+            Input.touchList[0] = new Touch { phase = TouchPhase.Moved, position = Vector2.zero };
+            Run(0.1f);
+            Host.Game.Release();
+            Assert.Equal(0, PlayerPrefs.GetInt("fxEnabled", 1));
+            Assert.False(rain.activeSelf);
+
+            Tap("ToggleSteering");
+            Tap("OptionsDone");
+            Assert.Equal(1, PlayerPrefs.GetInt("steering"));
+            Assert.False(Player.tiltSteering);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AdLibraryExampleLoaderLoadsItsSceneAndDestroysItself()
+        {
+            Reset();
+            SceneManager.Register("MenuSceneExample", () => Host.Build.Obj("ExampleMenu"));
+            Run(0.5f);
+            var loader = Host.Build.Obj("LoaderExample").AddComponent<LoaderExample>();
+            Assert.NotNull(AdManagerExample.Instance);
+            Assert.True(AdManagerExample.Instance.BannerShown);
+            RunUntil(() => SceneManager.GetActiveScene().name == "MenuSceneExample", 5f);
+            RunUntil(() => !loader, 25f);
+            NoExceptions();
+        }
     }
 }
