@@ -124,6 +124,20 @@ namespace Host
             sb.AppendLine("== " + SceneManager.GetActiveScene().name + " ==");
             if (MenuController.instance != null && MenuController.instance.PaneCurrent != null)
                 sb.AppendLine("  open pane: " + MenuController.instance.PaneCurrent.name);
+            var race = GameController.instance;
+            if (race != null && race.playerObj != null)
+            {
+                sb.AppendLine(string.Format("  car: {0:F0} km/h, gear {1}, distance {2:F0}, score {3:F0}, near misses {4}, lives {5}{6}",
+                    race.playerObj.currentSpeed, race.playerObj.GetCurrentGear(), race.distanceTravelled, race.score, race.playerObj.overTaked,
+                    PlayerCarControl.Life_amount, Global.isStoryMode || Global.playModeType == Global.PlayModeType.time_challenge ? string.Format(", time {0:F0}", race.gameTime) : ""));
+                var hud = GameInterface.instance;
+                foreach (var window in new[] { hud.pauseWindow, hud.optionWindow, hud.paneControllsSelect, hud.reviveWindow.gameObject, hud.resultWindow, hud.resultSummary, hud.resultBonusWindow })
+                    if (window.activeInHierarchy) sb.AppendLine("  open window: " + window.name);
+            }
+            var buttons = Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null))
+                .Select(c => c.name).Distinct().ToArray();
+            sb.AppendLine("  buttons: " + string.Join(", ", buttons));
             foreach (var t in Object.FindObjectsOfType<TextMesh>())
                 if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
             foreach (var t in Object.FindObjectsOfType<UnityEngine.UI.Text>())

@@ -77,6 +77,8 @@ namespace Host
                 pane.SetActive(false);
             foreach (var pedal in new[] { hud.throttleButton, hud.brakeButton, hud.hornButton, hud.bigBrakeButton })
                 pedal.gameObject.AddComponent<BoxCollider>();
+            string[] statNames = { "over100", "score", "oneWheel", "distance", "wrongWay", "money", "lives" };
+            for (int i = 0; i < statNames.Length; i++) hud.statTexts[i].name = statNames[i];
             hud.throttleButton.name = "Throttle";
             hud.brakeButton.name = "Brake";
             hud.hornButton.name = "Horn";
@@ -98,6 +100,8 @@ namespace Host
             GameButton("Pause", hud.pauseButton.transform, hud, "Pause");
             GameButton("Resume", hud.pauseWindow.transform, hud, "Pause");
             GameButton("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
+            hud.buttonPauseRestart.transform.SetParent(hud.pauseWindow.transform, false);
+            hud.buttonPauseMenu.transform.SetParent(hud.pauseWindow.transform, false);
             GameButton("PauseRestart", hud.buttonPauseRestart.transform, hud, "Restart");
             GameButton("PauseMenu", hud.buttonPauseMenu.transform, hud, "MainMenu");
 
