@@ -85,6 +85,10 @@ namespace Host
             hud.bigBrakeButton.name = "BigBrake";
             hud.leftArrow.AddComponent<BoxCollider>();
             hud.rightArrow.AddComponent<BoxCollider>();
+            Add<TurnButton>(hud.leftArrow).turnSide = TurnButton.TurnSide.left;
+            Add<TurnButton>(hud.rightArrow).turnSide = TurnButton.TurnSide.right;
+            hud.leftArrow.name = "Left";
+            hud.rightArrow.name = "Right";
             hud.whiteScreen.gameObject.AddComponent<MeshRenderer>();
             foreach (var control in new[] { hud.throttleButton.gameObject, hud.brakeButton.gameObject, hud.bigBrakeButton.gameObject, hud.leftArrow, hud.rightArrow })
                 control.AddComponent<SpriteRenderer>();
