@@ -11,16 +11,7 @@ namespace Game.Tests
     {
         static MenuController Menu => MenuController.instance;
 
-        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
 
-        // Boots and picks English on the first-launch language pane; the game services sign in
-        // by themselves.
-        static void OpenMainMenu()
-        {
-            BootToMenu();
-            Tap("FlagBritish");
-            Assert.True(Menu.paneMainMenu.activeSelf);
-        }
 
         [Fact]
         public void PrivacyPolicyShowsTheBundledTextOfflineAndClosesOnce()
@@ -150,15 +141,9 @@ namespace Game.Tests
     public class MenuShopTests
     {
         static MenuController Menu => MenuController.instance;
-        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
         static decimal Soft => ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
         static decimal Hard => ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
 
-        static void OpenMainMenu()
-        {
-            BootToMenu();
-            Tap("FlagBritish");
-        }
 
         [Fact]
         public void DailyBonusIsOfferedOnTheNextStartAndCreditedOnceADay()

@@ -15,7 +15,6 @@ namespace Game.Tests
         static GameController Race => GameController.instance;
         static PlayerCarControl Player => Race.playerObj;
         static GameInterface Hud => GameInterface.instance;
-        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
         static decimal Soft => ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
 
         // Runs until done; with an open road the traffic ahead is taken away, so that no car is hit

@@ -9,13 +9,7 @@ namespace Game.Tests
     public class ServicesTests
     {
         static MenuController Menu => MenuController.instance;
-        static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
 
-        static void OpenMainMenu()
-        {
-            BootToMenu();
-            Tap("FlagBritish");
-        }
 
         static string Row(int i) => Object.FindObjectOfType<LeaderboardUI>().Field(i).GetComponentsInChildren<TextMesh>().First(t => t.name == "name_txt").text;
 

@@ -68,6 +68,17 @@ namespace Game.Tests
             Host.Game.RunUntilMenu();
         }
 
+        // Boots and picks English on the first-launch language pane; the game services sign in by
+        // themselves.
+        public static void OpenMainMenu()
+        {
+            BootToMenu();
+            Tap("FlagBritish");
+            Assert.True(MenuController.instance.paneMainMenu.activeSelf);
+        }
+
+        public static void Tap(string name) => Assert.True(Host.Game.Tap(name), "nothing to tap named " + name);
+
         public static void Run(float seconds) => Host.Game.Run(seconds);
 
         public static void NoExceptions() => Assert.True(Debug.exceptions.Count == 0, string.Join("\n", Debug.exceptions));
