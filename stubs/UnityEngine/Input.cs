@@ -13,10 +13,9 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, M = 109, V = 118, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightControl = 305 }
+    public enum KeyCode { None = 0, Escape = 27, Space = 32, M = 109, V = 118, UpArrow = 273, DownArrow = 274, RightControl = 305 }
 
     public class Gyroscope
     {
@@ -28,32 +27,24 @@ namespace UnityEngine
     public static class Input
     {
         public static List<Touch> touchList = new List<Touch>();
-        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         public static readonly HashSet<string> buttonsDown = new HashSet<string>();
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static Vector3 mousePosition;
-        public static readonly bool[] mouseButtons = new bool[3], mouseButtonsDown = new bool[3], mouseButtonsUp = new bool[3];
         public static Vector3 acceleration = new Vector3(0, -1, 0);
         public static readonly Gyroscope gyro = new Gyroscope();
-        public static bool multiTouchEnabled = true;
 
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Count;
-        public static Touch GetTouch(int i) => touchList[i];
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
         public static bool GetKeyUp(KeyCode k) => keysUp.Contains(k);
-        public static bool GetKey(KeyCode k) => keysHeld.Contains(k) || keysDown.Contains(k);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-        public static bool GetMouseButton(int b) => mouseButtons[b];
-        public static bool GetMouseButtonDown(int b) => mouseButtonsDown[b];
-        public static bool GetMouseButtonUp(int b) => mouseButtonsUp[b];
 
         // What lasts one frame is cleared after it; held keys, axes and tilt stay until changed.
         internal static void EndFrame()
         {
             keysDown.Clear(); keysUp.Clear(); buttonsDown.Clear();
-            for (int i = 0; i < 3; i++) { mouseButtonsDown[i] = mouseButtonsUp[i] = false; }
             touchList = touchList.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
                 .Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToList();
         }
@@ -84,7 +75,6 @@ namespace UnityEngine
             }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity, -1);
 
         static bool Intersect(Ray ray, Bounds b, out float dist)
         {
@@ -108,7 +98,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
     }
 
     public class BoxCollider : Collider
@@ -133,20 +122,13 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider { public float radius = 0.5f; }
-    public class MeshCollider : Collider { }
 
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity;
-        public bool isKinematic;
-    }
+    public class Rigidbody : Component { }
 
     public class Collision
     {
         public Collision(Collider collider) { this.collider = collider; }
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 }

@@ -51,12 +51,8 @@ namespace UnityEngine
             }
             invokes.Add(new PendingInvoke { methodName = methodName, due = Time.time + time, repeat = repeat });
         }
-        public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.methodName == methodName); }
         public bool IsInvoking(string methodName) => invokes.Any(i => i.methodName == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     internal class PendingInvoke

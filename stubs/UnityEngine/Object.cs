@@ -37,7 +37,6 @@ namespace UnityEngine
             if (Dead(obj)) return;
             PlayerLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) obj.DestroyNow(); }
 
         internal virtual void DestroyNow() { destroyed = true; }
 
@@ -48,7 +47,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type t)
         {
@@ -72,13 +70,6 @@ namespace UnityEngine
             if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
             return (T)copy;
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            var copy = CloneObject(original);
-            var go = copy as GameObject ?? (copy as Component)?.gameObject;
-            if (go != null) go.transform.SetParent(parent, false);
-            return (T)copy;
-        }
 
         static Object CloneObject(Object original)
         {
@@ -97,16 +88,12 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
+    public class ScriptableObject : Object { }
 
     public class TextAsset : Object
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public sealed class GameObject : Object
@@ -216,7 +203,6 @@ namespace UnityEngine
             }
             return all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal override void DestroyNow()

@@ -83,9 +83,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         static float levelLoadTime;
 
@@ -106,22 +104,18 @@ namespace UnityEngine
         public static void Log(object message) { if (!quiet) Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { if (!quiet) Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (!quiet) Console.Error.WriteLine("Error: " + message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogException(Exception e) { exceptions.Add(e); if (!quiet) Console.Error.WriteLine("Exception: " + e); }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
         public static string lastOpenedURL;
         public static bool quitRequested;
-        public static bool isMobilePlatform => true;
 
         public static void OpenURL(string url) { lastOpenedURL = url; }
         public static void Quit()
@@ -147,7 +141,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo

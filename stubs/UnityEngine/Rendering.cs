@@ -58,16 +58,12 @@ namespace UnityEngine
         public bool enabled = true;
         Material _material;
         public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
     public class ParticleSystemRenderer : Renderer { public Mesh mesh; }
 
     public class SpriteRenderer : Renderer
@@ -77,15 +73,12 @@ namespace UnityEngine
         public bool flipX;
     }
 
-    public class MeshFilter : Component { public Mesh mesh = new Mesh(); }
 
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
         public Font font;
-        public int fontSize;
-        public float characterSize = 1f;
     }
 
     public class Light : Behaviour
@@ -100,10 +93,7 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public Color backgroundColor = Color.black;
-        public float depth;
 
         public Camera() { cameras.Add(this); }
         public static Camera main
@@ -163,19 +153,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop, mute, playOnAwake;
         public float time;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; time = 0f; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
     }
 
     public class Animation : Behaviour
@@ -196,8 +178,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -236,8 +216,4 @@ namespace UnityEngine
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public sealed class SerializeField : Attribute { }
     public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } public SpaceAttribute() { } }
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class HideInInspector : Attribute { }
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } }
 }

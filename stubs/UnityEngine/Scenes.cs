@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int index) { this.index = index; }
         public int buildIndex => index;
         public string name => index >= 0 && index < SceneManager.scenes.Count ? SceneManager.scenes[index].name : (index == -1 ? "DontDestroyOnLoad" : "");
-        public bool IsValid() => index >= 0;
         public GameObject[] GetRootGameObjects()
         {
             int i = index;
@@ -213,7 +212,6 @@ namespace UnityEngine
         public float progress => isDone ? 1f : 0f;
         public string error => isDone ? "Cannot resolve destination host" : null;
         public string text => "";
-        public byte[] bytes => new byte[0];
         public void Dispose() { }
     }
 }

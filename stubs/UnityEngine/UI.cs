@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Text : Graphic
@@ -26,7 +25,6 @@ namespace UnityEngine.UI
     public class Scrollbar : Behaviour
     {
         public float size = 1f;
-        public float value;
     }
 
     public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -94,7 +92,6 @@ namespace UnityEngine.SocialPlatforms
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ShowAchievementsUI();
-        void ShowLeaderboardUI();
     }
 }
 
@@ -109,6 +106,5 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
         public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
     }
 }

@@ -96,6 +96,5 @@ namespace GooglePlayGames
         }
 
         public void ShowAchievementsUI() { }
-        public void ShowLeaderboardUI() { }
     }
 }
