@@ -47,7 +47,9 @@ namespace Host
 
             // The main pane's buttons.
             var main = menu.paneMainMenu.transform;
-            Button("Garage", main, menu, "OpenGarage");
+            var garageButton = Button("Garage", main, menu, "OpenGarage");
+            Child<MIVEFEN.Localization.LocalizedLabel>("GarageLabel", garageButton.transform).id = "garage";
+            Child<GetLocalizedString>("PlayLabel", garageButton.transform).text = LocalizedString.play;
             Button("Shop", main, menu, "OpenShop");
             Button("Gas", main, menu, "OpenGas");
             Button("Options", main, menu, "OpenOptions");

@@ -121,17 +121,17 @@ namespace Game.Tests
         public void LabelsRefreshWhenTheLanguageChangesAndLangFillsItsTexts()
         {
             OpenMainMenu();
-            var label = Host.Build.Obj("Label").AddComponent<TextMesh>().gameObject.AddComponent<LocalizedLabel>();
-            label.id = "garage";
-            label.Refresh();
-            var lang = Host.Build.Obj("LogIn").AddComponent<GetLocalizedString>();
-            Assert.Equal("log in", lang.GetComponent<TextMesh>().text);
+            var label = GameObject.Find("GarageLabel").GetComponent<TextMesh>();
+            Assert.Equal("GARAGE", label.text);
+            Assert.Equal("PLAY", GameObject.Find("PlayLabel").GetComponent<TextMesh>().text);
 
-            LocalizationManager.SwitchTo("de");
-            Assert.Equal("GARAGE", label.GetComponent<TextMesh>().text);
-            label.id = "button_buy";
+            label.GetComponent<LocalizedLabel>().id = "button_buy";
+            Tap("Options");
+            Tap("Language");
+            Tap("FlagGerman");
+            Assert.Equal("KAUFEN", label.text);
             LocalizationManager.SwitchTo("en");
-            Assert.Equal("BUY", label.GetComponent<TextMesh>().text);
+            Assert.Equal("BUY", label.text);
         }
     }
 }
