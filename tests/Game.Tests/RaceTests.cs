@@ -257,6 +257,12 @@ namespace Game.Tests
             Run(4f);
             decimal earned = Soft;
             Assert.True(earned > 0);
+
+            // Buying the double answers unpaid and pays nothing.
+            Tap("DoubleByPurchase");
+            Run(1f);
+            Assert.Equal(earned, Soft);
+
             AdManagerBase<AdManager>.MakeRewardedVideoReady();
             Run(6f);
             Tap("DoubleByVideo");
