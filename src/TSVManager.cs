@@ -17,7 +17,7 @@ public class TSVManager : MonoBehaviour
     /// <summary>
     /// One table: rows of named columns, found by the value of the key column(s).
     /// </summary>
-    public class Table
+    private class Table
     {
         private readonly string[] columns;
         private readonly List<string[]> rows = new List<string[]>();
