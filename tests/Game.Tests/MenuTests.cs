@@ -358,6 +358,7 @@ namespace Game.Tests
             ConfigurationManager.Instancce.configuration.fuelAvailable = false;
             MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
             AdManager.ShowRewardedVideo();
+            Run(0.2f);
             int hard = TSVManager.instance.BonusHard(10);
             Assert.Equal(hard, Hard);
             Assert.Equal("YOU RECEIVED " + hard + " GOLD", Menu.popupReceivedReward.text.text);
@@ -370,6 +371,7 @@ namespace Game.Tests
             Global.ShowAdSliderGasOrHard = 2;
             MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
             AdManager.ShowRewardedVideo();
+            Run(0.2f);
             Assert.Equal("YOU RECEIVED " + (Global.CurrentFuel - before) + " GAS", Menu.popupReceivedReward.text.text);
             Assert.True(Global.CurrentFuel > before);
         }

@@ -389,5 +389,22 @@ namespace Game.Tests
             RunUntil(() => !loader, 25f);
             NoExceptions();
         }
+
+        [Fact]
+        public void VideoReviveNeedsAnAdAndContinuesTheRaceAfterIt()
+        {
+            ToRace();
+            Drive(3f);
+            AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            TrafficAhead(3, oncoming: true);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            Assert.True(Host.Build.Get<GameButton>(Hud.reviveWindow, "_VideoRevive").gameObject.activeSelf);
+            Tap("ReviveVideo");
+            RunUntil(() => !Race.isPaused && !Race.gameOver, 5f);
+            Assert.False(AdManager.IsRewardedVideoReady());
+            Run(2f);
+            Assert.False(Hud.resultWindow.activeSelf);
+            NoExceptions();
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the studio's MoPub ad library (MIVEFEN.MoPubLib): no ad network is reached. No ad is
 // loaded unless a test makes one ready; showing one raises the events in the order the scripts expect.
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace MIVEFEN.MoPubLib
@@ -60,11 +61,20 @@ namespace MIVEFEN.MoPubLib
         public static bool IsRewardedVideoReady() => rewardedVideoReady && IsConnected();
         public static bool IsInterstitialReady() => interstitialReady && IsConnected();
 
+        // The video plays on the next frames, as a real ad does: shown, then the reward, then
+        // dismissed.
         public static void ShowRewardedVideo()
         {
             if (!IsRewardedVideoReady()) { RewardedVideoFailedToPlayEvent?.Invoke(); return; }
             rewardedVideoReady = false;
+            Instance.StartCoroutine(PlayVideo());
+        }
+
+        static IEnumerator PlayVideo()
+        {
+            yield return null;
             RewardedVideoShownEvent?.Invoke();
+            yield return null;
             RewardedVideoReceivedRewardEvent?.Invoke();
             RewardedVideoDismissedEvent?.Invoke();
         }
