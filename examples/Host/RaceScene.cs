@@ -129,7 +129,8 @@ namespace Host
                 GameButton("Share", t, window, "ShareScore");
                 GameButton("ToShop", t, window, "OpenShop");
             }
-            GameButton("BonusContinue", bonus.button.transform, bonus, "setNewMoney");
+            bonus.button.SetActive(false);
+            GameButton("BonusContinue", bonus.button.transform, hud, "OpenGarage");
             var revive = hud.reviveWindow;
             GameButton("ReviveHard", revive.transform, revive, "HardRevive");
             GameButton("ReviveVideo", revive.transform, revive, "VideoRevive");

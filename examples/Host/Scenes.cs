@@ -77,11 +77,18 @@ namespace Host
             privacy.errorTextObject.gameObject.SetActive(false);
         }
 
+        // A car of the scene's CarsData. The gears and brakes are the police car's own (the daily
+        // race drives it as they are); the other cars take theirs from the balance tables.
         static CarsData.CarData Car(string name, string displayName)
         {
+            float[] speeds = { 0, 78, 143, 208, 260 };
             var gears = new PlayerCarControl.Gear[4];
             for (int i = 0; i < gears.Length; i++)
-                gears[i] = new PlayerCarControl.Gear { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)) };
+                gears[i] = new PlayerCarControl.Gear
+                {
+                    curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
+                    minVel = speeds[i], maxVel = speeds[i + 1], timeToMax = 2 + i,
+                };
             return new CarsData.CarData
             {
                 name = name,
@@ -92,7 +99,8 @@ namespace Host
                 decalsOrder = new[] { 0, 1, 2 },
                 decals = new[] { new Decal(), new Decal { Price = 500 }, new Decal { Price = 1000 } },
                 gears = gears,
-                brakeController = new PlayerCarControl.BreakController { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)) },
+                brakeController = new PlayerCarControl.BreakController { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)), minVel = 20, maxVel = 100, timeToMax = 2 },
+                turnSpeed = 1.5f,
             };
         }
     }

@@ -406,5 +406,25 @@ namespace Game.Tests
             Assert.False(Hud.resultWindow.activeSelf);
             NoExceptions();
         }
+
+        [Fact]
+        public void DailyRaceDrivesThePoliceCarAndPaysItsBonus()
+        {
+            OpenMainMenu();
+            PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+            Tap("DailyQuestPlay");
+            RunUntil(() => Race != null && !Race.starting);
+            Assert.Equal("Police", Player.carName);
+            Global.dailyReward = 5;
+            Player.overTaked = 4;
+            RunUntil(() => Race.gameOver, 120f, openRoad: true);
+            RunUntil(() => Hud.resultBonusWindow.activeSelf, 10f);
+            Assert.Equal(20, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
+            RunUntil(() => GameObject.Find("BonusContinue") != null, 3f);
+            Tap("BonusContinue");
+            RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
+            NoExceptions();
+        }
     }
 }
