@@ -241,6 +241,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GarageDecalIsBoughtKeptAndItsColourChosen()
+        {
+            OpenMainMenu();
+            Tap("Garage");
+            ShopManager.instance.CreditBalance(600, ShopManager.CurrencyType.soft);
+            Tap("NextDecal");
+            Assert.Equal(1, CarsData.carsInfo[0].decal);
+            Tap("BuyDecal");
+            Tap("BuyConfirm");
+            Assert.Equal(100, Soft);
+            Assert.True(CarInfo.Load(CarsData.instance.cars[0]).decals[1]);
+
+            Tap("NextDecalColor");
+            Assert.Equal(1, CarInfo.Load(CarsData.instance.cars[0]).decalColor);
+            NoExceptions();
+        }
+
+        [Fact]
         public void GarageUpgradesAreDebitedAndCarsMustBeBoughtInOrder()
         {
             OpenMainMenu();
