@@ -426,5 +426,15 @@ namespace Game.Tests
             RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
             NoExceptions();
         }
+
+        [Fact]
+        public void TwoLineRaceCountsTimeOver100AndTheWrongWay()
+        {
+            ToRace(mode: "Mode_two_line");
+            Drive(10f);
+            Assert.True(Race.over100Time > 0, "over 100: " + Race.over100Time);
+            Assert.True(Race.oppositeDirectionTime > 0, "wrong way: " + Race.oppositeDirectionTime);
+            NoExceptions();
+        }
     }
 }
