@@ -8,12 +8,11 @@ using System.Text.Json;
 using Unibill;
 using UnityEngine;
 
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
 public class PurchasableItem
 {
-    public PurchasableItem(string id, string price) { Id = id; localizedPriceString = price; }
-    public string Id { get; }
+    public PurchasableItem(string price) { localizedPriceString = price; }
     public string localizedPriceString { get; }
 }
 
@@ -25,11 +24,7 @@ namespace Unibill
         public PurchasableItem PurchasedItem { get; }
     }
 
-    public class PurchaseFailedEvent
-    {
-        public PurchaseFailedEvent(PurchasableItem item) { PurchasableItem = item; }
-        public PurchasableItem PurchasableItem { get; }
-    }
+    public class PurchaseFailedEvent { }
 }
 
 public static class Unibiller
@@ -57,7 +52,7 @@ public static class Unibiller
             foreach (var i in doc.RootElement.GetProperty("items").EnumerateArray())
             {
                 string id = i.GetProperty("id").GetString();
-                items[id] = new PurchasableItem(id, i.GetProperty("price").GetString());
+                items[id] = new PurchasableItem(i.GetProperty("price").GetString());
             }
         }
         onBillerReady?.Invoke(UnibillState.SUCCESS);
@@ -78,7 +73,7 @@ public static class Unibiller
         bool paid = nextPurchasePaid && purchasable != null;
         nextPurchasePaid = false;
         if (paid) onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(purchasable));
-        else onPurchaseFailed?.Invoke(new PurchaseFailedEvent(purchasable));
+        else onPurchaseFailed?.Invoke(new PurchaseFailedEvent());
     }
 
     public static int GetPurchaseCount(PurchasableItem item) => 0;
