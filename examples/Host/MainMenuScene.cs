@@ -67,7 +67,7 @@ namespace Host
             language.flagPanel = new FlagPanel[language.nameLanguages.Length];
             for (int i = 0; i < language.flags.Length; i++)
             {
-                language.flags[i] = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero, 100);
+                language.flags[i] = BlankSprite();
                 language.flagPanel[i] = Child<FlagPanel>("Flag" + language.nameLanguages[i], menu.paneLanguage.transform);
                 language.flagPanel[i].controller = language;
             }

@@ -93,7 +93,7 @@ namespace Host
             {
                 name = name,
                 displayName = displayName,
-                carSprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f), 100),
+                carSprite = BlankSprite(),
                 paintColors = new[] { Color.white, Color.red, Color.black, Color.yellow },
                 specularColors = new[] { Color.white, Color.white, Color.white, Color.white },
                 decalsOrder = new[] { 0, 1, 2 },
