@@ -102,7 +102,6 @@ namespace UnityEngine
         public static bool quiet;
         public static readonly List<Exception> exceptions = new List<Exception>();
         public static void Log(object message) { if (!quiet) Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { if (!quiet) Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (!quiet) Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { exceptions.Add(e); if (!quiet) Console.Error.WriteLine("Exception: " + e); }
     }
