@@ -190,6 +190,8 @@ namespace Game.Tests
             TrafficAhead(3, oncoming: true);
             RunUntil(() => Race.gameOver);
             Assert.Equal(1, Race.crashes);
+            Assert.NotNull(Race.carCamera.GetComponent<VelneroUtils.Shake>());
+            Assert.Equal(ShakeCam.NoiseType.None, Player.cameraHolder.GetComponent<ShakeCam>().type);
             RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 3f);
 
             int cost = TSVManager.instance.ReviveHardCost(0);
