@@ -71,5 +71,18 @@ namespace Game.Tests
             Assert.Equal(1, shown);
             TestGame.NoExceptions();
         }
+
+        [Fact]
+        public void ConnectionChangesReachTheAdLibrary()
+        {
+            TestGame.BootToMenu();
+            var changes = new System.Collections.Generic.List<bool>();
+            AdManager.NetworkStateChangedEvent += changes.Add;
+            Application.internetReachability = NetworkReachability.NotReachable;
+            TestGame.Run(1.5f);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            TestGame.Run(1.5f);
+            Assert.Equal(new[] { false, true }, changes);
+        }
     }
 }
