@@ -33,9 +33,7 @@ namespace Game.Tests
 
             // The notice is not shown on the next start.
             PlayerPrefs.Save();
-            string data = Application.persistentDataPath;
-            TestGame.Reset();
-            Application.persistentDataPath = data;
+            TestGame.Reset(Application.persistentDataPath);
             TestGame.Run(1f);
             Assert.Null(Object.FindObjectOfType<PrivacyPolicy>());
         }
@@ -55,16 +53,14 @@ namespace Game.Tests
             // The next start reaches the session counter; with no ad ready nothing is shown.
             PlayerPrefs.Save();
             string data = Application.persistentDataPath;
-            TestGame.Reset();
-            Application.persistentDataPath = data;
+            TestGame.Reset(data);
             AdManager.InterstitialShownEvent += () => shown++;
             Host.Game.RunUntilMenu();
             Assert.Equal(2, Global.SessionsCount);
             Assert.Equal(0, shown);
 
             PlayerPrefs.Save();
-            TestGame.Reset();
-            Application.persistentDataPath = data;
+            TestGame.Reset(data);
             AdManager.InterstitialShownEvent += () => shown++;
             AdManagerBase<AdManager>.MakeInterstitialReady();
             Host.Game.RunUntilMenu();

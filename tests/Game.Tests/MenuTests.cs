@@ -104,6 +104,10 @@ namespace Game.Tests
             Assert.Equal("de", PlayerPrefs.GetString("Lang"));
             Assert.True(Menu.paneMainMenu.activeSelf);
             NoExceptions();
+
+            Restart();
+            Assert.Equal("de", LocalizationManager.currentLangId);
+            Assert.Equal("KAUFEN", LocalizationManager.GetText("button_buy"));
         }
 
         [Fact]

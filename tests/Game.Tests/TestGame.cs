@@ -26,8 +26,9 @@ namespace Game.Tests
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly);
 
-        // A fresh start with nothing saved; the first scene is loaded but not yet run.
-        public static void Reset()
+        // A fresh start, with nothing saved unless a data folder of an earlier start is given; the
+        // first scene is loaded but not yet run.
+        public static void Reset(string dataPath = null)
         {
             if (initialStatics == null)
             {
@@ -38,7 +39,9 @@ namespace Game.Tests
             PlayerLoop.Reset();
             foreach (var pair in initialStatics) pair.Key.SetValue(null, pair.Value);
             MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ResetAds();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            // What the localization manager's static constructor does when the game starts.
+            MIVEFEN.Localization.LocalizationManager.Init();
             Debug.quiet = true;
             UnityEngine.Random.InitState(1);
             Debug.exceptions.Clear();
@@ -61,9 +64,7 @@ namespace Game.Tests
         public static void Restart(System.Action before = null)
         {
             PlayerPrefs.Save();
-            string data = Application.persistentDataPath;
-            Reset();
-            Application.persistentDataPath = data;
+            Reset(Application.persistentDataPath);
             before?.Invoke();
             Host.Game.RunUntilMenu();
         }
