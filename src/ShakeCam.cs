@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Shakes the camera holder: each frame its transform is offset from where it rests by a random
-/// amount within the ranges, while the type is not None.
+/// Shakes the camera holder: while the type is Dual, its transform is offset each frame from where
+/// it rests by a random amount within the position and rotation ranges.
 /// </summary>
 public class ShakeCam : MonoBehaviour
 {
-    public enum NoiseType { None, Position, Rotation, Dual }
+    public enum NoiseType { None, Dual }
 
     public Vector3 positionShakeRange;
     public Vector3 rotationShakeRange;
@@ -23,10 +23,14 @@ public class ShakeCam : MonoBehaviour
 
     void LateUpdate()
     {
-        bool position = type == NoiseType.Position || type == NoiseType.Dual;
-        bool rotation = type == NoiseType.Rotation || type == NoiseType.Dual;
-        transform.localPosition = restPosition + (position ? Scaled(positionShakeRange) : Vector3.zero);
-        transform.localRotation = restRotation * (rotation ? Quaternion.Euler(Scaled(rotationShakeRange)) : Quaternion.identity);
+        if (type == NoiseType.None)
+        {
+            transform.localPosition = restPosition;
+            transform.localRotation = restRotation;
+            return;
+        }
+        transform.localPosition = restPosition + Scaled(positionShakeRange);
+        transform.localRotation = restRotation * Quaternion.Euler(Scaled(rotationShakeRange));
     }
 
     static Vector3 Scaled(Vector3 range)
