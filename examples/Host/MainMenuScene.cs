@@ -94,6 +94,7 @@ namespace Host
             Button("UpgradeExtraTime", g, garage, "TryUpgradeExtraTime");
             Button("UpgradeLives", g, garage, "TryUpgradeLives");
             Button("GaragePlay", garage.buttonPlay.transform, menu, "OpenModeSelect");
+            Child<CarRotate>("CarRotate", g);
 
             // Modes: story opens the stage map, the others the free modes and their maps.
             var free = Add<FreeModeController>(menu.paneFreeRide);

@@ -259,6 +259,16 @@ namespace Game.Tests
 
             Tap("NextDecalColor");
             Assert.Equal(1, CarInfo.Load(CarsData.instance.cars[0]).decalColor);
+
+            // A swipe over the car turns the showcase camera.
+            var showcase = GameObject.Find("CarRotate").GetComponent<CarRotate>().showcaseCamera.transform;
+            var before = showcase.localRotation;
+            Assert.True(Host.Game.Hold("CarRotate"));
+            var p = Input.touchList[0].position;
+            Input.touchList[0] = new Touch { phase = TouchPhase.Moved, position = new Vector2(p.x - 100, p.y) };
+            Run(0.1f);
+            Host.Game.Release();
+            Assert.NotEqual(before, showcase.localRotation);
             NoExceptions();
         }
 
