@@ -69,6 +69,13 @@ namespace Game.Tests
             return traffic;
         }
 
+        // An oncoming car hits the player, whose only life is lost: the revive window opens.
+        static void CrashIntoOncomingCar()
+        {
+            TrafficAhead(3, oncoming: true);
+            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+        }
+
         [Fact]
         public void RaceStartsWithThePlayersCarPaintAndUpgradesFromTheMenu()
         {
@@ -210,8 +217,7 @@ namespace Game.Tests
         {
             ToRace();
             Drive(3f);
-            TrafficAhead(3, oncoming: true);
-            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            CrashIntoOncomingCar();
             Assert.False(Host.Build.Get<GameButton>(Hud.reviveWindow, "_VideoRevive").gameObject.activeSelf);
             RunUntil(() => Hud.resultWindow.activeSelf, 8f);
             Assert.False(Hud.reviveWindow.gameObject.activeSelf);
@@ -253,8 +259,7 @@ namespace Game.Tests
         {
             ToRace();
             Drive(6f);
-            TrafficAhead(3, oncoming: true);
-            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            CrashIntoOncomingCar();
             Tap("ReviveSkip");
             Run(4f);
             decimal earned = Soft;
@@ -398,8 +403,7 @@ namespace Game.Tests
             ToRace();
             Drive(3f);
             AdManagerBase<AdManager>.MakeRewardedVideoReady();
-            TrafficAhead(3, oncoming: true);
-            RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
+            CrashIntoOncomingCar();
             Assert.True(Host.Build.Get<GameButton>(Hud.reviveWindow, "_VideoRevive").gameObject.activeSelf);
             Tap("ReviveVideo");
             RunUntil(() => !Race.isPaused && !Race.gameOver, 5f);
