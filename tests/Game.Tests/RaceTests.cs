@@ -110,6 +110,18 @@ namespace Game.Tests
             Run(1f);
             Assert.True(Race.tutorial);
             Assert.False(Race.gameReady);
+
+            // Each step waits for its control: brake, then left, then right; then the race starts.
+            foreach (var control in new[] { "BigBrake", "Left", "Right" })
+            {
+                RunUntil(() => Host.Game.Find(control) != null, 5f);
+                Assert.True(Host.Game.Hold(control));
+                Run(1f);
+                Host.Game.Release();
+                Run(1f);
+            }
+            RunUntil(() => Race.GameStarted, 5f);
+            Assert.Equal(1, PlayerPrefs.GetInt("tutorialAutoButtons"));
             NoExceptions();
         }
 
