@@ -52,11 +52,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void Run(float seconds, float step = 1f / 30f)
-        {
-            for (float t = 0; t < seconds - 1e-4f; t += step) RunFrame(step);
-        }
-
         public static void SendApplicationPause(bool paused)
         {
             foreach (var mb in Behaviours()) if (mb.awoken) Messages.Call(mb, "OnApplicationPause", paused);
@@ -82,19 +77,18 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
         static float levelLoadTime;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt; unscaledTime += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale; time += deltaTime;
             frameCount++;
         }
         internal static void LevelLoaded() { levelLoadTime = time; }
-        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = levelLoadTime = 0; frameCount = 0; }
     }
 
     public static class Debug
