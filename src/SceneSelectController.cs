@@ -16,7 +16,7 @@ public class SceneSelectController : MonoBehaviour
         }
     }
 
-    public static bool IsUnlocked(Global.SceneType sceneType)
+    static bool IsUnlocked(Global.SceneType sceneType)
     {
         return sceneType == Global.SceneType.suburbs || sceneType == Global.SceneType.desert || PlayerPrefs.GetInt(sceneType.ToString(), 0) == 1;
     }

@@ -204,7 +204,7 @@ namespace Host
         static void RegisterPrefabs()
         {
             RegisterRacePrefabs();
-            foreach (var name in new[] { "Civic", "Mustang", "Supra", "Police" })
+            foreach (var name in CarNames)
             {
                 Prefabs.Register("Garage/" + name, () =>
                 {

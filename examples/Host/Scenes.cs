@@ -9,8 +9,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        public static readonly string[] BuildOrder = { "First", "MainMenu", "loader_scene", "Hawaii_Final", "Desert", "Snow_bis", "Hawaii_night" };
-
         public static void Register()
         {
             if (SceneManager.sceneCountInBuildSettings > 0) return;

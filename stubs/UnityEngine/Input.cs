@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -46,7 +45,7 @@ namespace UnityEngine
         {
             keysDown.Clear(); keysUp.Clear(); buttonsDown.Clear();
             touchList = touchList.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
-                .Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToList();
+                .Select(t => { t.phase = TouchPhase.Stationary; return t; }).ToList();
         }
     }
 

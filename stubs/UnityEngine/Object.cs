@@ -107,7 +107,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -118,10 +117,6 @@ namespace UnityEngine
             t.Attach(this);
             components.Add(t);
             transform = t;
-        }
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (var t in types) AddComponent(t);
         }
 
         public GameObject gameObject => this;

@@ -70,7 +70,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
 
@@ -83,8 +82,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public class Camera : Behaviour
@@ -153,7 +150,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute, playOnAwake;
+        public bool loop;
         public float time;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; time = 0f; }

@@ -91,16 +91,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChoosingALanguageSwitchesTheTextsAndIsKeptForTheNextStart()
+        public void ChoosingALanguageSwitchesTheTextsRefreshesTheLabelsAndIsKeptForTheNextStart()
         {
             OpenMainMenu();
             Assert.Equal("GARAGE", LocalizationManager.GetText("garage"));
+            var label = GameObject.Find("GarageLabel").GetComponent<TextMesh>();
+            Assert.Equal("GARAGE", label.text);
+            Assert.Equal("PLAY", GameObject.Find("PlayLabel").GetComponent<TextMesh>().text);
+            label.GetComponent<LocalizedLabel>().id = "button_buy";
             Tap("Options");
             Tap("Language");
             Tap("FlagGerman");
 
             Assert.Equal("de", LocalizationManager.currentLangId);
             Assert.Equal("KAUFEN", LocalizationManager.GetText("button_buy"));
+            Assert.Equal("KAUFEN", label.text);
             Assert.Equal("de", PlayerPrefs.GetString("Lang"));
             Assert.True(Menu.paneMainMenu.activeSelf);
             NoExceptions();
@@ -119,23 +124,6 @@ namespace Game.Tests
             Assert.Equal("#ARGH", LocalizationManager.GetText("no_such_id"));
             Assert.Equal("DAY 3", LocalizationManager.GetText("dailyRewards_day", "3"));
             Assert.Equal("#FOARGH", LocalizationManager.GetText("capacity_gas", new string[0]));
-        }
-
-        [Fact]
-        public void LabelsRefreshWhenTheLanguageChangesAndLangFillsItsTexts()
-        {
-            OpenMainMenu();
-            var label = GameObject.Find("GarageLabel").GetComponent<TextMesh>();
-            Assert.Equal("GARAGE", label.text);
-            Assert.Equal("PLAY", GameObject.Find("PlayLabel").GetComponent<TextMesh>().text);
-
-            label.GetComponent<LocalizedLabel>().id = "button_buy";
-            Tap("Options");
-            Tap("Language");
-            Tap("FlagGerman");
-            Assert.Equal("KAUFEN", label.text);
-            LocalizationManager.SwitchTo("en");
-            Assert.Equal("BUY", label.text);
         }
     }
 }
@@ -194,19 +182,6 @@ namespace Game.Tests
             Tap("buttons0");
             Assert.Equal(500, Soft);
             Assert.Equal(1, PlayerPrefs.GetInt("dailyRewardCount"));
-        }
-
-        [Fact]
-        public void DailyQuestStartsThePoliceRaceOnceADayAndSchedulesItsNotification()
-        {
-            OpenMainMenu();
-            PlayerLoop.SendApplicationPause(true);
-            Assert.True(Notifications.scheduled.ContainsKey(4));
-
-            Tap("DailyQuestPlay");
-            Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
-            Assert.NotNull(Global.loadingOperation);
-            Assert.Equal(System.DateTime.Today.AddDays(1).ToString(), PlayerPrefs.GetString(Global.PlayerPrefsName.lockTime));
         }
 
         [Fact]

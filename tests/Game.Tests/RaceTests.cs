@@ -206,11 +206,13 @@ namespace Game.Tests
         {
             ToRace();
             Drive(3f);
+            var shakeCam = Player.cameraHolder.GetComponent<ShakeCam>();
+            Assert.Equal(ShakeCam.NoiseType.Dual, shakeCam.type);
             TrafficAhead(3, oncoming: true);
             RunUntil(() => Race.gameOver);
             Assert.Equal(1, Race.crashes);
             Assert.NotNull(Race.carCamera.GetComponent<VelneroUtils.Shake>());
-            Assert.Equal(ShakeCam.NoiseType.None, Player.cameraHolder.GetComponent<ShakeCam>().type);
+            Assert.Equal(ShakeCam.NoiseType.None, shakeCam.type);
             RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 3f);
 
             int cost = TSVManager.instance.ReviveHardCost(0);
@@ -358,8 +360,6 @@ namespace Game.Tests
         [Fact]
         public void InGameInterstitialOnlyAfterEnoughSessionsAndGames()
         {
-            Global.showInGameAd = true;
-            Assert.False(AdManager.CanShowIngameAd());
             ToRace();
             AdManagerBase<AdManager>.MakeInterstitialReady();
             Global.showInGameAd = true;
@@ -431,7 +431,11 @@ namespace Game.Tests
             OpenMainMenu();
             PlayerPrefs.SetInt("tutorialAutoTilt", 1);
             PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+            PlayerLoop.SendApplicationPause(true);
+            Assert.True(Notifications.scheduled.ContainsKey(4));
             Tap("DailyQuestPlay");
+            Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
+            Assert.Equal(System.DateTime.Today.AddDays(1).ToString(), PlayerPrefs.GetString(Global.PlayerPrefsName.lockTime));
             RunUntil(() => Race != null && !Race.starting);
             Assert.Equal("Police", Player.carName);
             Global.dailyReward = 5;

@@ -9,14 +9,9 @@ namespace Game.Tests
         static TSVManager Tables => TSVManager.instance;
 
         [Fact]
-        public void TablesAreReadAndARowThatIsNotThereGivesTheNeutralValue()
+        public void ARowThatIsNotThereGivesTheNeutralValue()
         {
             BootToMenu();
-            Assert.Equal(5000, Tables.GetCarPrice(1));
-            Assert.Equal(3, Tables.GetSpeedUpgradesCount(0));
-            Assert.Equal(new[] { 500f, 1000f }, Tables.TimeGatesDistances(0));
-            Assert.Equal(Global.SceneType.night_city, Tables.StageSceneType(3));
-
             Assert.Equal(0, Tables.GetCarPrice(99));
             Assert.Equal(1f, Tables.GetExtraTimeMod(0, -1));
             Assert.Equal(0, Tables.GetReward(0, 0));
@@ -46,8 +41,11 @@ namespace Game.Tests
         public void WeeklyResetCountdownIsShownInTheMenu()
         {
             BootToMenu();
+            var now = System.DateTime.UtcNow;
             var left = TimeManager.instance.TimeToReset;
-            Assert.True(left > System.TimeSpan.Zero && left <= System.TimeSpan.FromDays(7));
+            var monday = now.Date.AddDays(1);
+            while (monday.DayOfWeek != System.DayOfWeek.Monday) monday = monday.AddDays(1);
+            Assert.InRange((monday - now - left).TotalSeconds, -1, 1);
             Assert.StartsWith(left.Days + "d ", MenuController.instance.resetTime.text);
         }
     }

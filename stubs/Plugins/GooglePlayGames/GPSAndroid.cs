@@ -1,7 +1,6 @@
 // Stand-in for the native Android bridge to Google Play Services (GPSAndroid, GPSCallback): sign-in
-// succeeds with a local player; scores, achievements and shares are kept for the run.
+// succeeds with a local player; the last share is kept for the run.
 using System;
-using System.Collections.Generic;
 
 public static class GPSCallback
 {
@@ -15,8 +14,6 @@ public static class GPSCallback
 public static class GPSAndroid
 {
     static bool connected;
-    public static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
-    public static readonly HashSet<string> achievements = new HashSet<string>();
     public static string lastShare;
 
     public static void Init() { }
@@ -24,8 +21,8 @@ public static class GPSAndroid
     public static void SignOut() { connected = false; }
     public static bool IsConnected() => connected;
     public static string PlayerName() => connected ? "Player" : string.Empty;
-    public static void ReportAchiev(string id) { achievements.Add(id); }
-    public static void ReportScore(string id, long score) { if (!scores.TryGetValue(id, out long best) || score > best) scores[id] = score; }
+    public static void ReportAchiev(string id) { }
+    public static void ReportScore(string id, long score) { }
     public static void Share(string message, string url) { lastShare = message + " " + url; }
     public static void ShowLeaderboards() { }
     public static void ShowAchievs() { }

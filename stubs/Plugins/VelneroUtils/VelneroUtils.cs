@@ -8,20 +8,17 @@ namespace VelneroUtils
     {
         const float DefaultDecay = 0.0005f;
         float intensity, decay, delay;
-        bool shakeRotation;
         Vector3 originPosition;
-        Quaternion originRotation;
 
         // Moves the object by up to `intensity` each frame, less by `decay` a frame, after `delay`
-        // seconds; with `rotate` it also tilts. When the intensity is spent the object is put back.
+        // seconds. When the intensity is spent the object is put back. Its one caller shakes
+        // without rotation.
         public void StartShake(float intensity, float decay, float delay, bool rotate)
         {
             this.intensity = intensity;
             this.decay = decay > 0f ? decay : DefaultDecay;
             this.delay = delay;
-            shakeRotation = rotate;
             originPosition = transform.localPosition;
-            originRotation = transform.localRotation;
         }
 
         void Update()
@@ -30,13 +27,10 @@ namespace VelneroUtils
             if (intensity <= 0f)
             {
                 transform.localPosition = originPosition;
-                transform.localRotation = originRotation;
                 Destroy(this);
                 return;
             }
             transform.localPosition = originPosition + new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * intensity;
-            if (shakeRotation)
-                transform.localRotation = originRotation * Quaternion.Euler(Random.Range(-1f, 1f) * intensity * 20f, Random.Range(-1f, 1f) * intensity * 20f, 0f);
             intensity -= decay;
         }
     }

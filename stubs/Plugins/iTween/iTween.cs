@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo }
+    public enum EaseType { linear, easeOutExpo }
 
     enum Kind { Move, Scale, Punch, Fade, Value }
 
@@ -118,9 +118,6 @@ public class iTween : MonoBehaviour
         switch (ease)
         {
             case EaseType.linear: return p;
-            case EaseType.easeInQuad: return p * p;
-            case EaseType.easeOutQuad: return -p * (p - 2f);
-            case EaseType.easeInOutQuad: return p < 0.5f ? 2f * p * p : -1f + (4f - 2f * p) * p;
             default: return p >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * p);
         }
     }
