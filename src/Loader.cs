@@ -28,13 +28,13 @@ public class Loader : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
-        Global.IncreaseSessionCount();
 
         Notifications.Init();
         Notifications.RemoveNotification(0);
         NetworkChecker.Init();
         ConfigDownloader.Init();
         ConfigDownloader.instance.DownloadConfiguration();
+        Global.IncreaseSessionCount();
         PrivacyPolicy.onClosed += OnClose;
         // Stored graphics setting 0, 1, 2 maps to quality levels 0, 2, 4; any other value leaves
         // the current level.

@@ -903,6 +903,7 @@ public class ResultWindow : MonoBehaviour {
 	}
 	public void Garage()
 	{
+		Global.garageFirst = true;
 		if (GameController.instance.StageWon && Global.isStoryMode && StageController.s_currentStageID < 59)
 		{
 			StageController.CreateNextStageFromCurrent();

@@ -25,6 +25,7 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<Loader>());
             Assert.False(TouchManager.instance.blockTouch);
             Assert.True(ConfigurationManager.Instancce.configuration.fuelAvailable);
+            Assert.NotEmpty(PlayerPrefs.GetString(ConfigDownloader.lastConfigurationLabel));
             Assert.True(TSVManager.instance.IsAdManagementReady && TSVManager.instance.IsPackListReady);
             Assert.Equal(CarsData.instance.cars.Length - 1, CarsData.carsInfo.Length);
             Assert.True(CarsData.carsInfo[0].available);

@@ -269,29 +269,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResultsMoneyIsDoubledByAVideoAndTheMenuButtonGoesHome()
+        public void ResultsMoneyIsDoubledByAVideoAndTheGarageButtonOpensTheGarage()
         {
-            ToRace();
+            // A later session: the first one holds the language popup, and the daily bonus comes
+            // on the next menu load.
+            ToRace(before: () => { Restart(); Tap("buttons0"); });
+            decimal daily = Soft;
             Drive(6f);
             CrashIntoOncomingCar();
             Tap("ReviveSkip");
             Run(4f);
-            decimal earned = Soft;
+            decimal earned = Soft - daily;
             Assert.True(earned > 0);
 
             // Buying the double answers unpaid and pays nothing.
             Tap("DoubleByPurchase");
             Run(1f);
-            Assert.Equal(earned, Soft);
+            Assert.Equal(daily + earned, Soft);
 
             AdManagerBase<AdManager>.MakeRewardedVideoReady();
             Run(6f);
             Tap("DoubleByVideo");
             Run(4f);
-            Assert.Equal(earned * 2, Soft);
+            Assert.Equal(daily + earned * 2, Soft);
 
             Tap("ToGarage");
             RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
+            Run(1f);
+            Assert.True(MenuController.instance.paneGarage.activeSelf);
             NoExceptions();
         }
 
