@@ -53,6 +53,7 @@ public class MainMenuController : MonoBehaviour
 
     void Rate()
     {
+        RaterManager.instance.raterWindow.SetActive(true);
     }
 
     void OnApplicationPause(bool pauseStatus)

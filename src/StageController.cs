@@ -179,8 +179,8 @@ public class StageController : MonoBehaviour
     public void OpenStage()
     {
         UpdateStageFromTSV();
-        s_StageMenu.SetInfo(_StageTime);
         s_StageMenu.Show();
+        s_StageMenu.SetInfo(_StageTime);
     }
 
     public void PinSelected(bool selected = true)

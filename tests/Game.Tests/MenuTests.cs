@@ -119,6 +119,10 @@ namespace Game.Tests
         public void LocalizationFallsBackForAnUnknownLanguageAMissingIdAndABadFormat()
         {
             OpenMainMenu();
+            LocalizationManager.SwitchTo("de");
+            LocalizationManager.SwitchTo("fr");
+            Assert.Equal("en", LocalizationManager.currentLangId);
+            Assert.Equal("BUY", LocalizationManager.GetText("button_buy"));
             LocalizationManager.SwitchTo("xx");
             Assert.Equal("en", LocalizationManager.currentLangId);
             Assert.Equal("#ARGH", LocalizationManager.GetText("no_such_id"));
@@ -257,6 +261,16 @@ namespace Game.Tests
             Tap("BuyConfirm");
             Assert.Equal(1, CarsData.carsInfo[0].speed);
             Assert.Equal(500, Soft);
+
+            // The first extra-time and life upgrades cost their price in hard currency.
+            ShopManager.instance.CreditBalance(810, ShopManager.CurrencyType.hard);
+            Tap("UpgradeExtraTime");
+            Tap("BuyConfirm");
+            Tap("UpgradeLives");
+            Tap("BuyConfirm");
+            Assert.Equal(1, CarsData.carsInfo[0].extraTime);
+            Assert.Equal(1, CarsData.carsInfo[0].lives);
+            Assert.Equal(0, Hard);
 
             // The third car needs the second one first.
             Tap("NextCar");
@@ -434,9 +448,11 @@ namespace Game.Tests
             Assert.Equal(0, Host.Game.Find("Stage1").GetComponent<StageController>().Stars);
             Assert.Equal(-1, Host.Game.Find("Stage2").GetComponent<StageController>().Stars);
 
+            // The stage menu shows the time with the car's extra-time upgrade.
+            CarsData.carsInfo[0].extraTime = 1;
             Tap("Pin1");
             var stageMenu = Menu.paneStageMenu.GetComponent<StageMenu>();
-            Assert.Equal("60", Host.Build.Get<TextMesh>(stageMenu, "_StageTime").text);
+            Assert.Equal("66", Host.Build.Get<TextMesh>(stageMenu, "_StageTime").text);
             Assert.Equal("1", Host.Build.Get<TextMesh>(stageMenu, "_FuelCost").text);
             Assert.Equal("Overtake\nMission: 5", Host.Build.Get<TextMesh>(stageMenu, "_NearMisses").text);
             Assert.Equal("400", Host.Build.Get<UnityEngine.UI.Text>(Host.Build.Get<StageMenuBottom>(stageMenu, "_stageBottom"), "_3StarsReward").text);

@@ -148,8 +148,12 @@ namespace Game.Tests
             Assert.NotEqual(z, Player.transform.position.z);
             Host.Game.Tilt(0f);
 
-            // The curved world bends as the race goes on.
+            // The curved world bends as the race goes on; left and down bend the other way from
+            // right and up.
             Assert.NotEqual(Vector3.zero, Race.carCamera.GetComponent<VacuumShaders.CurvedWorld.CurvedWorld_Controller>().GetBend());
+            var tables = TSVManager.instance;
+            Assert.True(tables.WorldLeftAngleRange(0, 1) < 0 && tables.WorldRightAngleRange(0, 0) > 0);
+            Assert.True(tables.WorldDownAngleRange(0, 1) < 0 && tables.WorldUpAngleRange(0, 0) > 0);
             NoExceptions();
         }
 

@@ -74,6 +74,13 @@ namespace Game.Tests
             Assert.Equal("THANK YOU FOR YOUR FEEDBACK", Menu.popupOneButton.text.text);
             Assert.Equal("rated", PlayerPrefs.GetString("rater_answer"));
             Assert.False(RaterManager.instance.TryShowing());
+
+            // The main menu's Rate button, once the daily bonus held back by the rater is claimed,
+            // opens the window whenever the player asks.
+            Tap("OneButtonOk");
+            Tap("buttons0");
+            Tap("Rate");
+            Assert.True(window.activeSelf);
             NoExceptions();
         }
 
