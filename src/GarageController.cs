@@ -245,6 +245,7 @@ public class GarageController : MonoBehaviour
                 int cIndex = Array.IndexOf(colorButtons, colorToBuy);
                 CarsData.carsInfo[selectedCarIndex].colors[cIndex] = true;
                 CarsData.carsInfo[selectedCarIndex].Save();
+                currentColor = cIndex;
                 SelectColor(cIndex);
                 MenuController.instance.UpdateMoney();
                 colorToBuy.SetAvailable(true);

@@ -73,26 +73,40 @@ namespace Host
             }
             language.currentLanguage.controller = language;
 
+            // Each button sits under the panel that the garage shows for it: colours, decals and
+            // upgrades under their tabs, the car's price under its lock.
             var garage = Add<GarageController>(menu.paneGarage);
-            garage.colorButtons = new ColorButton[4];
             for (int i = 0; i < garage.colorButtons.Length; i++)
             {
-                garage.colorButtons[i] = Child<ColorButton>("Color" + i, garage.colors.transform);
+                garage.colorButtons[i].name = "Color" + i;
+                garage.colorButtons[i].transform.SetParent(garage.colors.transform, false);
                 garage.colorButtons[i].id = i;
-                garage.colorButtons[i].garage = garage;
+            }
+            foreach (var (tab, name, method) in new[] { (garage.buttonColorsSelected, "TabColors", "ShowColors"),
+                (garage.buttonTiresSelected, "TabDecals", "ShowDecals"), (garage.buttonUpgradeSelected, "TabUpgrade", "ShowUpgrade") })
+            {
+                var button = Add<Button>(tab.button);
+                button.name = name;
+                button.control = garage;
+                button.methodName = method;
+            }
+            foreach (var (button, name, method) in new[] { (garage.buttonSpeedUpgrade, "UpgradeSpeed", "TryUpgradeSpeed"),
+                (garage.buttonBrakeUpgrade, "UpgradeExtraTime", "TryUpgradeExtraTime"), (garage.buttonLifeUpgrade, "UpgradeLives", "TryUpgradeLives") })
+            {
+                button.name = name;
+                button.transform.SetParent(garage.upgrade.transform, false);
+                button.control = garage;
+                button.methodName = method;
             }
             var g = menu.paneGarage.transform;
-            Button("NextCar", g, garage, "NextCar");
-            Button("PreviousCar", g, garage, "PreviousCar");
-            Button("BuyCar", g, garage, "TryBuyCar");
-            Button("BuyCarPremium", g, garage, "TryBuyCarPremium");
-            Button("BuyColor", g, garage, "BuyColor");
-            Button("NextDecal", g, garage, "NextDecal");
-            Button("BuyDecal", g, garage, "TryBuyingDecal");
-            Button("NextDecalColor", g, garage, "NextDecalColor");
-            Button("UpgradeSpeed", g, garage, "TryUpgradeSpeed");
-            Button("UpgradeExtraTime", g, garage, "TryUpgradeExtraTime");
-            Button("UpgradeLives", g, garage, "TryUpgradeLives");
+            Button("NextCar", garage.buttonNext.transform, garage, "NextCar");
+            Button("PreviousCar", garage.buttonPrevious.transform, garage, "PreviousCar");
+            Button("BuyCar", garage.lockedObject.transform, garage, "TryBuyCar");
+            Button("BuyCarPremium", garage.lockedObject.transform, garage, "TryBuyCarPremium");
+            Button("NextDecal", garage.decalsPanel.transform, garage, "NextDecal");
+            Button("BuyDecal", garage.decalsPanel.transform, garage, "TryBuyingDecal");
+            Button("NextDecalColor", garage.decalsPanel.transform, garage, "NextDecalColor");
+            Button("GarageBuy", garage.buttonBuy.transform, garage, "TryBuyingDecalAndColor");
             Button("GaragePlay", garage.buttonPlay.transform, menu, "OpenModeSelect");
             Child<CarRotate>("CarRotate", g);
 

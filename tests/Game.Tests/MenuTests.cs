@@ -224,11 +224,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GarageDecalIsBoughtKeptAndItsColourChosen()
+        public void GaragePaintAndDecalAreBoughtKeptAndTheDecalColourChosen()
         {
             OpenMainMenu();
             Tap("Garage");
-            ShopManager.instance.CreditBalance(600, ShopManager.CurrencyType.soft);
+            ShopManager.instance.CreditBalance(1600, ShopManager.CurrencyType.soft);
+            // A colour is previewed by the first tap and bought by the second.
+            Tap("TabColors");
+            Tap("Color1");
+            Assert.False(Menu.popupBuy.gameObject.activeSelf);
+            Tap("Color1");
+            Tap("BuyConfirm");
+            Assert.Equal(600, Soft);
+            Assert.Equal(1, CarInfo.Load(CarsData.instance.cars[0]).color);
+
+            Tap("TabDecals");
             Tap("NextDecal");
             Assert.Equal(1, CarsData.carsInfo[0].decal);
             Tap("BuyDecal");
@@ -248,6 +258,12 @@ namespace Game.Tests
             Run(0.1f);
             Host.Game.Release();
             Assert.NotEqual(before, showcase.localRotation);
+
+            // The next start shows the car in the paint bought.
+            Restart();
+            Tap("buttons0");
+            Tap("Garage");
+            Assert.Equal(CarsData.instance.cars[0].paintColors[1], Object.FindObjectOfType<GarageCar>().renderer.material.GetColor("_Color"));
             NoExceptions();
         }
 
