@@ -89,10 +89,17 @@ namespace Host
             return true;
         }
 
+        // A finger reaches only what is on the screen: a pane slid off it can't be touched.
+        static bool OnScreen(GameObject go)
+        {
+            var p = ScreenPoint(go);
+            return p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
+        }
+
         public static bool Hold(string name)
         {
             var go = Find(name);
-            if (go == null) return false;
+            if (go == null || !OnScreen(go)) return false;
             Input.touchList.Clear();
             Input.touchList.Add(new Touch { fingerId = 0, phase = TouchPhase.Began, position = ScreenPoint(go) });
             Frame();
@@ -135,7 +142,7 @@ namespace Host
                     if (window.activeInHierarchy) sb.AppendLine("  open window: " + window.name);
             }
             var buttons = Object.FindObjectsOfType<Collider>()
-                .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null))
+                .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null) && OnScreen(c.gameObject))
                 .Select(c => c.name).Distinct().ToArray();
             sb.AppendLine("  buttons: " + string.Join(", ", buttons));
             foreach (var t in Object.FindObjectsOfType<TextMesh>())

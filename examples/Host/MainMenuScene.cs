@@ -55,7 +55,8 @@ namespace Host
             Button("Options", main, menu, "OpenOptions");
             Button("PlayerStats", menu.buttonPlayerStats.transform, menu, "OpenPlayerStats");
             Button("Back", menu.buttonBack.transform, menu, "Back");
-            Button("Twitter", main, social, "Twitter");
+            Object.Destroy(social.twitterButton);
+            social.twitterButton = Button("Twitter", main, social, "Twitter").gameObject;
             Button("Leaderboards", main, social, "LeaderBoards");
             Button("Achievements", main, social, "Achievments");
             Button("Rate", main, social, "Rate");
@@ -111,16 +112,22 @@ namespace Host
             Child<CarRotate>("CarRotate", g);
 
             // Modes: story opens the stage map, the others the free modes and their maps.
-            var free = Add<FreeModeController>(menu.paneFreeRide);
+            // The free modes' pane shows the best scores; before the first race only one line is
+            // open, the hand beside it, and the other modes are pushed back with their colliders off.
+            var free = menu.paneFreeModeSelect.AddComponent<FreeModeController>();
             Button("Story", menu.paneModeSelect.transform, menu, "OpenStageSelect");
             Button("FreeModes", menu.paneModeSelect.transform, menu, "OpenFreeModeSelect");
+            var locked = new System.Collections.Generic.List<Collider>();
             foreach (var mode in new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode })
             {
-                var button = Child<ModeButton>("Mode_" + mode, menu.paneFreeModeSelect.transform);
+                var button = Child<ModeButton>("Mode_" + mode, Obj("Slot_" + mode, menu.paneFreeModeSelect.transform).transform);
                 button.menuController = menu;
                 button.gameModeController = free;
                 button.playModeType = mode;
+                if (mode != Global.PlayModeType.one_line) locked.Add(button.GetComponent<Collider>());
             }
+            Set(free, "_Buttons", locked.ToArray());
+            Fill(free);
             Button("FreeRidePlay", menu.paneFreeRide.transform, menu, "OpenSceneSelectAfterFreeRide");
             var scenes = Add<SceneSelectController>(menu.paneSceneSelect);
             var maps = new[] { Global.SceneType.suburbs, Global.SceneType.desert, Global.SceneType.snow, Global.SceneType.night_city };
@@ -141,6 +148,8 @@ namespace Host
             play.control = stageMenu;
             play.methodName = "PlayStage";
             play.name = "PlayStage";
+            // On the screen where the menu slides in beside a pin, off it while the menu is hidden.
+            play.transform.localPosition = new Vector3(400, -300, 0);
             for (int i = 0; i < 10; i++)
             {
                 var pin = Child<StageController>("Stage" + (i + 1), menu.paneStageSelect.transform);
@@ -189,9 +198,10 @@ namespace Host
             Button("PackBuy", packPopup.transform, packPopup, "Buy");
             Add<OfferBox>(Obj("OfferBox", main));
             Add<SliderAdPremium>(menu.sliderAdPremium);
-            Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked");
+            // The panel itself takes the tap where it slides in.
+            Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked").transform.localPosition = Vector3.zero;
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
-            Button("DailyQuestPlay", dailyQuest.transform, dailyQuest, "PlayDailyQuest");
+            Button("DailyQuestPlay", Get<GameObject>(dailyQuest, "_Panel").transform, dailyQuest, "PlayDailyQuest");
         }
 
         // An options slider: a bar 200 wide and a handle dragged along it, each slider on a row
@@ -200,10 +210,11 @@ namespace Host
         {
             var slider = Child<global::Slider>("Slider_" + mode, parent);
             slider.sliderMode = mode;
-            slider.transform.localPosition = new Vector3(0, -300 - 40 * (int)mode, 0);
+            slider.transform.localPosition = new Vector3(0, -180 - 40 * (int)mode, 0);
             slider.sliderBar.AddComponent<SpriteRenderer>();
             slider.sliderBar.transform.localScale = new Vector3(200, 10, 1);
             Add<SliderButton>(slider.sliderButton).slider = slider;
+            slider.sliderButton.transform.localPosition = Vector3.zero;
             slider.sliderButton.name = "SliderHandle_" + mode;
             return slider;
         }

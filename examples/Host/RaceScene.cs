@@ -32,6 +32,8 @@ namespace Host
             // The road: four lanes 3 wide across z; the car starts in the second, at z = 0.
             var game = Add<GameController>(Obj("GameController"));
             game.carCamera = carCamera;
+            // Two line keeps the scene's traffic limit; the other modes set it by speed.
+            game.trafficCarLimit = 8;
             game.tracks = new GameController.Track[4];
             for (int i = 0; i < game.tracks.Length; i++)
             {
@@ -75,32 +77,41 @@ namespace Host
             foreach (var pane in new[] { hud.pauseWindow, hud.optionWindow, hud.loadingWindow, hud.over100Popup, hud.useBrakeHint, hud.blend,
                 hud.popupInfo, hud.popupBuyHard, hud.brokenGlass, hud.paneControllsSelect, hud.tutorialController.gameObject, hud.reviveWindow.gameObject })
                 pane.SetActive(false);
-            foreach (var pedal in new[] { hud.throttleButton, hud.brakeButton, hud.hornButton, hud.bigBrakeButton })
-                pedal.gameObject.AddComponent<BoxCollider>();
             string[] statNames = { "over100", "score", "oneWheel", "distance", "wrongWay", "money", "lives" };
             for (int i = 0; i < statNames.Length; i++) hud.statTexts[i].name = statNames[i];
             hud.throttleButton.name = "Throttle";
             hud.brakeButton.name = "Brake";
             hud.hornButton.name = "Horn";
             hud.bigBrakeButton.name = "BigBrake";
-            hud.leftArrow.AddComponent<BoxCollider>();
-            hud.rightArrow.AddComponent<BoxCollider>();
             Add<TurnButton>(hud.leftArrow).turnSide = TurnButton.TurnSide.left;
             Add<TurnButton>(hud.rightArrow).turnSide = TurnButton.TurnSide.right;
             hud.leftArrow.name = "Left";
             hud.rightArrow.name = "Right";
+            // The pedals low on either side, the arrows above them, the big brake between; the
+            // game sizes and moves them for the chosen steering. The swipe area spans the screen
+            // behind them.
+            Place(hud.throttleButton.gameObject, 500, -250, 160, 120);
+            Place(hud.brakeButton.gameObject, -500, -250, 160, 120);
+            Place(hud.leftArrow, -560, -100, 140, 120);
+            Place(hud.rightArrow, 560, -100, 140, 120);
+            Place(hud.bigBrakeButton.gameObject, 0, -300, 300, 100);
             hud.whiteScreen.gameObject.AddComponent<MeshRenderer>();
             foreach (var control in new[] { hud.throttleButton.gameObject, hud.brakeButton.gameObject, hud.bigBrakeButton.gameObject, hud.leftArrow, hud.rightArrow })
                 control.AddComponent<SpriteRenderer>();
             Add<SwipeController>(hud.swipe);
+            Place(hud.swipe, 0, -100, 1280, 300, 10);
             Add<BuyMoneyPopupController>(hud.popupBuyHard);
             var tutorial = hud.tutorialController;
             tutorial.throttleButton = hud.throttleButton.gameObject;
             tutorial.brakeButton = hud.brakeButton.gameObject;
             tutorial.leftArrowButton = hud.leftArrow;
             tutorial.rightArrowButton = hud.rightArrow;
-            tutorial.bigButtonBrakeLeft = hud.bigBrakeButton.gameObject;
-            tutorial.bigButtonBrakeRight = hud.bigBrakeButton.gameObject;
+            // The big brake's two pulsing halves are the tutorial's own hints.
+            foreach (var half in new[] { tutorial.bigButtonBrakeLeft, tutorial.bigButtonBrakeRight })
+            {
+                half.AddComponent<SpriteRenderer>();
+                half.SetActive(false);
+            }
             GameButton("Pause", hud.pauseButton.transform, hud, "Pause");
             GameButton("Resume", hud.pauseWindow.transform, hud, "Pause");
             GameButton("PauseOptions", hud.pauseWindow.transform, hud, "OpenOptions");
@@ -120,20 +131,28 @@ namespace Host
                     var row = Obj(label.name + "Row", Obj(label.name + "Group", t).transform);
                     label.transform.SetParent(row.transform, false);
                 }
-                GameButton("Restart", t, window, "RestartGame");
-                GameButton("NextStage", t, window, "OpenNextStage");
+                // Each button under the object that the window shows and hides for it.
+                GameButton("Restart", Get<GameObject>(window, "restartButton").transform, window, "RestartGame");
+                GameButton("NextStage", Get<GameObject>(window, "nextStageButton").transform, window, "OpenNextStage");
                 GameButton("StageSelect", t, window, "StageSelect");
                 GameButton("ToGarage", t, window, "Garage");
-                GameButton("DoubleByVideo", t, window, "WatchDoubleMoney");
+                GameButton("DoubleByVideo", window.doubleButton.transform, window, "WatchDoubleMoney");
                 GameButton("DoubleByPurchase", t, window, "BuyDoubleMoney");
                 GameButton("Share", t, window, "ShareScore");
-                GameButton("ToShop", t, window, "OpenShop");
+                GameButton("ToShop", Get<GameObject>(window, "shopButton").transform, window, "OpenShop");
             }
             bonus.button.SetActive(false);
             GameButton("BonusContinue", bonus.button.transform, hud, "OpenGarage");
+            // The revive window's own buttons, which it shows and hides.
             var revive = hud.reviveWindow;
-            GameButton("ReviveHard", revive.transform, revive, "HardRevive");
-            GameButton("ReviveVideo", revive.transform, revive, "VideoRevive");
+            foreach (var (field, name, method) in new[] { ("_HardRevive", "ReviveHard", "HardRevive"), ("_VideoRevive", "ReviveVideo", "VideoRevive"),
+                ("_TutorialRevive", "ReviveTutorial", "TutorialRevieve") })
+            {
+                var button = Get<global::GameButton>(revive, field);
+                button.name = name;
+                button.control = revive;
+                button.methodName = method;
+            }
             GameButton("ReviveSkip", revive.transform, revive, "SkipRevive");
             var steering = Add<SteeringSelect>(hud.paneControllsSelect);
             GameButton("SteerTilt", hud.paneControllsSelect.transform, steering, "SelectTilt");
@@ -152,12 +171,24 @@ namespace Host
             Add<LinesController>(Obj("Lines"));
         }
 
+        // A touch target at a place of its own on the screen, sized for a finger.
+        static void Place(GameObject go, float x, float y, float width, float height, float z = 0)
+        {
+            go.transform.position = new Vector3(x, y, z);
+            var box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+            box.size = new Vector3(width, height, 1);
+        }
+
         static GameObject TrafficCarPrefab(string name)
         {
+            // A car stands on the road, from y 0 up, turned to drive along x as the traffic code
+            // keeps it.
             var car = Obj(name);
             car.tag = "TrafficCar";
+            car.transform.rotation = Quaternion.Euler(0, 90, 0);
             var box = car.AddComponent<BoxCollider>();
             box.size = new Vector3(1.8f, 1.4f, 4f);
+            box.center = new Vector3(0, 0.7f, 0);
             var traffic = Add<TrafficCar>(car);
             traffic.carCollider = box;
             traffic.maxSpeed = 80;
@@ -167,12 +198,16 @@ namespace Host
         static GameObject PlayerCarPrefab(string name)
         {
             var car = Obj(name);
-            car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
+            car.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var body = car.AddComponent<BoxCollider>();
             var player = Add<PlayerCarControl>(car);
             player.carName = name;
             player.changeGearTime = 0.3f;
-            ((BoxCollider)player.tppCollider).size = new Vector3(1.8f, 1.4f, 4f);
-            ((BoxCollider)player.fppCollider).size = new Vector3(1.8f, 1.4f, 4f);
+            foreach (var box in new[] { body, (BoxCollider)player.tppCollider, (BoxCollider)player.fppCollider })
+            {
+                box.size = new Vector3(1.8f, 1.4f, 4f);
+                box.center = new Vector3(0, 0.7f, 0);
+            }
             player.carCollider = player.tppCollider;
             player.cameraHolder.gameObject.AddComponent<ShakeCam>();
             // The front wheels turn on pivots of their own.

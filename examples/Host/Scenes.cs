@@ -24,7 +24,7 @@ namespace Host
         {
             var cam = Obj(name).AddComponent<Camera>();
             cam.orthographic = true;
-            cam.orthographicSize = 640;
+            cam.orthographicSize = 360;
             cam.transform.position = new Vector3(0, 0, -100);
             cam.tag = "MainCamera";
             return cam;
@@ -61,6 +61,7 @@ namespace Host
 
             var privacy = Add<PrivacyPolicy>(Obj("PrivacyPolicy"));
             privacy.persistent = true;
+            privacy.startButton = Button("PrivacyStart", privacy.transform, privacy, "Show");
             privacy.initialTextObject.text = "Please read our privacy policy";
             privacy.paragraphPrefab = Prefabs.Create(() =>
             {

@@ -75,12 +75,15 @@ namespace UnityEngine
             return hit.collider != null;
         }
 
+        // As in Unity, a collider that holds the ray's origin is not hit.
         static bool Intersect(Ray ray, Bounds b, out float dist)
         {
             float tmin = 0, tmax = float.PositiveInfinity;
+            bool inside = true;
             for (int i = 0; i < 3; i++)
             {
                 float o = ray.origin[i], d = ray.direction[i], min = b.min[i], max = b.max[i];
+                inside &= o >= min && o <= max;
                 if (System.Math.Abs(d) < 1e-8f) { if (o < min || o > max) { dist = 0; return false; } continue; }
                 float t1 = (min - o) / d, t2 = (max - o) / d;
                 if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
@@ -88,7 +91,7 @@ namespace UnityEngine
                 if (tmin > tmax) { dist = 0; return false; }
             }
             dist = tmin;
-            return true;
+            return !inside;
         }
     }
 

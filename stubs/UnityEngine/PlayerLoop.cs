@@ -125,9 +125,10 @@ namespace UnityEngine
         }
     }
 
+    // A phone held sideways, as the game's layouts expect.
     public static class Screen
     {
-        public static int width = 720, height = 1280;
+        public static int width = 1280, height = 720;
         public static int sleepTimeout;
     }
 

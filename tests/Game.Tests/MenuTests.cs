@@ -24,12 +24,14 @@ namespace Game.Tests
 
             privacy.Show();
             Run(1f);
+            // Show hides the notice's own start button, and no other.
+            Assert.False(privacy.startButton.gameObject.activeSelf);
+            Assert.True(RaterManager.instance.raterWindow.transform.Find("RateHigh").gameObject.activeSelf);
             var paragraphs = privacy.contentRect.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToList();
             Assert.StartsWith("Privacy policy", paragraphs[0]);
             Assert.True(paragraphs.Count > 1);
 
-            privacy.Close();
-            Run(0.5f);
+            Host.Game.Back();
             Assert.Equal(1, closed);
             Assert.Null(Object.FindObjectOfType<PrivacyPolicy>());
             Assert.Equal(1, PlayerPrefs.GetInt("smigielko"));
@@ -192,7 +194,11 @@ namespace Game.Tests
         public void DailyQuestIsLockedUntilTomorrowAfterPlaying()
         {
             OpenMainMenu();
-            Restart(() => PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString()));
+            Restart(() =>
+            {
+                PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 1);
+                PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString());
+            });
             Tap("buttons0");
             Tap("DailyQuestPlay");
             Assert.Null(Global.loadingOperation);
@@ -461,6 +467,8 @@ namespace Game.Tests
             OpenModes();
             Tap("Story");
             Assert.True(Menu.paneStageSelect.activeSelf);
+            // The stage menu with its play button slides in only beside a chosen pin.
+            Assert.False(Host.Game.Tap("PlayStage"));
             Assert.Equal(0, Host.Game.Find("Stage1").GetComponent<StageController>().Stars);
             Assert.Equal(-1, Host.Game.Find("Stage2").GetComponent<StageController>().Stars);
 
@@ -499,6 +507,9 @@ namespace Game.Tests
         {
             OpenModes();
             Tap("FreeModes");
+            // Before the first race only one line can be chosen.
+            Tap("Mode_two_line");
+            Assert.True(Menu.paneFreeModeSelect.activeSelf);
             Tap("Mode_one_line");
             Assert.Equal(Global.PlayModeType.one_line, Global.playModeType);
             Assert.False(Global.isStoryMode);
@@ -519,10 +530,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LockedMapWithoutMoneyOpensTheBuyMoneyPopupAndFreeRideShowsTheBestScores()
+        public void LockedMapWithoutMoneyOpensTheBuyMoneyPopupAndTheFreeModesShowTheBestScores()
         {
             Reset();
             PlayerPrefs.SetInt("scoreTime", 1234);
+            PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 1);
             Host.Game.Run(1f);
             Host.Game.Back();
             Host.Game.RunUntilMenu();
@@ -530,9 +542,9 @@ namespace Game.Tests
             Tap("Garage");
             Tap("GaragePlay");
             Tap("FreeModes");
+            Assert.Equal("1234", Menu.paneFreeModeSelect.GetComponent<FreeModeController>().timeScoreText.text);
             Tap("Mode_free_mode");
             Assert.True(Menu.paneFreeRide.activeSelf);
-            Assert.Equal("1234", Menu.paneFreeRide.GetComponent<FreeModeController>().timeScoreText.text);
 
             Tap("FreeRidePlay");
             Tap("Map_night_city");

@@ -122,6 +122,21 @@ namespace Game.Tests
             }
             RunUntil(() => Race.GameStarted, 5f);
             Assert.Equal(1, PlayerPrefs.GetInt("tutorialAutoButtons"));
+
+            // After the tutorial the arrows steer and the big brake stays.
+            Drive(2f);
+            Assert.True(Host.Game.Hold("Left"));
+            Run(0.3f);
+            Assert.True(Player.turnValue < 0);
+            Host.Game.Release();
+            Assert.True(Host.Game.Hold("BigBrake"));
+            Host.Game.Release();
+
+            // A crash in the first race is revived for free.
+            CrashIntoOncomingCar();
+            Assert.False(Host.Game.Tap("ReviveHard"));
+            Tap("ReviveTutorial");
+            RunUntil(() => !Race.isPaused && !Race.gameOver, 5f);
             NoExceptions();
         }
 
@@ -170,9 +185,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TrafficSpawnsInFreeLanesAndIsRemovedBehind()
+        public void TrafficSpawnsInFreeLanesChangesLaneAndIsRemovedBehind()
         {
             ToRace();
+            // A car that catches up with a slower one in its lane moves to the free lane beside.
+            var slow = TrafficAhead(80);
+            var fast = TrafficAhead(45);
+            slow.maxSpeed = slow.currentSpeed = 50;
+            fast.maxSpeed = fast.currentSpeed = 80;
+            RunUntil(() => Math.Abs(fast.transform.position.z - slow.transform.position.z) > 2.5f, 4f);
+
             Run(10f);
             var cars = UnityEngine.Object.FindObjectsOfType<TrafficCar>();
             Assert.NotEmpty(cars);
@@ -183,6 +205,7 @@ namespace Game.Tests
             var behind = TrafficAhead(-300);
             Run(3f);
             Assert.False(behind);
+
             NoExceptions();
         }
 
@@ -236,7 +259,7 @@ namespace Game.Tests
             ToRace();
             Drive(3f);
             CrashIntoOncomingCar();
-            Assert.False(Host.Build.Get<GameButton>(Hud.reviveWindow, "_VideoRevive").gameObject.activeSelf);
+            Assert.False(Host.Game.Tap("ReviveVideo"));
             RunUntil(() => Hud.resultWindow.activeSelf, 8f);
             Assert.False(Hud.reviveWindow.gameObject.activeSelf);
         }
@@ -252,6 +275,9 @@ namespace Game.Tests
             Run(3f);
             Assert.True(Soft > 0);
             Assert.Equal((int)Race.score, PlayerPrefs.GetInt("scoreTime"));
+            // Outside a won stage there is no next stage, and no video doubles without an ad.
+            Assert.False(Host.Game.Tap("NextStage"));
+            Assert.False(Host.Game.Tap("DoubleByVideo"));
             Assert.Contains(GPSAndroidBoards(), b => b == "LEADERBOARD_ID_BEST_TIME");
 
             // The share button shares the score; the day's race log holds the race.
@@ -321,6 +347,13 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Run(0.5f);
             Assert.True(Player.transform.position.x > x);
+
+            // Leaving the app pauses the race.
+            PlayerLoop.SendApplicationPause(true);
+            Assert.True(Race.isPaused);
+            PlayerLoop.SendApplicationPause(false);
+            Tap("Resume");
+            RunUntil(() => !Race.isPaused, 5f);
 
             // Restart pays the fuel again and starts the race anew through loader_scene.
             var first = Race;
@@ -438,8 +471,12 @@ namespace Game.Tests
         public void DailyRaceDrivesThePoliceCarAndPaysItsBonus()
         {
             OpenMainMenu();
+            // The daily race is offered once a race has been played.
+            Assert.False(Host.Game.Tap("DailyQuestPlay"));
             PlayerPrefs.SetInt("tutorialAutoTilt", 1);
             PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+            Tap("Options");
+            Host.Game.Back();
             PlayerLoop.SendApplicationPause(true);
             Assert.True(Notifications.scheduled.ContainsKey(4));
             Tap("DailyQuestPlay");
@@ -465,6 +502,7 @@ namespace Game.Tests
             Drive(10f);
             Assert.True(Race.over100Time > 0, "over 100: " + Race.over100Time);
             Assert.True(Race.oppositeDirectionTime > 0, "wrong way: " + Race.oppositeDirectionTime);
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<TrafficCar>().Length > 0, 5f);
             NoExceptions();
         }
     }

@@ -131,12 +131,15 @@ namespace Game.Tests
             PlayerLoop.SendApplicationPause(true);
             PlayerLoop.SendApplicationPause(false);
             Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
-            Assert.False(Menu.GetComponent<MainMenuController>().twitterButton.activeSelf);
+            Tap("OneButtonOk");
+            Assert.Null(Host.Game.Find("Twitter"));
             PlayerLoop.SendApplicationPause(false);
             Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
 
             Restart();
-            Assert.False(Menu.GetComponent<MainMenuController>().twitterButton.activeSelf);
+            Tap("buttons0");
+            Assert.True(Menu.paneMainMenu.activeSelf);
+            Assert.Null(Host.Game.Find("Twitter"));
         }
     }
 }
