@@ -11,6 +11,8 @@ namespace Host
         {
             BeginScene();
             InterfaceCamera("MainCamera");
+            // The board comes first, so that its Start has run when the menu's fills it.
+            var leaderboard = Obj("LeaderboardUI").AddComponent<LeaderboardUI>();
             var menu = Add<MenuController>(Obj("MenuController"));
             menu.interfaceCamera = TouchManager.instance.GetComponent<Camera>();
             var social = Add<MainMenuController>(menu.gameObject);
@@ -29,12 +31,15 @@ namespace Host
                 for (int i = 0; i < 3; i++) day.usedObjects[i].AddComponent<UnityEngine.UI.Image>();
                 day.usedObjects[3].AddComponent<UnityEngine.UI.Text>();
             }
-            var leaderboard = Add<LeaderboardUI>(Obj("LeaderboardUI"));
+            Set(leaderboard, "_PlayerProfile", Add<PlayerProfile>(menu.panePlayerProfile));
+            Fill(leaderboard);
             foreach (var field in Get<FieldUI[]>(leaderboard, "_Fields")) field.gameObject.AddComponent<BoxCollider>();
             Button("NextLeaderboard", leaderboard.transform, GPSManager.instance, "NextLeaderboard");
             Button("PreviousLeaderboard", leaderboard.transform, GPSManager.instance, "PreviousLeaderboard");
             Button("CurrentWeek", leaderboard.transform, leaderboard, "ShowCurrentWeek");
             Button("LastWeek", leaderboard.transform, leaderboard, "ShowLastWeek");
+            Button("Reconnect", Get<GameObject>(leaderboard, "_Reconnect").transform, leaderboard, "ReconnectToGPS");
+            Button("Retry", Get<GameObject>(leaderboard, "_Timeout").transform, leaderboard, "Retry");
             Add<AvatarsCache>(leaderboard.gameObject);
 
             // The menu's popups and their buttons.
@@ -162,8 +167,9 @@ namespace Host
             foreach (var mode in new[] { global::Slider.SliderMode.music, global::Slider.SliderMode.sound, global::Slider.SliderMode.graphics, global::Slider.SliderMode.fx })
                 OptionSlider(mode, options);
             Button("Language", options, menu, "OpenLanguage");
-            Set(leaderboard, "_PlayerProfile", Add<PlayerProfile>(menu.panePlayerProfile));
             Button("Profile", leaderboard.transform, leaderboard, "ShowPlayerProfile");
+            // The board waits above the screen until it slides in.
+            leaderboard.transform.localPosition = new Vector3(0, 800, 0);
 
             // Shop, gas and the buy popups.
             foreach (ShopManager.PurchaseType type in System.Enum.GetValues(typeof(ShopManager.PurchaseType)))

@@ -38,6 +38,13 @@ namespace Game.Tests
             PlayerPrefs.SetString("timeToReset", System.DateTime.Now.AddDays(-1).ToString());
             Tap("LastWeek");
             Assert.Equal("PLAYER - 4,321", Row(0));
+
+            // On a later start, the day's bonus taken, the board shows its rows, not its loader.
+            Restart();
+            Tap("buttons0");
+            Restart();
+            Run(1f);
+            Assert.True(Host.Build.Get<GameObject>(Object.FindObjectOfType<LeaderboardUI>(), "_Container").activeSelf);
             NoExceptions();
         }
 
@@ -53,6 +60,12 @@ namespace Game.Tests
             GPSManager.instance.LogIn();
             Assert.False(GPSManager.instance.IsLoggedIn());
             Assert.StartsWith("PLEASE CHECK YOUR CONNECTION", Menu.popupOneButton.text.text);
+
+            // The popup leaves the board on its reconnect view; back online, that signs in again.
+            Tap("OneButtonOk");
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Tap("Reconnect");
+            Assert.True(GPSManager.instance.IsLoggedIn());
         }
 
         [Fact]
