@@ -13,11 +13,13 @@ namespace Host
     {
         public const float Step = 1f / 30f;
 
-        // Loads the first scene and runs it until the privacy notice is up.
-        public static void Start()
+        // Loads the first scene, or the one named, and runs it for a second: the game's first
+        // scene until the privacy notice is up.
+        public static void Start(string scene = null)
         {
             Scenes.Register();
-            SceneManager.LoadScene(0);
+            if (scene == null) SceneManager.LoadScene(0);
+            else SceneManager.LoadScene(scene);
             Run(1f);
         }
 

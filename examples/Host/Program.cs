@@ -15,15 +15,19 @@ namespace Host
         {
             Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "player-data");
             Debug.quiet = Environment.GetEnvironmentVariable("GAME_LOG") == null;
-            Game.Start();
+            // A second argument starts at that scene instead of the game's first one.
+            Game.Start(args.Length > 1 ? args[1] : null);
             Console.WriteLine(Game.Screen());
-            if (Object.FindObjectOfType<MIVEFEN.Other.Info.PrivacyPolicy>() != null)
+            if (args.Length < 2)
             {
-                Console.WriteLine("(closing the privacy notice with the back key)");
-                Game.Back();
+                if (Object.FindObjectOfType<MIVEFEN.Other.Info.PrivacyPolicy>() != null)
+                {
+                    Console.WriteLine("(closing the privacy notice with the back key)");
+                    Game.Back();
+                }
+                Game.RunUntilMenu();
+                Console.WriteLine(Game.Screen());
             }
-            Game.RunUntilMenu();
-            Console.WriteLine(Game.Screen());
             Console.WriteLine("commands: tap <object>, back, hold <object>, release, tilt <x>, run <seconds>, quit");
             string line;
             while ((line = Console.ReadLine()) != null)

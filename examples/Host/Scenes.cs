@@ -17,6 +17,10 @@ namespace Host
             SceneManager.Register("loader_scene", LoaderScene);
             foreach (var race in new[] { "Hawaii_Final", "Desert", "Snow_bis", "Hawaii_night" })
                 SceneManager.Register(race, Race);
+            // The ad library's example: its loader, which brings its ad manager up, and the blank
+            // menu it loads.
+            SceneManager.Register("LoaderSceneExample", () => Obj("LoaderExample").AddComponent<LoaderExample>());
+            SceneManager.Register("MenuSceneExample", () => Obj("ExampleMenu"));
             RegisterPrefabs();
         }
 

@@ -441,10 +441,9 @@ namespace Game.Tests
         public void AdLibraryExampleLoaderLoadsItsSceneAndDestroysItself()
         {
             Reset();
-            SceneManager.Register("MenuSceneExample", () => Host.Build.Obj("ExampleMenu"));
-            Run(0.5f);
-            var loader = Host.Build.Obj("LoaderExample").AddComponent<LoaderExample>();
-            Assert.NotNull(AdManagerExample.Instance);
+            SceneManager.LoadScene("LoaderSceneExample");
+            Run(0.1f);
+            var loader = UnityEngine.Object.FindObjectOfType<LoaderExample>();
             Assert.True(AdManagerExample.Instance.BannerShown);
             RunUntil(() => SceneManager.GetActiveScene().name == "MenuSceneExample", 5f);
             RunUntil(() => !loader, 25f);
