@@ -108,6 +108,17 @@ namespace Host
             return true;
         }
 
+        // Puts a finger on an object, slides it sideways by dx pixels and lifts it.
+        public static bool Drag(string name, float dx)
+        {
+            if (!Hold(name)) return false;
+            var p = Input.touchList[0].position;
+            Input.touchList[0] = new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(p.x + dx, p.y) };
+            Run(0.1f);
+            Release();
+            return true;
+        }
+
         public static void Release()
         {
             Input.touchList.Clear();

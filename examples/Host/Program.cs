@@ -28,7 +28,7 @@ namespace Host
                 Game.RunUntilMenu();
                 Console.WriteLine(Game.Screen());
             }
-            Console.WriteLine("commands: tap <object>, back, hold <object>, release, tilt <x>, run <seconds>, quit");
+            Console.WriteLine("commands: tap <object>, back, hold <object>, release, drag <object> <dx>, tilt <x>, run <seconds>, quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -40,6 +40,10 @@ namespace Host
                     case "tap": if (!Game.Tap(arg)) Console.WriteLine("nothing to tap named " + arg); break;
                     case "hold": if (!Game.Hold(arg)) Console.WriteLine("nothing to hold named " + arg); break;
                     case "release": Game.Release(); break;
+                    case "drag":
+                        var drag = arg.Split(' ');
+                        if (drag.Length != 2 || !Game.Drag(drag[0], float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture))) Console.WriteLine("nothing to drag named " + arg);
+                        break;
                     case "back": Game.Back(); break;
                     case "tilt": Game.Tilt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "run": Game.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;

@@ -81,16 +81,7 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        static void Drag(global::Slider slider, float dx)
-        {
-            var handle = slider.sliderButton.name;
-            Assert.True(Host.Game.Hold(handle));
-            var cam = TouchManager.instance.interfaceCamera;
-            var p = cam.WorldToScreenPoint(slider.sliderButton.transform.position);
-            Input.touchList[0] = new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(p.x + dx, p.y) };
-            Run(0.1f);
-            Host.Game.Release();
-        }
+        static void Drag(global::Slider slider, float dx) => Assert.True(Host.Game.Drag(slider.sliderButton.name, dx));
 
         [Fact]
         public void ChoosingALanguageSwitchesTheTextsRefreshesTheLabelsAndIsKeptForTheNextStart()
@@ -258,11 +249,7 @@ namespace Game.Tests
             // A swipe over the car turns the showcase camera.
             var showcase = GameObject.Find("CarRotate").GetComponent<CarRotate>().showcaseCamera.transform;
             var before = showcase.localRotation;
-            Assert.True(Host.Game.Hold("CarRotate"));
-            var p = Input.touchList[0].position;
-            Input.touchList[0] = new Touch { phase = TouchPhase.Moved, position = new Vector2(p.x - 100, p.y) };
-            Run(0.1f);
-            Host.Game.Release();
+            Assert.True(Host.Game.Drag("CarRotate", -100));
             Assert.NotEqual(before, showcase.localRotation);
 
             // The next start shows the car in the paint bought.

@@ -422,11 +422,7 @@ namespace Game.Tests
             Assert.True(rain.activeSelf);
             Tap("Pause");
             Tap("PauseOptions");
-            var handle = GameObject.Find("SliderHandle_fx");
-            Assert.True(Host.Game.Hold(handle.name));
-            Input.touchList[0] = new Touch { phase = TouchPhase.Moved, position = Vector2.zero };
-            Run(0.1f);
-            Host.Game.Release();
+            Assert.True(Host.Game.Drag("SliderHandle_fx", -1000));
             Assert.Equal(0, PlayerPrefs.GetInt("fxEnabled", 1));
             Assert.False(rain.activeSelf);
 
