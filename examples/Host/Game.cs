@@ -156,7 +156,9 @@ namespace Host
             }
             var buttons = Object.FindObjectsOfType<Collider>()
                 .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null) && OnScreen(c.gameObject))
-                .Select(c => c.name).Distinct().ToArray();
+                .Select(c => c.name)
+                .Concat(Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>().Select(c => ((MonoBehaviour)c).name))
+                .Distinct().ToArray();
             sb.AppendLine("  buttons: " + string.Join(", ", buttons));
             foreach (var t in Object.FindObjectsOfType<TextMesh>())
                 if (!string.IsNullOrWhiteSpace(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));

@@ -70,6 +70,7 @@ namespace Host
             menu.languagePopup = menu.paneLanguage;
             var language = Add<LanguageChoose>(menu.paneLanguage);
             language.flags = new Sprite[language.nameLanguages.Length];
+            foreach (var placeholder in language.flagPanel) Object.Destroy(placeholder.gameObject);
             language.flagPanel = new FlagPanel[language.nameLanguages.Length];
             for (int i = 0; i < language.flags.Length; i++)
             {
@@ -136,6 +137,7 @@ namespace Host
             Button("FreeRidePlay", menu.paneFreeRide.transform, menu, "OpenSceneSelectAfterFreeRide");
             var scenes = Add<SceneSelectController>(menu.paneSceneSelect);
             var maps = new[] { Global.SceneType.suburbs, Global.SceneType.desert, Global.SceneType.snow, Global.SceneType.night_city };
+            foreach (var placeholder in scenes.sceneButtons) Object.Destroy(placeholder.gameObject);
             scenes.sceneButtons = new SceneButton[maps.Length];
             for (int i = 0; i < maps.Length; i++)
             {
@@ -208,6 +210,10 @@ namespace Host
             Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked").transform.localPosition = Vector3.zero;
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
             Button("DailyQuestPlay", Get<GameObject>(dailyQuest, "_Panel").transform, dailyQuest, "PlayDailyQuest");
+
+            foreach (var window in new[] { menu.paneDaily, packPopup.gameObject, menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject,
+                menu.popupTwoButtons.gameObject, menu.popupReceivedReward.gameObject, menu.popupOneButton.gameObject })
+                Modal(window);
         }
 
         // An options slider: a bar 200 wide and a handle dragged along it, each slider on a row

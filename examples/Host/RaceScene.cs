@@ -166,6 +166,10 @@ namespace Host
             var change = Add<ChangeCamera>(Obj("ChangeCameraHandler", hud.optionWindow.transform));
             GameButton("ChangeCamera", hud.optionWindow.transform, change, "ChangeCamPerspective");
 
+            foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, hud.popupBuyHard,
+                result.gameObject, summaryObject, bonus.gameObject })
+                Modal(window);
+
             Add<StageMissions>(Obj("StageMissions", hud.transform));
             Add<StageDistance>(Obj("StageDistance", hud.transform));
             Add<LinesController>(Obj("Lines"));

@@ -419,6 +419,7 @@ namespace Game.Tests
             Assert.False(CarsData.carsInfo[1].available);
             Assert.Equal(0, Soft);
 
+            Tap("OneButtonOk");
             Unibiller.MarkNextPurchasePaid();
             Tap("StarterPackOpen");
             Tap("PackBuy");
