@@ -68,12 +68,18 @@ namespace Host
             Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.gameObject).FirstOrDefault(g => g.name == name)
             ?? GameObject.Find(name);
 
+        static Camera TouchCamera(GameObject go) =>
+            go.GetComponent<Multitouchable>() != null ? MultiTouchManager.instance.interfaceCamera : TouchManager.instance.interfaceCamera;
+
         static Vector2 ScreenPoint(GameObject go)
         {
-            var cam = go.GetComponent<Multitouchable>() != null ? MultiTouchManager.instance.interfaceCamera : TouchManager.instance.interfaceCamera;
             var col = go.GetComponent<Collider>();
-            return cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
+            return TouchCamera(go).WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
         }
+
+        // What a finger on the object's middle touches first is the object itself.
+        static bool Reachable(Collider c) =>
+            OnScreen(c.gameObject) && Physics.Raycast(TouchCamera(c.gameObject).ScreenPointToRay(ScreenPoint(c.gameObject)), out var hit) && hit.collider == c;
 
         // Presses an object with one finger and lifts it on the next frame. A UI element that takes
         // clicks gets it as Unity's event system would pass it on.
@@ -155,7 +161,7 @@ namespace Host
                     if (window.activeInHierarchy) sb.AppendLine("  open window: " + window.name);
             }
             var buttons = Object.FindObjectsOfType<Collider>()
-                .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null) && OnScreen(c.gameObject))
+                .Where(c => c.enabled && (c.GetComponent<Touchable>() != null || c.GetComponent<Multitouchable>() != null) && Reachable(c))
                 .Select(c => c.name)
                 .Concat(Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>().Select(c => ((MonoBehaviour)c).name))
                 .Distinct().ToArray();

@@ -163,8 +163,10 @@ namespace Host
             GameButton("ToggleAcceleration", hud.optionWindow.transform, options, "ToggleAcceleration");
             GameButton("OptionsDone", hud.optionWindow.transform, hud, "Pause");
             OptionSlider(global::Slider.SliderMode.fx, hud.optionWindow.transform);
-            var change = Add<ChangeCamera>(Obj("ChangeCameraHandler", hud.optionWindow.transform));
-            GameButton("ChangeCamera", hud.optionWindow.transform, change, "ChangeCamPerspective");
+            // The camera button is a button of its own kind that calls its own handler.
+            var change = Add<ChangeCamera>(Obj("ChangeCamera", hud.optionWindow.transform));
+            change.control = change;
+            change.methodName = "ChangeCamPerspective";
 
             foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, hud.popupBuyHard,
                 result.gameObject, summaryObject, bonus.gameObject })

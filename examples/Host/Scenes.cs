@@ -59,7 +59,7 @@ namespace Host
             Button("RateHigh", rater.raterWindow.transform, rater.raterWindow.GetComponent<RaterWindow>(), "RateHigh");
             Button("RateLow", rater.raterWindow.transform, rater.raterWindow.GetComponent<RaterWindow>(), "RateLow");
             Button("RateLater", rater.raterWindow.transform, rater.raterWindow.GetComponent<RaterWindow>(), "RateLater");
-            Modal(rater.raterWindow);
+            Modal(rater.raterWindow, onTop: true);
 
             var loader = Add<Loader>(Obj("Loader"));
             loader.interfaceCamera = touch;
