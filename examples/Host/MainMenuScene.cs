@@ -211,7 +211,7 @@ namespace Host
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
             Button("DailyQuestPlay", Get<GameObject>(dailyQuest, "_Panel").transform, dailyQuest, "PlayDailyQuest");
 
-            foreach (var window in new[] { menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject, menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject,
+            foreach (var window in new[] { menu.panePlayerProfile, menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject, menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject,
                 menu.popupTwoButtons.gameObject, menu.popupReceivedReward.gameObject, menu.popupOneButton.gameObject })
                 Modal(window);
         }
