@@ -211,8 +211,10 @@ namespace Host
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
             Button("DailyQuestPlay", Get<GameObject>(dailyQuest, "_Panel").transform, dailyQuest, "PlayDailyQuest");
 
-            foreach (var window in new[] { menu.panePlayerProfile, menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject, menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject,
-                menu.popupTwoButtons.gameObject, menu.popupReceivedReward.gameObject, menu.popupOneButton.gameObject })
+            // The windows over the panes, the popups last, as they open over the others.
+            foreach (var window in new[] { menu.panePlayerProfile, menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject,
+                menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject,
+                menu.popupReceivedReward.gameObject, menu.popupOneButton.gameObject })
                 Modal(window);
         }
 
