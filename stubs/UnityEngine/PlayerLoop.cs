@@ -116,6 +116,8 @@ namespace UnityEngine
             quitRequested = true;
             foreach (var mb in GameObject.all.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray())
                 if (mb.awoken) Messages.Call(mb, "OnApplicationQuit");
+            // As Unity does, what PlayerPrefs hold is written when the application quits.
+            PlayerPrefs.Save();
         }
         internal static void Reset()
         {

@@ -59,11 +59,11 @@ namespace Game.Tests
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
 
-        // Starts the game again on the same saved data, as the next session; `before` may change
-        // the saved data first.
+        // Quits and starts the game again on the same saved data, as the next session; `before` may
+        // change the saved data first.
         public static void Restart(System.Action before = null)
         {
-            PlayerPrefs.Save();
+            Application.Quit();
             Reset(Application.persistentDataPath);
             before?.Invoke();
             Host.Game.RunUntilMenu();
