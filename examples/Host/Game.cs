@@ -137,6 +137,14 @@ namespace Host
             Run(0.5f);
         }
 
+        // The player switches to another app and comes back: the game is paused meanwhile.
+        public static void Background()
+        {
+            PlayerLoop.SendApplicationPause(true);
+            PlayerLoop.SendApplicationPause(false);
+            Run(0.5f);
+        }
+
         public static void Tilt(float x)
         {
             Input.acceleration = new Vector3(x, Input.acceleration.y, Input.acceleration.z);

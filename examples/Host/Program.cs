@@ -28,7 +28,7 @@ namespace Host
                 Game.RunUntilMenu();
                 Console.WriteLine(Game.Screen());
             }
-            Console.WriteLine("commands: tap <object>, back, hold <object>, release, drag <object> <dx>, tilt <x>, run <seconds>, quit");
+            Console.WriteLine("commands: tap <object>, back, hold <object>, release, drag <object> <dx>, tilt <x>, away, run <seconds>, quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -45,6 +45,7 @@ namespace Host
                         if (drag.Length != 2 || !Game.Drag(drag[0], float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture))) Console.WriteLine("nothing to drag named " + arg);
                         break;
                     case "back": Game.Back(); break;
+                    case "away": Game.Background(); break;
                     case "tilt": Game.Tilt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "run": Game.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "quit": Application.Quit(); return 0;

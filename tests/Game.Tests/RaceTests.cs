@@ -349,9 +349,8 @@ namespace Game.Tests
             Assert.True(Player.transform.position.x > x);
 
             // Leaving the app pauses the race.
-            PlayerLoop.SendApplicationPause(true);
+            Host.Game.Background();
             Assert.True(Race.isPaused);
-            PlayerLoop.SendApplicationPause(false);
             Tap("Resume");
             RunUntil(() => !Race.isPaused, 5f);
 

@@ -141,12 +141,11 @@ namespace Game.Tests
             OpenMainMenu();
             Tap("Twitter");
             Assert.StartsWith("https://twitter.com/", Application.lastOpenedURL);
-            PlayerLoop.SendApplicationPause(true);
-            PlayerLoop.SendApplicationPause(false);
+            Host.Game.Background();
             Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
             Tap("OneButtonOk");
             Assert.Null(Host.Game.Find("Twitter"));
-            PlayerLoop.SendApplicationPause(false);
+            Host.Game.Background();
             Assert.Equal(1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
 
             Restart();
