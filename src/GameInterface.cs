@@ -886,6 +886,7 @@ public class GameInterface : MonoBehaviour
 
     public void OpenGarage()
     {
+        Global.garageFirst = true;
         MainMenu();
     }
 

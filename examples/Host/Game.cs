@@ -163,7 +163,7 @@ namespace Host
             {
                 sb.AppendLine(string.Format("  car: {0:F0} km/h, gear {1}, across the road at {7:F1}, distance {2:F0}, score {3:F0}, near misses {4}, lives {5}{6}",
                     race.playerObj.currentSpeed, race.playerObj.GetCurrentGear(), race.distanceTravelled, race.score, race.playerObj.overTaked,
-                    PlayerCarControl.Life_amount, Global.isStoryMode || Global.playModeType == Global.PlayModeType.time_challenge ? string.Format(", time {0:F0}", race.gameTime) : "",
+                    PlayerCarControl.Life_amount, Global.isStoryMode || Global.playModeType == Global.PlayModeType.time_challenge || Global.playModeType == Global.PlayModeType.daily_race ? string.Format(", time {0:F0}", race.gameTime) : "",
                     race.playerObj.transform.position.z));
                 var hud = GameInterface.instance;
                 foreach (var window in new[] { hud.pauseWindow, hud.optionWindow, hud.paneControllsSelect, hud.reviveWindow.gameObject, hud.resultWindow, hud.resultSummary, hud.resultBonusWindow })

@@ -462,15 +462,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DailyRaceDrivesThePoliceCarAndPaysItsBonus()
+        public void DailyRaceDrivesThePoliceCarPaysItsBonusAndContinuesToTheGarage()
         {
             OpenMainMenu();
-            // The daily race is offered once a race has been played.
+            // The daily race is offered once a race has been played; here on a later start, the
+            // day's bonus taken.
             Assert.False(Host.Game.Tap("DailyQuestPlay"));
-            PlayerPrefs.SetInt("tutorialAutoTilt", 1);
-            PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
-            Tap("Options");
-            Host.Game.Back();
+            Restart(() =>
+            {
+                PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+                PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 3);
+            });
+            Tap("buttons0");
+            decimal before = Soft;
             PlayerLoop.SendApplicationPause(true);
             Assert.True(Notifications.scheduled.ContainsKey(4));
             Tap("DailyQuestPlay");
@@ -482,10 +486,12 @@ namespace Game.Tests
             Player.overTaked = 4;
             RunUntil(() => Race.gameOver, 120f, openRoad: true);
             RunUntil(() => Hud.resultBonusWindow.activeSelf, 10f);
-            Assert.Equal(20, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
+            Assert.Equal(before + 20, Soft);
             RunUntil(() => GameObject.Find("BonusContinue") != null, 3f);
             Tap("BonusContinue");
             RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
+            Run(1f);
+            Assert.True(MenuController.instance.paneGarage.activeSelf);
             NoExceptions();
         }
 
