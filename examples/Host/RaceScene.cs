@@ -154,6 +154,10 @@ namespace Host
                 button.methodName = method;
             }
             GameButton("ReviveSkip", revive.transform, revive, "SkipRevive");
+            // Its message box (not enough currency) waits hidden, with its own OK.
+            var popup = Get<Popup>(revive, "_Popup");
+            popup.gameObject.SetActive(false);
+            GameButton("PopupOk", popup.transform, popup, "Hide");
             var steering = Add<SteeringSelect>(hud.paneControllsSelect);
             GameButton("SteerTilt", hud.paneControllsSelect.transform, steering, "SelectTilt");
             GameButton("SteerButtons", hud.paneControllsSelect.transform, steering, "SelectButtons");
@@ -168,7 +172,7 @@ namespace Host
             change.control = change;
             change.methodName = "ChangeCamPerspective";
 
-            foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, hud.popupBuyHard,
+            foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, popup.gameObject, hud.popupBuyHard,
                 result.gameObject, summaryObject, bonus.gameObject })
                 Modal(window);
 

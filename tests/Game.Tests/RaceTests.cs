@@ -242,6 +242,13 @@ namespace Game.Tests
             Assert.Equal(ShakeCam.NoiseType.None, shakeCam.type);
             RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 3f);
 
+            // Without the currency a message box holds the countdown until it is closed.
+            Tap("ReviveHard");
+            var popup = Host.Build.Get<Popup>(Hud.reviveWindow, "_Popup");
+            Assert.True(popup.gameObject.activeSelf);
+            Tap("PopupOk");
+            Assert.False(popup.gameObject.activeSelf);
+
             int cost = TSVManager.instance.ReviveHardCost(0);
             ShopManager.instance.CreditBalance(cost + 1, ShopManager.CurrencyType.hard);
             Tap("ReviveHard");
