@@ -440,6 +440,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SwipeSteeringTurnsWithAFingerDraggedAcrossTheScreen()
+        {
+            ToRace(before: () =>
+            {
+                PlayerPrefs.SetInt("steering", 2);
+                PlayerPrefs.SetInt("tutorialAutoSwipe", 1);
+            });
+            Drive(2f);
+            Assert.True(Host.Game.Hold("swipe"));
+            var p = Input.touchList[0].position;
+            Input.touchList[0] = new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(p.x + 200, p.y) };
+            Run(0.2f);
+            Assert.True(Player.turnValue > 0.5f, "turn " + Player.turnValue);
+            Host.Game.Release();
+            NoExceptions();
+        }
+
+        [Fact]
         public void AdLibraryExampleLoaderLoadsItsSceneAndDestroysItself()
         {
             Reset();
