@@ -285,6 +285,8 @@ public class GarageController : MonoBehaviour
             return;
         colorButtonPriceText.text = string.Format("{0}\n{1}", LocalizationManager.GetText("button_buy"), colorButtons[selectedColorIndex].price.ToString());
         selectedColorIndex = Array.IndexOf(colorButtons, colorButton);
+        if (CarsData.carsInfo[selectedCarIndex].colors[selectedColorIndex])
+            currentColor = selectedColorIndex;
 
 
         colorBorder.transform.position = new Vector3(colorButtons[selectedColorIndex].transform.position.x, colorButtons[selectedColorIndex].transform.position.y,
@@ -600,6 +602,8 @@ public class GarageController : MonoBehaviour
 
         SR_Decal.sprite = CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].DecalIcon;
 
+        if (CarsData.carsInfo[selectedCarIndex].decals[selectedDecalIndex])
+            currentDecal = selectedDecalIndex;
         CarsData.carsInfo[selectedCarIndex].decal = selectedDecalIndex;
         CarsData.carsInfo[selectedCarIndex].Save();
         colorButtonPriceText.text = string.Format("{0}\n{1}", LocalizationManager.GetText("button_buy"), 2000);

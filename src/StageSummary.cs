@@ -52,5 +52,6 @@ public class StageSummary : MonoBehaviour
         ShopManager.instance.CreditBalance(_Reward, ShopManager.CurrencyType.soft);
         PlayerPrefs.Save();
         rewardText.text = (_Reward * 2).ToString("N0");
+        resultWindow.moneyText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString();
     }
 }

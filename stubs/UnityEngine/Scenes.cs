@@ -1,6 +1,7 @@
 // Stand-in for Unity: scenes registered by the host with builders, prefabs, Resources, PlayerPrefs, WWW.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -193,7 +194,9 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+            // A whole float keeps its decimal point, so that it reads back as a float.
+            File.WriteAllText(FilePath, "{" + string.Join(",", Values.Select(p => JsonSerializer.Serialize(p.Key) + ":" + (p.Value is float f && f == Math.Floor(f)
+                ? f.ToString("0.0", CultureInfo.InvariantCulture) : JsonSerializer.Serialize(p.Value)))) + "}");
         }
 
         internal static void Reset() { values = null; }

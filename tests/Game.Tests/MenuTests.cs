@@ -78,6 +78,9 @@ namespace Game.Tests
             Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
             Assert.Equal(4, QualitySettings.level);
             Assert.Equal(0, PlayerPrefs.GetInt("fxEnabled", 1));
+            // The next start keeps the music at the end it was left.
+            Restart();
+            Assert.Equal(0f, PlayerPrefs.GetFloat("musicValue", 0.5f), 3);
             NoExceptions();
         }
 
@@ -234,6 +237,12 @@ namespace Game.Tests
             Tap("BuyConfirm");
             Assert.Equal(600, Soft);
             Assert.Equal(1, CarInfo.Load(CarsData.instance.cars[0]).color);
+            // An owned colour chosen stays when the tab is left.
+            Tap("Color0");
+            Tap("TabUpgrade");
+            Assert.Equal(0, CarInfo.Load(CarsData.instance.cars[0]).color);
+            Tap("TabColors");
+            Tap("Color1");
 
             Tap("TabDecals");
             Tap("NextDecal");
@@ -242,6 +251,12 @@ namespace Game.Tests
             Tap("BuyConfirm");
             Assert.Equal(100, Soft);
             Assert.True(CarInfo.Load(CarsData.instance.cars[0]).decals[1]);
+            // So does an owned decal.
+            Tap("NextDecal");
+            Tap("NextDecal");
+            Tap("TabUpgrade");
+            Assert.Equal(0, CarInfo.Load(CarsData.instance.cars[0]).decal);
+            Tap("TabDecals");
 
             Tap("NextDecalColor");
             Assert.Equal(1, CarInfo.Load(CarsData.instance.cars[0]).decalColor);
@@ -270,9 +285,11 @@ namespace Game.Tests
             Tap("BuyConfirm");
             Assert.Equal(1, CarsData.carsInfo[0].speed);
             Assert.Equal(500, Soft);
+            // The power runs up to that of the last speed level.
+            Assert.EndsWith("Power (120 - 165)", Object.FindObjectOfType<GarageController>().carDisplayName.text);
 
             // The first extra-time and life upgrades cost their price in hard currency.
-            ShopManager.instance.CreditBalance(810, ShopManager.CurrencyType.hard);
+            ShopManager.instance.CreditBalance(20, ShopManager.CurrencyType.hard);
             Tap("UpgradeExtraTime");
             Tap("BuyConfirm");
             Tap("UpgradeLives");

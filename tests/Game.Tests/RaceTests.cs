@@ -402,6 +402,15 @@ namespace Game.Tests
             summary.DoubleMoney();
             summary.DoubleMoney();
             Assert.Equal(before + reward, Soft);
+            Assert.Equal(Soft.ToString(), summary.resultWindow.moneyText.text);
+
+            // Every stage is a story mode, with a wrong-way mission only where wrong way counts.
+            for (int i = 0; i < TSVManager.instance.StagesCount; i++)
+            {
+                var mode = TSVManager.instance.StagePlayMode(i);
+                Assert.True(mode < Global.PlayModeType.daily_race);
+                Assert.True(!TSVManager.instance.MissionWrongWay(i).IsAvailable || mode == Global.PlayModeType.two_line || mode == Global.PlayModeType.free_mode);
+            }
             NoExceptions();
         }
 

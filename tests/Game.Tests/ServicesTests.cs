@@ -45,6 +45,13 @@ namespace Game.Tests
             Restart();
             Run(1f);
             Assert.True(Host.Build.Get<GameObject>(Object.FindObjectOfType<LeaderboardUI>(), "_Container").activeSelf);
+
+            // The garage opened while the board slides back in takes it off the screen.
+            Tap("Options");
+            Host.Game.Back();
+            Tap("Garage");
+            Run(1f);
+            Assert.False(Host.Game.Tap("NextLeaderboard"));
             NoExceptions();
         }
 

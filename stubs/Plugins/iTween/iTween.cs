@@ -11,8 +11,8 @@ public class iTween : MonoBehaviour
     enum Kind { Move, Scale, Punch, Fade, Value }
 
     Kind kind;
-    float duration, elapsed;
-    bool ignoreTimeScale, isLocal;
+    float duration, elapsed, moved;
+    bool ignoreTimeScale, isLocal, by;
     EaseType ease = EaseType.easeOutExpo;
     Vector3 from, to;
     object valueFrom;
@@ -52,9 +52,10 @@ public class iTween : MonoBehaviour
 
     public static void MoveBy(GameObject target, Vector3 amount, float time)
     {
+        // Moves by the amount frame by frame, from wherever the object is.
         var t = Launch(target, Kind.Move, Hash("time", time, "islocal", true));
-        t.from = target.transform.localPosition;
-        t.to = t.from + target.transform.localRotation * amount;
+        t.by = true;
+        t.to = target.transform.localRotation * amount;
     }
 
     public static void ScaleTo(GameObject target, Hashtable args)
@@ -130,7 +131,8 @@ public class iTween : MonoBehaviour
         switch (kind)
         {
             case Kind.Move:
-                if (isLocal) transform.localPosition = v; else transform.position = v;
+                if (by) { transform.localPosition += to * (Ease(p) - moved); moved = Ease(p); }
+                else if (isLocal) transform.localPosition = v; else transform.position = v;
                 break;
             case Kind.Scale:
                 transform.localScale = v;
