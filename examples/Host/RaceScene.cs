@@ -29,7 +29,8 @@ namespace Host
             Add<CurveWorldManager>(cam.gameObject);
             Add<EngineSoundController>(Obj("EngineSound"));
 
-            // The road: four lanes 3 wide across z; the car starts in the second, at z = 0.
+            // The road: four lanes 3 wide across z, between the road's lines at z 6, 3, 0, -3 and
+            // -6; the two at z > 0 are oncoming in two line. The car starts at z = 0.
             var game = Add<GameController>(Obj("GameController"));
             game.carCamera = carCamera;
             // Two line keeps the scene's traffic limit; the other modes set it by speed.
@@ -37,7 +38,7 @@ namespace Host
             game.tracks = new GameController.Track[4];
             for (int i = 0; i < game.tracks.Length; i++)
             {
-                float center = 3f - 3f * i;
+                float center = 4.5f - 3f * i;
                 game.tracks[i] = new GameController.Track
                 {
                     leftLine = Obj("Lane" + i + "Left", game.transform).transform,
@@ -67,9 +68,9 @@ namespace Host
             var bonus = Add<ResultBonusWindow>(Obj("ResultBonusWindow", null, false));
             var hud = Add<GameInterface>(Obj("GameInterface"));
             hud.statTexts = new TextMesh[7];
-            hud.pointsFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("PointsText")).gameObject);
-            hud.cashFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("CashText")).gameObject);
-            hud.timeFloatingText = Prefabs.Create(() => Add<FloatingText>(Obj("TimeText")).gameObject);
+            hud.pointsFloatingText = Prefabs.Create(() => FloatingTextPrefab("PointsText"));
+            hud.cashFloatingText = Prefabs.Create(() => FloatingTextPrefab("CashText"));
+            hud.timeFloatingText = Prefabs.Create(() => FloatingTextPrefab("TimeText"));
             Fill(hud);
             hud.resultWindow = result.gameObject;
             hud.resultSummary = summaryObject;
@@ -77,8 +78,14 @@ namespace Host
             foreach (var pane in new[] { hud.pauseWindow, hud.optionWindow, hud.loadingWindow, hud.over100Popup, hud.useBrakeHint, hud.blend,
                 hud.popupInfo, hud.popupBuyHard, hud.brokenGlass, hud.paneControllsSelect, hud.tutorialController.gameObject, hud.reviveWindow.gameObject })
                 pane.SetActive(false);
+            // Each stat's label under the object that the HUD shows and hides for the mode.
             string[] statNames = { "over100", "score", "oneWheel", "distance", "wrongWay", "money", "lives" };
-            for (int i = 0; i < statNames.Length; i++) hud.statTexts[i].name = statNames[i];
+            var statObjects = new[] { hud.over100Object, hud.pointsObject, hud.oneWheelObject, hud.distanceObject, hud.oppositeObject, hud.moneyObject, hud.goLife };
+            for (int i = 0; i < statNames.Length; i++)
+            {
+                hud.statTexts[i].name = statNames[i];
+                hud.statTexts[i].transform.SetParent(statObjects[i].transform, false);
+            }
             hud.throttleButton.name = "Throttle";
             hud.brakeButton.name = "Brake";
             hud.hornButton.name = "Horn";
@@ -100,8 +107,14 @@ namespace Host
                 control.AddComponent<SpriteRenderer>();
             Add<SwipeController>(hud.swipe);
             Place(hud.swipe, 0, -100, 1280, 300, 10);
-            Add<BuyMoneyPopupController>(hud.popupBuyHard);
+            var buyMoney = Add<BuyMoneyPopupController>(hud.popupBuyHard);
+            GameButton("BuyMoney1", buyMoney.transform, buyMoney, "Buy1st");
+            GameButton("BuyMoney2", buyMoney.transform, buyMoney, "Buy2nd");
+            GameButton("BuyMoneyClose", buyMoney.transform, hud, "BuyMoneyPopupBack");
             var tutorial = hud.tutorialController;
+            // The hints' texts show and hide with them.
+            tutorial.tutorialText.transform.SetParent(tutorial.hint.transform, false);
+            tutorial.secondTutorialText.transform.SetParent(tutorial.secondHint.transform, false);
             tutorial.throttleButton = hud.throttleButton.gameObject;
             tutorial.brakeButton = hud.brakeButton.gameObject;
             tutorial.leftArrowButton = hud.leftArrow;
@@ -172,8 +185,8 @@ namespace Host
             change.control = change;
             change.methodName = "ChangeCamPerspective";
 
-            foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, popup.gameObject, hud.popupBuyHard,
-                result.gameObject, summaryObject, bonus.gameObject })
+            foreach (var window in new[] { hud.paneControllsSelect, hud.pauseWindow, hud.optionWindow, hud.reviveWindow.gameObject, popup.gameObject,
+                result.gameObject, summaryObject, bonus.gameObject, hud.popupBuyHard })
                 Modal(window);
 
             Add<StageMissions>(Obj("StageMissions", hud.transform));
@@ -202,7 +215,19 @@ namespace Host
             var traffic = Add<TrafficCar>(car);
             traffic.carCollider = box;
             traffic.maxSpeed = 80;
+            // km/h a second: a car behind a slower one brakes before it reaches it.
+            traffic.breakPower = 20;
+            traffic.acceleration = 10;
             return car;
+        }
+
+        // A score, cash or time text that rises for a second and a half, fading.
+        static GameObject FloatingTextPrefab(string name)
+        {
+            var text = Add<FloatingText>(Obj(name));
+            text.speed = 60;
+            text.timeLife = 1.5f;
+            return text.gameObject;
         }
 
         static GameObject PlayerCarPrefab(string name)
@@ -224,6 +249,13 @@ namespace Host
             player.wheelObjs = new Transform[2];
             for (int i = 0; i < 2; i++) player.wheelObjs[i] = Obj("FrontWheel" + i, Obj("WheelPivot" + i, car.transform).transform).transform;
             player.bodyRenderers = new Renderer[] { car.AddComponent<MeshRenderer>() };
+            // The needles sweep from -120 to 120 degrees over 0-300 km/h and 0-6000 RPM.
+            foreach (var (needle, max) in new[] { (player.tachometerSpeed, 300f), (player.tachometeMotorRotation, 6000f) })
+            {
+                needle.vMaxORrotationMax = max;
+                needle.minAngle = -120;
+                needle.maxAngle = 120;
+            }
             return car;
         }
 

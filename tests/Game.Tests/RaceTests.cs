@@ -122,6 +122,7 @@ namespace Game.Tests
             }
             RunUntil(() => Race.GameStarted, 5f);
             Assert.Equal(1, PlayerPrefs.GetInt("tutorialAutoButtons"));
+            Assert.False(Hud.tutorialController.tutorialText.gameObject.activeInHierarchy);
 
             // After the tutorial the arrows steer and the big brake stays.
             Drive(2f);
@@ -148,6 +149,9 @@ namespace Game.Tests
             Assert.True(Player.currentSpeed > TSVManager.instance.GetVelocityMin(0, 1) - 1);
             RunUntil(() => Player.currentSpeed >= TSVManager.instance.GetVelocityMax(0, 3), 20f, openRoad: true);
             Assert.Equal(4, Player.GetCurrentGear());
+            // The needles stand by speed and RPM.
+            Assert.True(Host.Build.Get<float>(Player.tachometerSpeed, "angle") > 0);
+            Assert.True(Host.Build.Get<float>(Player.tachometeMotorRotation, "angle") > -120);
 
             float before = Player.currentSpeed;
             Assert.True(Host.Game.Hold("Brake"));
@@ -188,6 +192,19 @@ namespace Game.Tests
         public void TrafficSpawnsInFreeLanesChangesLaneAndIsRemovedBehind()
         {
             ToRace();
+            // A car behind one that is leaving the lane brakes, and speeds up again once the lane
+            // is free.
+            var turning = TrafficAhead(80);
+            var braking = TrafficAhead(50);
+            turning.maxSpeed = turning.currentSpeed = 50;
+            braking.maxSpeed = braking.currentSpeed = 80;
+            turning.TryChangeTrack();
+            RunUntil(() => braking.currentSpeed < 70, 3f);
+            RunUntil(() => braking.currentSpeed >= 79, 5f);
+            Assert.Equal(braking.transform.position.z, 0, 3);
+            UnityEngine.Object.Destroy(turning.gameObject);
+            UnityEngine.Object.Destroy(braking.gameObject);
+
             // A car that catches up with a slower one in its lane moves to the free lane beside.
             var slow = TrafficAhead(80);
             var fast = TrafficAhead(45);
@@ -224,7 +241,12 @@ namespace Game.Tests
             car.transform.position += new Vector3(0, 0, -3);
             car.trackIndex = 2;
             RunUntil(() => Player.overTaked > missed, 5f);
-            Assert.NotNull(GameObject.Find("PointsText(Clone)"));
+            var text = GameObject.Find("PointsText(Clone)");
+            float y = text.transform.position.y;
+            Run(0.5f);
+            Assert.True(text && text.transform.position.y > y);
+            // One line shows no money on the HUD.
+            Assert.False(Hud.statTexts[5].gameObject.activeInHierarchy);
             NoExceptions();
         }
 
@@ -369,6 +391,22 @@ namespace Game.Tests
             RunUntil(() => Race != null && Race != first && !Race.starting, 10f);
             Assert.Equal("Hawaii_Final", SceneManager.GetActiveScene().name);
             Assert.Equal(fuel - TSVManager.instance.GasCost(0), Global.CurrentFuel);
+
+            // With no fuel, restart offers a refill over the pause window: closed, the window is
+            // back; paid in hard currency, the tank is full and restart starts the race.
+            Global.SetFuel(-Global.CurrentFuel);
+            Tap("Pause");
+            Tap("PauseRestart");
+            Assert.True(Hud.popupBuyHard.activeSelf);
+            Tap("BuyMoneyClose");
+            Assert.True(Hud.pauseWindow.activeSelf && !Hud.popupBuyHard.activeSelf);
+            ShopManager.instance.CreditBalance(TSVManager.instance.GasHardCost(0), ShopManager.CurrencyType.hard);
+            Tap("PauseRestart");
+            Tap("BuyMoney1");
+            Assert.Equal(Global.MaxGasSize, Global.CurrentFuel);
+            var second = Race;
+            Tap("PauseRestart");
+            RunUntil(() => Race != null && Race != second && !Race.starting, 10f);
             NoExceptions();
         }
 
@@ -533,9 +571,21 @@ namespace Game.Tests
         public void TwoLineRaceCountsTimeOver100AndTheWrongWay()
         {
             ToRace(mode: "Mode_two_line");
-            Drive(10f);
+            // The oncoming lanes are the half of the road at z > 0: a car kept on its own side
+            // counts no wrong way, steered over the middle it does.
+            Assert.All(Race.tracks.Where(t => t.backward), t => Assert.True(t.rightLine.position.z >= 0));
+            Host.Game.Tilt(0.3f);
+            Drive(2f);
+            Host.Game.Tilt(0f);
+            Drive(8f);
+            Assert.True(Player.transform.position.z < 0, "across the road at " + Player.transform.position.z);
             Assert.True(Race.over100Time > 0, "over 100: " + Race.over100Time);
-            Assert.True(Race.oppositeDirectionTime > 0, "wrong way: " + Race.oppositeDirectionTime);
+            Assert.Equal(0f, Race.oppositeDirectionTime);
+            Host.Game.Tilt(-0.3f);
+            Drive(1f);
+            Host.Game.Tilt(0f);
+            Drive(2f);
+            Assert.True(Race.oppositeDirectionTime > 0, "wrong way: " + Race.oppositeDirectionTime + " at " + Player.transform.position.z);
             RunUntil(() => UnityEngine.Object.FindObjectsOfType<TrafficCar>().Length > 0, 5f);
             NoExceptions();
         }
