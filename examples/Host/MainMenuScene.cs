@@ -47,6 +47,7 @@ namespace Host
             Button("TwoButtonsRight", menu.popupTwoButtons.transform, menu, "TwoButtonPopupRight");
             Button("GpsSignIn", menu.popupTwoButtons.gpsButton.transform, menu, "TwoButtonPopupRight");
             Button("OneButtonOk", menu.popupOneButton.transform, menu, "OneButtonPopup");
+            Button("RewardOk", menu.popupReceivedReward.transform, menu, "CloseReceivedRewardPopup");
             Button("BuyConfirm", menu.popupBuy.transform, menu, "BuyPopupConfirm");
             Button("BuyCancel", menu.popupBuy.transform, menu, "BuyPopupBack");
 
@@ -126,10 +127,13 @@ namespace Host
             var locked = new System.Collections.Generic.List<Collider>();
             foreach (var mode in new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode })
             {
-                var button = Child<ModeButton>("Mode_" + mode, Obj("Slot_" + mode, menu.paneFreeModeSelect.transform).transform);
+                // The controller is set before the button is filled, so that no placeholder one runs.
+                var button = Obj("Mode_" + mode, Obj("Slot_" + mode, menu.paneFreeModeSelect.transform).transform).AddComponent<ModeButton>();
                 button.menuController = menu;
                 button.gameModeController = free;
                 button.playModeType = mode;
+                MakeTouchable(button.gameObject);
+                Fill(button);
                 if (mode != Global.PlayModeType.one_line) locked.Add(button.GetComponent<Collider>());
             }
             Set(free, "_Buttons", locked.ToArray());
@@ -157,6 +161,15 @@ namespace Host
             play.name = "PlayStage";
             // On the screen where the menu slides in beside a pin, off it while the menu is hidden.
             play.transform.localPosition = new Vector3(400, -300, 0);
+            // The GARAGE / UPGRADE RECOMMENDED button above it, with its label.
+            var upgradeToGarage = Add<Button>(Get<BoxCollider>(stageMenu, "_UpgradeCollider").gameObject);
+            upgradeToGarage.control = stageMenu;
+            upgradeToGarage.methodName = "BackToUpgrade";
+            upgradeToGarage.name = "StageUpgrade";
+            upgradeToGarage.GetComponent<BoxCollider>().size = new Vector3(18, 18, 1);
+            upgradeToGarage.transform.localPosition = new Vector3(400, -260, 0);
+            Get<TextMesh>(stageMenu, "_UpgradeText").transform.SetParent(upgradeToGarage.transform, false);
+            Get<TextMesh>(stageMenu, "_FuelCost").transform.SetParent(stageMenu.fuelGroup.transform, false);
             for (int i = 0; i < 10; i++)
             {
                 var pin = Child<StageController>("Stage" + (i + 1), menu.paneStageSelect.transform);
@@ -189,6 +202,10 @@ namespace Host
                 upgrade.methodName = method;
                 button.name = method.Substring(3);
             }
+            // At full capacity the blend covers the upgrade button.
+            gas.blendMaxGas.SetActive(false);
+            gas.blendMaxGas.transform.position = gas.buttonMaxGas.transform.position - new Vector3(0, 0, 1);
+            gas.blendMaxGas.AddComponent<BoxCollider>().size = gas.buttonMaxGas.GetComponent<BoxCollider>().size;
             var unlimited = Add<ShopButton>(gas.buttonUnlimitedGas);
             unlimited.purchaseType = ShopManager.PurchaseType.Unlimited;
             unlimited.purchaseText = null;
@@ -199,10 +216,12 @@ namespace Host
             Button("BuyMoneyClose", buyMoney.transform, menu, "BuyMoneyPopupBack");
 
             // The starter pack, the rewarded-ad slider, the daily quest.
+            // The offer rests off the right edge; showing it slides it in.
+            menu.specialOffer.transform.localPosition = new Vector3(900, 0, 0);
             var pack = Add<StarterPack>(menu.specialOffer);
             var packPopup = Child<PackPopupController>("PackPopup", menu.transform, false);
             Set(packPopup, "_StarterPack", pack);
-            Button("StarterPackOpen", pack.transform, packPopup, "Show");
+            Button("StarterPackOpen", pack.transform, packPopup, "Show").transform.localPosition = Vector3.zero;
             Button("PackBuy", packPopup.transform, packPopup, "Buy");
             Add<OfferBox>(Obj("OfferBox", main));
             Add<SliderAdPremium>(menu.sliderAdPremium);
@@ -210,7 +229,21 @@ namespace Host
             Button("AdSlider", menu.sliderAdPremium.transform, menu, "AdSliderClicked").transform.localPosition = Vector3.zero;
             var dailyQuest = Add<DailyQuest>(Obj("DailyQuest", main));
             Button("DailyQuestPlay", Get<GameObject>(dailyQuest, "_Panel").transform, dailyQuest, "PlayDailyQuest");
+            dailyQuest.DailyCountdown.transform.SetParent(Get<GameObject>(dailyQuest, "_Panel").transform, false);
 
+            // A price shows and hides with its lock.
+            foreach (var lockButton in menu.GetComponentsInChildren<LockButton>(true))
+                lockButton.priceText.transform.SetParent(lockButton.lockedObject[0].transform, false);
+
+            // The fuel label and timer show only while the game has fuel.
+            var currency = Get<CurrencyPanel>(menu, "_CurrencyPanel");
+            Get<TextMesh>(currency, "_Fuel").transform.SetParent(currency.fuelGroup.transform, false);
+            menu.fuelTimerText.transform.SetParent(menu.timerGasMainMenu.transform, false);
+            menu.timerGasMainMenu.transform.SetParent(currency.fuelGroup.transform, false);
+
+            // The stage map's background covers the mode buttons beneath; its pins, the stage menu
+            // and the back button lie in front of it.
+            Modal(menu.paneStageSelect, false, menu.paneStageMenu, menu.buttonBack);
             // The windows over the panes, the popups last, as they open over the others.
             foreach (var window in new[] { menu.panePlayerProfile, menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject,
                 menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject,

@@ -188,6 +188,8 @@ namespace Game.Tests
         public void DailyQuestIsLockedUntilTomorrowAfterPlaying()
         {
             OpenMainMenu();
+            // Before the first race neither the panel nor its label shows.
+            Assert.False(Object.FindObjectOfType<DailyQuest>().DailyCountdown.gameObject.activeInHierarchy);
             Restart(() =>
             {
                 PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 1);
@@ -364,6 +366,19 @@ namespace Game.Tests
             Tap("UpgradeCapacity");
             Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
             Assert.Equal(0, PlayerPrefs.GetInt("fuelCapacity"));
+
+            // At the last capacity level the upgrade is covered.
+            int last = TSVManager.instance.GasUpdateCount - 1;
+            Restart(() => PlayerPrefs.SetInt("fuelCapacity", last));
+            Tap("Gas");
+            Host.Game.Tap("UpgradeCapacity");
+            Assert.False(Menu.buyMoneyPopupController.gameObject.activeSelf);
+
+            // With fuel switched off by the config, the menu shows no fuel.
+            ConfigurationManager.Instancce.configuration.fuelAvailable = false;
+            Host.Game.Back();
+            Assert.DoesNotContain("_Fuel:", Host.Game.Screen());
+            Assert.DoesNotContain("fuelTimerText:", Host.Game.Screen());
             NoExceptions();
         }
 
@@ -409,6 +424,8 @@ namespace Game.Tests
             int hard = TSVManager.instance.BonusHard(10);
             Assert.Equal(hard, Hard);
             Assert.Equal("YOU RECEIVED " + hard + " GOLD", Menu.popupReceivedReward.text.text);
+            Tap("RewardOk");
+            Assert.False(Menu.popupReceivedReward.gameObject.activeSelf);
 
             // At the last capacity level the gas comes from the table, and the popup counts it.
             ConfigurationManager.Instancce.configuration.fuelAvailable = true;
@@ -457,6 +474,11 @@ namespace Game.Tests
 
             CarsData.carsInfo[2].available = true;
             Assert.Null(TSVManager.instance.GetAvailablePack());
+
+            // With none left, the next start offers nothing to open.
+            CarsData.carsInfo[2].Save();
+            Restart();
+            Assert.False(Host.Game.Tap("StarterPackOpen"));
         }
 
         static void OpenModes()
@@ -472,6 +494,11 @@ namespace Game.Tests
             OpenModes();
             Tap("Story");
             Assert.True(Menu.paneStageSelect.activeSelf);
+            // The map covers the mode buttons; a pin shows three stars.
+            Host.Game.Tap("FreeModes");
+            Assert.False(Menu.paneFreeModeSelect.activeSelf);
+            var stars = Host.Build.Get<StarsController>(Host.Game.Find("Stage1").GetComponent<StageController>(), "_StarsController");
+            Assert.Equal(3, Host.Build.Get<SpriteRenderer[]>(stars, "_Stars").Length);
             // The stage menu with its play button slides in only beside a chosen pin.
             Assert.False(Host.Game.Tap("PlayStage"));
             Assert.Equal(0, Host.Game.Find("Stage1").GetComponent<StageController>().Stars);
@@ -505,6 +532,10 @@ namespace Game.Tests
             Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
             Assert.Equal("REFILL GAS", Menu.buyMoneyPopupController.reward1.text);
             Assert.Null(Global.loadingOperation);
+            // The stage menu's upgrade button leads to the garage.
+            Tap("BuyMoneyClose");
+            Tap("StageUpgrade");
+            Assert.True(Menu.paneGarage.activeSelf && !Menu.paneStageSelect.activeSelf);
         }
 
         [Fact]
@@ -525,6 +556,7 @@ namespace Game.Tests
             Tap("BuyConfirm");
             Assert.Equal(5000, Soft);
             Assert.Equal(1, PlayerPrefs.GetInt("snow"));
+            Assert.False(Host.Game.Find("Map_snow").GetComponent<SceneButton>().priceText.gameObject.activeInHierarchy);
 
             Tap("Map_snow");
             Assert.True(Menu.paneControllsSelect.activeSelf);
@@ -548,6 +580,7 @@ namespace Game.Tests
             Tap("GaragePlay");
             Tap("FreeModes");
             Assert.Equal("1234", Menu.paneFreeModeSelect.GetComponent<FreeModeController>().timeScoreText.text);
+            Assert.Single(Object.FindObjectsOfType<FreeModeController>());
             Tap("Mode_free_mode");
             Assert.True(Menu.paneFreeRide.activeSelf);
 
