@@ -22,7 +22,7 @@ namespace Host
                 menu.paneSceneSelect, menu.paneOptions, menu.paneLanguage, menu.paneExtraMoney, menu.paneShop, menu.paneFreeRide, menu.paneLoader,
                 menu.paneGas, menu.blend, menu.paneDaily, menu.loadingNew, menu.paneControllsSelect, menu.popupRefillFuel,
                 menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject, menu.popupOneButton.gameObject,
-                menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu, menu.sliderAdPremium })
+                menu.popupReceivedReward.gameObject, menu.buyMoneyPopupController.gameObject, menu.paneMainMenu, menu.sliderAdPremium, menu.buttonBack })
                 pane.SetActive(false);
 
             var daily = Add<DailyBonusControllerNew>(menu.paneDaily);

@@ -42,9 +42,11 @@ namespace Game.Tests
         public void BackKeyWalksThePanesBackAndYesOnTheExitPopupQuits()
         {
             OpenMainMenu();
+            // The back button shows only on the panes that lead back.
+            Assert.False(Menu.buttonBack.activeSelf);
             Tap("Options");
             Assert.Same(Menu.paneOptions, Menu.PaneCurrent);
-            Host.Game.Back();
+            Tap("Back");
             Assert.True(Menu.paneMainMenu.activeSelf);
             Assert.False(Menu.paneOptions.activeSelf);
 
