@@ -244,6 +244,8 @@ namespace Host
             // The stage map's background covers the mode buttons beneath; its pins, the stage menu
             // and the back button lie in front of it.
             Modal(menu.paneStageSelect, false, menu.paneStageMenu, menu.buttonBack);
+            // The language pane lies over the menu too, as the first launch's popup.
+            Modal(menu.paneLanguage, false, menu.buttonBack);
             // The windows over the panes, the popups last, as they open over the others.
             foreach (var window in new[] { menu.panePlayerProfile, menu.paneControllsSelect, menu.paneDaily, packPopup.gameObject,
                 menu.popupRefillFuel, buyMoney.gameObject, menu.popupBuy.gameObject, menu.popupTwoButtons.gameObject,
