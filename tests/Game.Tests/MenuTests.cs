@@ -91,7 +91,11 @@ namespace Game.Tests
         [Fact]
         public void ChoosingALanguageSwitchesTheTextsRefreshesTheLabelsAndIsKeptForTheNextStart()
         {
-            OpenMainMenu();
+            BootToMenu();
+            // The first launch's language popup covers the menu.
+            Host.Game.Tap("PlayerStats");
+            Assert.False(Menu.panePlayerProfile.activeSelf);
+            Tap("FlagBritish");
             Assert.Equal("GARAGE", LocalizationManager.GetText("garage"));
             var label = GameObject.Find("GarageLabel").GetComponent<TextMesh>();
             Assert.Equal("GARAGE", label.text);
