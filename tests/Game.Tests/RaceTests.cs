@@ -201,7 +201,7 @@ namespace Game.Tests
             turning.TryChangeTrack();
             RunUntil(() => braking.currentSpeed < 70, 3f);
             RunUntil(() => braking.currentSpeed >= 79, 5f);
-            Assert.Equal(braking.transform.position.z, 0, 3);
+            Assert.Equal(0, braking.transform.position.z, 3);
             UnityEngine.Object.Destroy(turning.gameObject);
             UnityEngine.Object.Destroy(braking.gameObject);
 
