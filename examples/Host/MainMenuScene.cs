@@ -57,7 +57,7 @@ namespace Host
             Child<MIVEFEN.Localization.LocalizedLabel>("GarageLabel", garageButton.transform).id = "garage";
             Child<GetLocalizedString>("PlayLabel", garageButton.transform).text = LocalizedString.play;
             Button("Shop", main, menu, "OpenShop");
-            Button("Gas", main, menu, "OpenGas");
+            Button("Gas", Get<CurrencyPanel>(menu, "_CurrencyPanel").fuelGroup.transform, menu, "OpenGas");
             Button("Options", main, menu, "OpenOptions");
             Button("PlayerStats", menu.buttonPlayerStats.transform, menu, "OpenPlayerStats");
             Button("Back", menu.buttonBack.transform, menu, "Back");
@@ -105,12 +105,22 @@ namespace Host
                 button.transform.SetParent(garage.upgrade.transform, false);
                 button.control = garage;
                 button.methodName = method;
+                // A maxed upgrade hides its price and level with its unlocked face.
+                button.priceText.transform.SetParent(button.unlockObjects[0].transform, false);
+                button.levelText.transform.SetParent(button.unlockObjects[0].transform, false);
             }
             var g = menu.paneGarage.transform;
             Button("NextCar", garage.buttonNext.transform, garage, "NextCar");
             Button("PreviousCar", garage.buttonPrevious.transform, garage, "PreviousCar");
-            Button("BuyCar", garage.lockedObject.transform, garage, "TryBuyCar");
-            Button("BuyCarPremium", garage.lockedObject.transform, garage, "TryBuyCarPremium");
+            // Each price with its buy button, under the lock that an owned car hides.
+            var carPriceParent = Get<Transform>(garage, "_carPriceParent");
+            var carPricePremiumParent = Get<Transform>(garage, "_carPricePremiumParent");
+            carPriceParent.SetParent(garage.lockedObject.transform, false);
+            carPricePremiumParent.SetParent(garage.lockedObject.transform, false);
+            garage.carPrice.transform.SetParent(carPriceParent, false);
+            garage.carPricePremium.transform.SetParent(carPricePremiumParent, false);
+            Button("BuyCar", carPriceParent, garage, "TryBuyCar");
+            Button("BuyCarPremium", carPricePremiumParent, garage, "TryBuyCarPremium");
             Button("NextDecal", garage.decalsPanel.transform, garage, "NextDecal");
             Button("BuyDecal", garage.decalsPanel.transform, garage, "TryBuyingDecal");
             Button("NextDecalColor", garage.decalsPanel.transform, garage, "NextDecalColor");
@@ -235,8 +245,9 @@ namespace Host
             foreach (var lockButton in menu.GetComponentsInChildren<LockButton>(true))
                 lockButton.priceText.transform.SetParent(lockButton.lockedObject[0].transform, false);
 
-            // The fuel label and timer show only while the game has fuel.
+            // The fuel label, bar and timer show only while the game has fuel.
             var currency = Get<CurrencyPanel>(menu, "_CurrencyPanel");
+            currency.gasBar.transform.SetParent(currency.fuelGroup.transform, false);
             Get<TextMesh>(currency, "_Fuel").transform.SetParent(currency.fuelGroup.transform, false);
             menu.fuelTimerText.transform.SetParent(menu.timerGasMainMenu.transform, false);
             menu.timerGasMainMenu.transform.SetParent(currency.fuelGroup.transform, false);

@@ -137,6 +137,14 @@ namespace Host
             {
                 var t = window.transform;
                 Add<SliderAdPremium>(window.sliderAdPremium);
+                // The panel rests off the right edge, where it slides in from, and itself takes the
+                // tap where it slides in.
+                window.sliderAdPremium.transform.localPosition = new Vector3(1024, -11, 2);
+                GameButton("AdSlider", window.sliderAdPremium.transform, window, "AdSliderClicked").transform.localPosition = Vector3.zero;
+                // The fuel label, bar and refill timer show only while the game has fuel.
+                window.gasTimerText.transform.SetParent(window.gasSlider.transform, false);
+                foreach (var fuel in new Component[] { Get<TextMesh>(window.currencyPanel, "_Fuel"), window.currencyPanel.gasBar, window.gasSlider })
+                    fuel.transform.SetParent(window.fuelButtonGroup.transform, false);
                 // The result rows: each label sits in a row of its own inside a group, as the
                 // scripts that hide a row or place missions under the rows expect.
                 foreach (var label in new[] { window.overtakes, window.over100, window.wrongWay, window.oneWheel, window.overallDistance })

@@ -50,7 +50,11 @@ namespace Host
             Add<TSVManager>(Obj("TSVManager"));
             Add<ShopManager>(Obj("ShopManager"));
             Add<GPSManager>(Obj("GPSManager"));
-            Add<SoundManager>(Obj("SoundManager"));
+            // Each sound at full volume, so the options' sliders alone set how loud it plays.
+            var sound = Add<SoundManager>(Obj("SoundManager"));
+            sound.menuVolume = sound.gamePlayVolume = sound.buttonVolume = sound.hornVolume = sound.collisionVolume = 1;
+            sound.crashVolume = sound.doubleHornVolume = sound.coinVolume = sound.overtakeVolume = sound.sharpTurnVolume = 1;
+            sound.coin2Volume = sound.wheelSpinVolume = sound.crashLandingVolume = 1;
             Add<Logger>(Obj("Logger"));
             Add<TimeManager>(Obj("TimeManager"));
             var rater = Add<RaterManager>(Obj("RaterManager"));

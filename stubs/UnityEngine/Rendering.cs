@@ -73,6 +73,7 @@ namespace UnityEngine
     }
 
 
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text = "";

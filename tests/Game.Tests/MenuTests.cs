@@ -70,6 +70,9 @@ namespace Game.Tests
             OpenMainMenu();
             Tap("Options");
             var sliders = Object.FindObjectsOfType<global::Slider>().ToDictionary(s => s.sliderMode);
+            // The sources are the menu music's, then the button sound's: both at the sliders' 0.5.
+            var sources = SoundManager.instance.GetComponents<AudioSource>();
+            Assert.Equal(0.5f, sources[0].volume, 3);
 
             // Dragging the music handle to the left end and the graphics handle to the right end.
             Drag(sliders[global::Slider.SliderMode.music], -1000);
@@ -77,6 +80,8 @@ namespace Game.Tests
             Drag(sliders[global::Slider.SliderMode.fx], -1000);
 
             Assert.Equal(0f, PlayerPrefs.GetFloat("musicValue", 0.5f), 3);
+            Assert.Equal(0f, sources[0].volume, 3);
+            Assert.Equal(0.5f, sources[1].volume, 3);
             Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
             Assert.Equal(4, QualitySettings.level);
             Assert.Equal(0, PlayerPrefs.GetInt("fxEnabled", 1));
@@ -221,6 +226,7 @@ namespace Game.Tests
             Tap("BuyMoneyClose");
 
             ShopManager.instance.CreditBalance(6000, ShopManager.CurrencyType.soft);
+            Assert.Contains("carPrice: 5000", Host.Game.Screen());
             Tap("BuyCar");
             Assert.True(Menu.popupBuy.gameObject.activeSelf);
             Assert.Equal("5,000", Menu.popupBuy.GetComponentsInChildren<TextMesh>().First(t => t.name.StartsWith("pricesTexts")).text);
@@ -228,6 +234,8 @@ namespace Game.Tests
             Assert.Equal(1000, Soft);
             Assert.True(CarsData.carsInfo[1].available);
             Assert.True(CarInfo.Load(CarsData.instance.cars[1]).available);
+            // An owned car shows no price.
+            Assert.DoesNotContain("carPrice", Host.Game.Screen());
             NoExceptions();
         }
 
@@ -305,6 +313,14 @@ namespace Game.Tests
             Assert.Equal(1, CarsData.carsInfo[0].extraTime);
             Assert.Equal(1, CarsData.carsInfo[0].lives);
             Assert.Equal(0, Hard);
+
+            // A maxed upgrade shows neither price nor level, after another car's too.
+            var speed = Object.FindObjectOfType<GarageController>().buttonSpeedUpgrade;
+            CarsData.carsInfo[0].speed = TSVManager.instance.GetSpeedUpgradesCount(0);
+            Tap("NextCar");
+            Tap("PreviousCar");
+            Assert.False(speed.priceText.gameObject.activeInHierarchy);
+            Assert.False(speed.levelText.gameObject.activeInHierarchy);
 
             // The third car needs the second one first.
             Tap("NextCar");
@@ -385,6 +401,7 @@ namespace Game.Tests
             Host.Game.Back();
             Assert.DoesNotContain("_Fuel:", Host.Game.Screen());
             Assert.DoesNotContain("fuelTimerText:", Host.Game.Screen());
+            Assert.False(Host.Game.Tap("Gas"));
             NoExceptions();
         }
 

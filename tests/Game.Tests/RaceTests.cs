@@ -245,6 +245,9 @@ namespace Game.Tests
             float y = text.transform.position.y;
             Run(0.5f);
             Assert.True(text && text.transform.position.y > y);
+            // In the second half of its life it fades.
+            Run(0.5f);
+            Assert.True(text.GetComponentsInChildren<Renderer>().Single().material.color.a < 1);
             // One line shows no money on the HUD.
             Assert.False(Hud.statTexts[5].gameObject.activeInHierarchy);
             NoExceptions();
@@ -296,7 +299,8 @@ namespace Game.Tests
         [Fact]
         public void ResultsCreditTheMoneySaveTheBestScoreAndReportIt()
         {
-            ToRace(mode: "Mode_time_challenge");
+            // With fuel switched off by the config, the results show no fuel.
+            ToRace(mode: "Mode_time_challenge", before: () => ConfigurationManager.Instancce.configuration.fuelAvailable = false);
             RunUntil(() => Race.gameOver, 120f, openRoad: true);
             RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
             Tap("ReviveSkip");
@@ -304,6 +308,8 @@ namespace Game.Tests
             Run(3f);
             Assert.True(Soft > 0);
             Assert.Equal((int)Race.score, PlayerPrefs.GetInt("scoreTime"));
+            Assert.DoesNotContain("_Fuel:", Host.Game.Screen());
+            Assert.DoesNotContain("gasTimerText:", Host.Game.Screen());
             // Outside a won stage there is no next stage, and no video doubles without an ad.
             Assert.False(Host.Game.Tap("NextStage"));
             Assert.False(Host.Game.Tap("DoubleByVideo"));
@@ -351,6 +357,15 @@ namespace Game.Tests
             Tap("DoubleByVideo");
             Run(4f);
             Assert.Equal(daily + earned * 2, Soft);
+
+            // The results' ad slider plays the next video and pays its reward.
+            decimal hard = ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
+            AdManagerBase<AdManager>.MakeRewardedVideoReady();
+            Run(2f);
+            Tap("AdSlider");
+            Run(1f);
+            Assert.False(AdManager.IsRewardedVideoReady());
+            Assert.True(ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard) > hard);
 
             Tap("ToGarage");
             RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10f);
