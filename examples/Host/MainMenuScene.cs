@@ -53,11 +53,12 @@ namespace Host
 
             // The main pane's buttons.
             var main = menu.paneMainMenu.transform;
+            var currency = Get<CurrencyPanel>(menu, "_CurrencyPanel");
             var garageButton = Button("Garage", main, menu, "OpenGarage");
             Child<MIVEFEN.Localization.LocalizedLabel>("GarageLabel", garageButton.transform).id = "garage";
             Child<GetLocalizedString>("PlayLabel", garageButton.transform).text = LocalizedString.play;
             Button("Shop", main, menu, "OpenShop");
-            Button("Gas", Get<CurrencyPanel>(menu, "_CurrencyPanel").fuelGroup.transform, menu, "OpenGas");
+            Button("Gas", currency.fuelGroup.transform, menu, "OpenGas");
             Button("Options", main, menu, "OpenOptions");
             Button("PlayerStats", menu.buttonPlayerStats.transform, menu, "OpenPlayerStats");
             Button("Back", menu.buttonBack.transform, menu, "Back");
@@ -246,7 +247,6 @@ namespace Host
                 lockButton.priceText.transform.SetParent(lockButton.lockedObject[0].transform, false);
 
             // The fuel label, bar and timer show only while the game has fuel.
-            var currency = Get<CurrencyPanel>(menu, "_CurrencyPanel");
             currency.gasBar.transform.SetParent(currency.fuelGroup.transform, false);
             Get<TextMesh>(currency, "_Fuel").transform.SetParent(currency.fuelGroup.transform, false);
             menu.fuelTimerText.transform.SetParent(menu.timerGasMainMenu.transform, false);
