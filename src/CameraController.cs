@@ -42,6 +42,6 @@ public class CameraController : MonoBehaviour
 
         Cameras[index].gameObject.SetActive(true);
         if(index < Cameras.Length)
-            Invoke("SwitchCamera", RealTime[index]);
+            Invoke("SwitchCamera", Time[index]);
     }
 }

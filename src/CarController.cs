@@ -39,7 +39,7 @@ public class CarController : MonoBehaviour {
 
         // Yaw is turnValue * turnSpeed added to 90, or to 270 when backward; e.g. turnValue 0.5
         // and turnSpeed 10 give 95.
-        this.gameObject.transform.rotation = Quaternion.Euler(this.gameObject.transform.rotation.x, (turnValue * turnSpeed) + (backward ? 270 : 90), this.gameObject.transform.rotation.z);
+        this.gameObject.transform.rotation = Quaternion.Euler(this.gameObject.transform.eulerAngles.x, (turnValue * turnSpeed) + (backward ? 270 : 90), this.gameObject.transform.eulerAngles.z);
 
 
 		// Keeps the collider's lower-z edge no higher than 1.8 below the first track's left line.

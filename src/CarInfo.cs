@@ -157,11 +157,11 @@ public class CarInfo
 			tmp.lives = 0;
 			tmp.totalLives = 1;
 			tmp.extraTime = 0;
-			// Default bonuses come from the currently selected car index, not from this car's
-			// position.
-			tmp.nearMissBonus = TSVManager.instance.GetCarNearMissScore(GarageController.selectedCarIndex);
-			tmp.speedingBonus = TSVManager.instance.GetCarSpeedingScore(GarageController.selectedCarIndex);
-			tmp.wrongWayBonus = TSVManager.instance.GetCarWrongWayScore(GarageController.selectedCarIndex);
+			// Default bonuses come from this car's position in the car data.
+			int carIndex = System.Array.IndexOf(CarsData.instance.cars, carData);
+			tmp.nearMissBonus = TSVManager.instance.GetCarNearMissScore(carIndex);
+			tmp.speedingBonus = TSVManager.instance.GetCarSpeedingScore(carIndex);
+			tmp.wrongWayBonus = TSVManager.instance.GetCarWrongWayScore(carIndex);
 			// With no saved data, only free cars start unlocked.
 			tmp.available = carData.price == 0;
 			tmp.displayDuration = 0.0f;

@@ -91,14 +91,17 @@ public class CarsData : MonoBehaviour
 	void ReorderCarsData()
 	{
 		CarData[] t_cars = new CarData[instance.cars.Length];
+		// The slots' colors are read before any car takes them.
+		Color[][] paintColors = instance.cars.Select(c => c.paintColors).ToArray();
+		Color[][] specularColors = instance.cars.Select(c => c.specularColors).ToArray();
 		for(int i = 0; i < instance.cars.Length; ++i)
 		{
 			// The model comes from the spreadsheet mapping, but the paint and specular colors stay
 			// with the slot position. The same CarData object can land in two slots if the mapping
 			// repeats a model.
 			t_cars[i] = instance.cars[TSVManager.instance.GetCarModel(i)];
-			t_cars[i].paintColors = instance.cars[i].paintColors;
-			t_cars[i].specularColors = instance.cars[i].specularColors;
+			t_cars[i].paintColors = paintColors[i];
+			t_cars[i].specularColors = specularColors[i];
 		}
 		for(int i = 0; i < t_cars.Length; ++i)
 		{

@@ -58,9 +58,14 @@ public class ConfigDownloader : MonoBehaviour {
 				LoadDefaultConfig ();
 			} else {
 				string result = www.text;
+				www.Dispose ();
 				// A downloaded config replaces the saved one, but a fuelAvailable value already
-				// stored is kept.
-				TrySaveFuelSystem (result);
+				// stored is kept; text that is no configuration falls back as a failed download.
+				try {
+					TrySaveFuelSystem (result);
+				} catch (JsonException) {
+					LoadDefaultConfig ();
+				}
 
 			}
 		}

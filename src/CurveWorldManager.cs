@@ -85,7 +85,8 @@ public class CurveWorldManager : MonoBehaviour
 	}
 	
 	void Start(){
-		_CurvedWorldController.enabled = false;
+		if(_CurvedWorldController != null)
+			_CurvedWorldController.enabled = false;
 	}
 
 	void SetValues(int ID){

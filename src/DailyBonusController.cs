@@ -144,9 +144,8 @@ public class DailyBonusController : MonoBehaviour
 		}
 		if (num <= 0)
 		{
-			// For cars the multiplier is also applied to the ID, so a multiplier other than 1
-			// changes which car index is returned.
-			num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardCarID(dayIndex + 1));
+			// A car is one car, whatever the multiplier.
+			num = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
 			bonusType = RewardType.Car;
 		}
 		return num;

@@ -134,7 +134,7 @@ public class DailyBonusControllerNew : MonoBehaviour
 		}
 		if (num <= 0)
 		{
-			num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardCarID(dayIndex + 1));
+			num = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
 			bonusType = RewardType.Car;
 		}
 		return num;

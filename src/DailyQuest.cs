@@ -40,9 +40,8 @@ public class DailyQuest : MonoBehaviour
 
             return;
         }
-        // The lock was stored with ToString and is parsed under the current culture; a mismatch
-        // throws here.
-        _LockTime = DateTime.Parse(_LockTimeText);
+        // The lock is stored and parsed in the invariant culture, whatever the device's.
+        _LockTime = DateTime.Parse(_LockTimeText, System.Globalization.CultureInfo.InvariantCulture);
 
         StartCoroutine(Countdown());
     }
@@ -139,7 +138,7 @@ public class DailyQuest : MonoBehaviour
         // The lock runs until midnight after today: playing at 15:00 locks for 9 hours.
         _LockTime = new DateTime(_Today.Year, _Today.Month, _Today.Day, 0, 0, 0).Add(new TimeSpan(24, 0, 0));
 
-        PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, _LockTime.ToString());
+        PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, _LockTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
         // Saved at once so the lock survives a crash during the race.
         PlayerPrefs.Save();

@@ -26,9 +26,9 @@ public class FloatingText : MonoBehaviour
 
     void Update() 
     {
-        // Deactivating on pause also stops Update, so this object stays hidden until something
-        // else reactivates it.
-        gameObject.SetActive(!GameController.instance.isPaused);
+        // Hidden and held while the game is paused.
+        foreach (var renderer in renderers) renderer.enabled = !GameController.instance.isPaused;
+        if (GameController.instance.isPaused) return;
         transform.position = new Vector3 (transform.position.x, transform.position.y + speed * Time.deltaTime, transform.position.z);
         time -= Time.deltaTime;
         if (time <= 0) {

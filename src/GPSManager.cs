@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using System.Globalization;
 using GooglePlayGames;
 using MIVEFEN.MoPubLib;
 using GooglePlayGames.BasicApi;
@@ -280,20 +281,17 @@ public class GPSManager : MonoBehaviour
 
 			for (int i = 0; i < total; i++)
 			{
-				// First() throws if the profile list lacks an ID from usersScores. The callback
-				// would then stop before ShowContainer, and the busy flag would stay set until the
-				// timeout.
-				IUserProfile user = users.First( u => u.id == usersScores[i].ID );
-				usersScores[i].Name = user.userName;
-				StartCoroutine(UpdateField(i,user.userName,usersScores[i].Score,usersScores[i].Rank));
-				StartCoroutine(WaitForAvatar(user, i));
+				// A score whose profile did not load keeps its row, with no name and no avatar.
+				IUserProfile user = users.FirstOrDefault( u => u.id == usersScores[i].ID );
+				if (user != null) usersScores[i].Name = user.userName;
+				StartCoroutine(UpdateField(i,usersScores[i].Name,usersScores[i].Score,usersScores[i].Rank));
+				if (user != null) StartCoroutine(WaitForAvatar(user, i));
 			}
 
-			// Empty rows start at users.Length, not at total. Those are the same count only when
-			// every ID returned exactly one profile.
-			if (users.Length < 9)
+			// Empty rows start after the rows filled above.
+			if (total < 9)
 			{
-				for (int i = users.Length; i < 9; i++)
+				for (int i = total; i < 9; i++)
 				{
 					StartCoroutine(UpdateField(i,"None",0,0));
 				}
@@ -317,7 +315,7 @@ public class GPSManager : MonoBehaviour
 	/// </summary>
 	void SaveUserScores()
 	{
-		// The structure of the helper is: {ID};{NAME};{RANK};{SCORE}_
+		// The structure of the helper is: {ID};{NAME};{RANK};{SCORE}_, with the name escaped
 		string builder = string.Empty;		
 
 		int total = usersScores.Count;
@@ -328,7 +326,7 @@ public class GPSManager : MonoBehaviour
 		for (int i = 0; i < total; i++)
 		{
 			UserScore user = usersScores[i];
-			builder += string.Format("{0};{1};{2};{3}_" , user.ID , user.Name , user.Rank , user.Score);
+			builder += string.Format("{0};{1};{2};{3}_" , user.ID , Uri.EscapeDataString(user.Name) , user.Rank , user.Score);
 		}
 
 		currentScores[currenLeaderboardIndex] = builder;
@@ -497,9 +495,8 @@ public class GPSManager : MonoBehaviour
 		{
 			string[] args = token.Split(';');
 
-			// Each record is ID;NAME;RANK;SCORE. A name containing ';' or '_' would split the
-			// record apart, and a short or non-numeric record throws here.
-			usersScores.Add(new UserScore(args[0], args[1], int.Parse(args[2]), int.Parse(args[3])));
+			// Each record is ID;NAME;RANK;SCORE, the name escaped so that its ';' or '_' stays in it.
+			usersScores.Add(new UserScore(args[0], Uri.UnescapeDataString(args[1]), int.Parse(args[2]), int.Parse(args[3])));
 		}
 
 		for (int i = 0; i < usersScores.Count; i++)
@@ -533,10 +530,8 @@ public class GPSManager : MonoBehaviour
 
 		string LAST_LEAD_TIME_RESET = "timeToReset";
 		
-		// The reset time is stored with DateTime.ToString and read back with DateTime.Parse, so
-		// both use the device's current culture. A culture change between saves can make Parse
-		// throw.
-		DateTime timeReset = DateTime.Parse(PlayerPrefs.GetString(LAST_LEAD_TIME_RESET, DateTime.MinValue.ToString()));
+		// The reset time is stored and read back in the invariant culture, whatever the device's.
+		DateTime timeReset = DateTime.Parse(PlayerPrefs.GetString(LAST_LEAD_TIME_RESET, DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		
 		// Save last leaderboard
 		if (timeReset > DateTime.MinValue && DateTime.Now > timeReset)
@@ -559,7 +554,7 @@ public class GPSManager : MonoBehaviour
 	{
 		string LAST_LEAD_TIME_RESET = "timeToReset";
 
-		DateTime timeReset = DateTime.Parse(PlayerPrefs.GetString(LAST_LEAD_TIME_RESET, DateTime.MinValue.ToString()));
+		DateTime timeReset = DateTime.Parse(PlayerPrefs.GetString(LAST_LEAD_TIME_RESET, DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		
 		// Save last leaderboard
 		if (timeReset > DateTime.MinValue && DateTime.Now > timeReset)
@@ -582,7 +577,7 @@ public class GPSManager : MonoBehaviour
 
 		// The next rollover moment is pushed forward on every save, to now plus TimeManager's
 		// TimeToReset.
-		PlayerPrefs.SetString(LAST_LEAD_TIME_RESET , DateTime.Now.Add( TimeManager.instance.TimeToReset ).ToString());
+		PlayerPrefs.SetString(LAST_LEAD_TIME_RESET , DateTime.Now.Add( TimeManager.instance.TimeToReset ).ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void SetAchevment(AchievmentType type)

@@ -795,14 +795,14 @@ public class GameController : MonoBehaviour
 
                         trafficCar.GetComponent<TrafficCar>().trackIndex = j;
 
+                        carCount++;
                         break;
                     }
                 }
             }
         }
-            carCount++;
 
-    }
+        }
 
 
     /// <summary>
@@ -856,7 +856,8 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void SetCarBodyRotations()
     {
-        int car = PlayerPrefs.GetInt("car", 0);
+        // The daily race drives the last car in the data.
+        int car = Global.playModeType == Global.PlayModeType.daily_race ? CarsData.instance.cars.Length - 1 : PlayerPrefs.GetInt("car", 0);
 
         
 

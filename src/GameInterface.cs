@@ -180,8 +180,10 @@ public class GameInterface : MonoBehaviour
     public void StartTutorial()
     {
         if(tutorialController != null)
+        {
             tutorialController.gameObject.SetActive(true);
-        tutorialController.StartTutorial();
+            tutorialController.StartTutorial();
+        }
     }
 
     public void ShowOver100Popup()
@@ -306,7 +308,7 @@ public class GameInterface : MonoBehaviour
             }
         }
         //-----------------------------------------------------------------Buttons
-        if (throttleButton.isPressed && (!brakeButton.isPressed || !bigBrakeButton.isPressed))
+        if (throttleButton.isPressed && (!brakeButton.isPressed && !bigBrakeButton.isPressed))
         {
             GameController.instance.playerObj.isThrottleOn = true;
         }

@@ -91,6 +91,7 @@ public class GasController : MonoBehaviour
             // A capacity upgrade also fills the tank.
             Global.SetFuelToFull();
             MaxGasButtonsRefresh();
+            UpdateRefillPrice();
             MenuController.instance.UpdateMoney();
         }
     }

@@ -16,6 +16,7 @@ public class GasTimerSlider : MonoBehaviour
         // MoveBy is relative, so this flag keeps calls from stacking. Slide-in snaps to posOut and
         // ends 42.4 lower, at y 294.6.
         if (_Visible) return;
+        gameObject.SetActive(true);
         transform.localPosition = posOut;
         iTween.MoveBy(gameObject, new Vector3(0, -42.4f, 0), time);
         _Visible = true;

@@ -93,7 +93,7 @@ public class GyroControl : MonoBehaviour {
     {
         StopAllCoroutines();
         
-        if (deviceHasGyro)
+        if (gyro != null)
         {
             gyro.enabled = false;
         }
@@ -115,10 +115,14 @@ public class GyroControl : MonoBehaviour {
             currGravity = gyro.gravity;
             
             // A gravity that stays zero or never moves from its first reading counts as a dead
-            // gyro; after 5 such frames input switches to the accelerometer.
+            // gyro; after 5 such frames in a row input switches to the accelerometer.
             if (currGravity.Equals(Vector3.zero) || currGravity.Equals(initGravity))
             {
                 counter--;
+            }
+            else
+            {
+                counter = 5;
             }
             
             if (counter <= 0)

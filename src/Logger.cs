@@ -18,10 +18,14 @@ public class Logger : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // The first Logger to wake becomes the instance; later ones are kept alive too but never
-        // used by Instance.
+        // The first Logger to wake becomes the instance; later ones are destroyed.
         if (s_Instance == null)
             s_Instance = this;
+        else if (s_Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(gameObject);
     }

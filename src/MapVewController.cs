@@ -100,10 +100,10 @@ public class MapVewController : MonoBehaviour, IBeginDragHandler, IEndDragHandle
     {
         var horizontalTarget = horizontalStart;
         var pins = FindObjectsOfType<StageController>();
-        // The first matching pin in FindObjectsOfType order wins, and that order is not defined,
-        // so an ignored pin found first overrides the current stage.
+        // Only the current stage's pin counts; an ignored one scrolls to the start or the end.
         foreach (var pin in pins)
         {
+            if (pin.StageID != StageController.s_currentStageID) continue;
             if (_pinsToIgnoreAndSetTo0.Contains(pin))
             {
                 horizontalTarget = horizontalStart;

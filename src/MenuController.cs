@@ -85,13 +85,12 @@ public class MenuController : MonoBehaviour {
             }
             Alarm = Alarm.AddMinutes(waitTimeTotal);
             string ALm = LocalizationManager.GetText("notification_gas");
-            // The reminder is kept inside a daytime window. An alarm later than 21:00 today, or
-            // earlier than 9:00 tomorrow, is moved to 9:00 tomorrow. So with these two checks it
-            // never fires before 9:00 of the next day.
+            // The reminder is kept inside a daytime window. An alarm later than 21:00 today is moved
+            // to 9:00 tomorrow, one earlier than 9:00 today to 9:00 today.
             DateTime DateTimeMax = DateTime.Now.Date.AddHours(21);
             DateTime DateTimeMin = DateTime.Now.Date.AddDays(1).AddHours(9);
             if (Alarm > DateTimeMax) Alarm = DateTimeMin;
-            if (Alarm < DateTimeMin) Alarm = DateTimeMin;
+            if (Alarm < DateTimeMin.AddDays(-1)) Alarm = DateTimeMin.AddDays(-1);
             string NotificationDebug = "***************** Gas *****************" +
                                      "\n*    Czas: " + Alarm.ToString() + "        *" +
                                      "\n***************************************";
@@ -233,10 +232,8 @@ public class MenuController : MonoBehaviour {
         }
 
         if (Input.GetKeyDown(KeyCode.Escape) && !paneLoader.activeSelf && Global.loaderDone && !Global.menuTutorialRunning) {
-            // Back runs the current backAction. OpenMainMenu then reasserts the menu layout,
-            // because many back actions only toggle single panes.
+            // Back runs the current backAction, which leads back to the screen before.
             Back();
-            OpenMainMenu();
         }
         if (Input.GetKeyDown(KeyCode.Escape) && languagePopup.activeSelf && Global.menuTutorialRunning) {
             languagePopup.SetActive(false);
@@ -256,14 +253,15 @@ public class MenuController : MonoBehaviour {
         else if (backAction != null) {
             backAction();
         }
+        else {
+            // With no back action the panes are hidden and the main menu shown.
+            paneOptions.SetActive(false);
+            paneGas.SetActive(false);
+            paneStageMenu.SetActive(false);
+            paneStageSelect.SetActive(false);
 
-        // These panes are force-hidden on every back press, whatever backAction did.
-        paneOptions.SetActive(false);
-        paneGas.SetActive(false);
-        paneStageMenu.SetActive(false);
-        paneStageSelect.SetActive(false);
-
-        OpenMainMenu();
+            OpenMainMenu();
+        }
     }
 
     public void UpdateMoney() {
@@ -647,7 +645,7 @@ public class MenuController : MonoBehaviour {
             backAction = BackGarage;
         }
         else if (paneCurrent == paneFreeModeSelect) {
-            backAction = BackFreeRide;
+            backAction = BackFreeModeSelect;
         }
         else if (paneCurrent == paneModeSelect) {
             backAction = BackModeSelect;
@@ -933,9 +931,8 @@ public class MenuController : MonoBehaviour {
         Global.noAds = true;
         buyMoneyPopupController.gameObject.SetActive(true);
         buyMoneyPopupController.RefillGas();
-        // This is added to the existing chain, so the previous back action still runs before the
-        // popup closes.
-        backAction += BuyMoneyPopupBack;
+        // Back closes the popup alone; closing it sets the back action of the screen beneath.
+        backAction = BuyMoneyPopupBack;
     }
 
     void RefillTimer() {

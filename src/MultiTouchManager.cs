@@ -78,9 +78,7 @@ public class MultiTouchManager : MonoBehaviour
 					//add object if it don't exist in list
 					for (int j = 0; j < pressedObjectList.Count; j ++)
 					{
-						// Objects are matched by name, so two touchables sharing a name count as
-						// one and the second is never pressed.
-						if (((MultiTouch)(pressedObjectList[j])).touchObject.name == hit.transform.gameObject.name)
+						if (((MultiTouch)(pressedObjectList[j])).touchObject.gameObject == hit.collider.gameObject)
 							add = false;
 					}
 					
@@ -100,16 +98,17 @@ public class MultiTouchManager : MonoBehaviour
 		}
 
 		//other touch objects list
-		if (pressedObjectList.Count > Input.touchCount)
+		if (pressedObjectList.Count > 0)
 		{
-			// Entered only when more objects are held than fingers touch the screen; each held
-			// object is kept if any current touch still hits an object with its name.
+			// A held object is kept while its finger is down, or while another touch still hits it.
 			for (int i = 0; i < pressedObjectList.Count; i ++)
 			{
-				string value =((MultiTouch)(pressedObjectList[i])).touchObject.name;
+				GameObject value =((MultiTouch)(pressedObjectList[i])).touchObject.gameObject;
 				bool exist = false;
+				foreach (Touch touch in Input.touches)
+					if (touch.fingerId == ((MultiTouch)(pressedObjectList[i])).fingerId) exist = true;
 
-				if (interfaceCamera != null)
+				if (interfaceCamera != null && !exist)
 				{
 					for (int j = 0; j < Input.touches.Length; j ++)
 					{
@@ -118,7 +117,7 @@ public class MultiTouchManager : MonoBehaviour
 						//touch raycast
 						if (Physics.Raycast (ray, out hit, 300, 1 << gameObject.layer))
 						{
-							if(value == hit.transform.gameObject.name)
+							if(value == hit.collider.gameObject)
 							{
 								exist = true;
 								break;
@@ -130,9 +129,8 @@ public class MultiTouchManager : MonoBehaviour
 				if(!exist)
 				{
 					((MultiTouch)(pressedObjectList[i])).touchObject.OnTouchUp();
-					// Removing while indexing forward skips the element after the removed one for
-					// this frame.
 					pressedObjectList.Remove(pressedObjectList[i]);
+					i--;
 				}
 			}
 
@@ -158,6 +156,7 @@ public class MultiTouchManager : MonoBehaviour
 						{
 							multiTouch.touchObject.OnTouchUp();
 							pressedObjectList.Remove(multiTouch);
+							i--;
 						}
 						else
 							multiTouch.touchObject.OnTouchDrag(Input.touches[k].position);

@@ -32,6 +32,7 @@ public class OfferBox : MonoBehaviour {
     }
 
     private void OnDisable() {
+        CancelInvoke("Shake");
         // This passes a new enumerator, so it does not stop the coroutine started in OnEnable.
         StopCoroutine(CountDown());
     }

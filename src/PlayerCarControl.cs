@@ -382,7 +382,8 @@ public partial class PlayerCarControl : CarController
 		UpdateGear();
 		braking = false;
 		lightsBack.SetActive(false);
-		stopLights.SetActive (false);
+		if (stopLights != null)
+			stopLights.SetActive (false);
 	}
 
 	/// <summary>
@@ -432,6 +433,9 @@ public partial class PlayerCarControl : CarController
 	{
 		// Under 100 the combo and any pending overtake are dropped. Overtakes only count at speed.
 		if (currentSpeed < 100) {
+			if (overTakedCurrent > maxCombo) {
+				maxCombo = overTakedCurrent;
+			}
 			overTaking = false;
 			overTakingTime = 0;
 			overTakedCurrent = 0;
@@ -1004,11 +1008,11 @@ public partial class PlayerCarControl : CarController
 		}
 
 		// Touching a barrier forces braking, and acceleration cannot start until it is cleared.
-		if((!braking && isBrakesOn) || barierCollision != BarierCollision.none)
+		if(!braking && (isBrakesOn || barierCollision != BarierCollision.none))
 		{
 			StartBraking();
 		}
-		else if (braking && !isBrakesOn)
+		else if (braking && !isBrakesOn && barierCollision == BarierCollision.none)
 		{
 			StopBraking();
 		}
@@ -1042,9 +1046,9 @@ public partial class PlayerCarControl : CarController
 			Horn();
 		}
 
-		// When the window has expired, the best combo is saved and the counter reset.
-		overTakingTime -= Time.deltaTime;
-		
+		// When the window has expired, the best combo is saved and the counter reset. The window
+		// runs down in CheckCloseOverTake.
+
 		if(overTakingTime < 0)
 		{
 			if(overTakedCurrent > maxCombo)

@@ -32,7 +32,9 @@ public class RandomIdle : StateMachineBehaviour {
             }
             else
             {
+                // The inner draw sets and saves the idle.
                 OnStateEnter(animator, stateInfo, layerIndex);
+                return;
             }
         }
         else

@@ -115,6 +115,9 @@ public class ResultWindow : MonoBehaviour {
 	private int sessionWrongWayMoney;
 	private int sessionTotalMoney;
 	private int sessionAdditionalMoney;
+	private float addedDistance;
+	private int addedNearMisses;
+	private int addedCrashes;
 
 	private bool doubleCash = false;
 	private bool doubleCashBought = false;
@@ -165,11 +168,12 @@ public class ResultWindow : MonoBehaviour {
 		doubleCash = false;
 	    doubleWatchActivated = false;
 		StartCounting();
-	    StartCoroutine(TryShowingSlider());
 	}
 
 	private void OnEnable()
 	{
+		StartCoroutine("TryShowingSlider");
+
 		// Picks the product to offer based on what is already owned. If double money is owned it
 		// offers no-ads, and the reverse. Otherwise it offers the bundle, and that includes the
 		// case where both are owned.
@@ -263,9 +267,13 @@ public class ResultWindow : MonoBehaviour {
 		noVideoText.gameObject.SetActive(true);
 
 
-		Global.AddToScore("distanceTravelled", GameController.instance.distanceTravelled / 1000f);
-		Global.AddToScore("nearMisses", GameController.instance.playerObj.overTaked);
-		Global.AddToScore("crashesTotal", GameController.instance.crashes);
+		// After a revive only what the run added since the last results is counted.
+		Global.AddToScore("distanceTravelled", GameController.instance.distanceTravelled / 1000f - addedDistance);
+		Global.AddToScore("nearMisses", GameController.instance.playerObj.overTaked - addedNearMisses);
+		Global.AddToScore("crashesTotal", GameController.instance.crashes - addedCrashes);
+		addedDistance = GameController.instance.distanceTravelled / 1000f;
+		addedNearMisses = GameController.instance.playerObj.overTaked;
+		addedCrashes = GameController.instance.crashes;
 		Global.UpdateScore("maxSpeed", GameController.instance.playerObj.maxSpeedInGame);
 
 		if (!Global.isStoryMode)
@@ -595,7 +603,7 @@ public class ResultWindow : MonoBehaviour {
 	{
 		GasTimerStop();
 
-		StopCoroutine(TryShowingSlider());
+		StopCoroutine("TryShowingSlider");
 	}
 
     void ShowMissions() {

@@ -138,7 +138,7 @@ public class ReviveWindow : MonoBehaviour {
         GameController.instance.carCamera.speed = 0;
         GameController.instance.playerObj.isMoving = true;
         GameInterface.instance.StartCounting(ResetCar);
-        GameInterface.instance.timeText.text = "test";
+        GameInterface.instance.timeText.text = GameInterface.ChangeFloat(Mathf.Max(0, GameController.instance.gameTime), 1) + " s";
         Hide();
     }
 

@@ -76,6 +76,7 @@ public class StageController : MonoBehaviour
         // The field initialisers start at 1, so they are reset to 0 here for each race.
         timeGateIndex = 0;
         timeGateToSpawnIndex = 0;
+        finishGateSpawned = false;
 
         _TimeGatesDistances = TSVManager.instance.TimeGatesDistances(_StageID);
         _TimeGateBonuses = TSVManager.instance.TimeGateBonus(_StageID);

@@ -26,9 +26,7 @@ public class StarsController : MonoBehaviour {
 		if (stageID > TSVManager.instance.StagesCount) {return;}
 		if (starsCount > _Stars.Length) {return;}
 
-		// SetLock only runs while the lock is shown; once a pin is unlocked, later calls skip the
-		// background and lock refresh.
-		if (_Lock.activeSelf && SetLock(starsCount)) {
+		if (SetLock(starsCount)) {
 			return;
 		}
 

@@ -16,6 +16,11 @@ public class TouchManager : MonoBehaviour {
 
 	public void Awake()
 	{
+		if (instance != null && instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		DontDestroyOnLoad (gameObject);
 		instance = this;
 		interfaceCamera = GetComponent<Camera> ();

@@ -37,6 +37,7 @@ public class TrafficCar : CarController {
 	private float newPositionZ;
 	private float newVelocity;
 	private bool carRemoving;
+	private bool removeStarted;
 	private bool show=true;
 	private bool turnBackTo0;
 	private bool changeTrack;
@@ -107,7 +108,8 @@ public class TrafficCar : CarController {
 
 	public void RemoveCar(bool playSound){
 		// Guards against repeated hits starting several sets of light and blink timers on one car.
-		if(!carRemoving){
+		if(!removeStarted){
+			removeStarted=true;
 			carRemoving=true;
 			carActionType=CarActionType.slowDown;
 			if(playSound){
@@ -476,7 +478,8 @@ public class TrafficCar : CarController {
 			}
 			else{
 				if(changingTrack==ChangeTrackType.left && transform.position.z+0.133f<newPositionZ || changingTrack==ChangeTrackType.right && transform.position.z-0.133f>newPositionZ){
-					trackIndex+=changingTrack==ChangeTrackType.left?-1:1;
+					// A backward car turns the other way: its left is the higher-index lane.
+					trackIndex+=changingTrack==ChangeTrackType.left?1:-1;
 					carActionType=CarActionType.none;
 					transform.position=new Vector3(transform.position.x,transform.position.y,newPositionZ);
 					turnBackTo0=true;
@@ -500,6 +503,9 @@ public class TrafficCar : CarController {
 		}
 		else if(carActionType==CarActionType.acceleraion){
 			currentSpeed+=acceleration*Time.deltaTime;
+			if(currentSpeed>maxSpeed){
+				currentSpeed=maxSpeed;
+			}
 		}
 		if(turnBackTo0){
 			if(turnValue>0){

@@ -602,6 +602,8 @@ public class TutorialController : MonoBehaviour {
 			if (tutorialMode == TutorialMode.showHint)
 			{
 				hint.SetActive (true);
+				// Each step is shown once; a step shown by a coroutine sets wait when it has run.
+				tutorialMode = TutorialMode.none;
 				if (accelerationMode == 1) // ручное ускорение
 				{
 					if (hintIndex == 0) // если сейчас указательная стрелочка на ускорении

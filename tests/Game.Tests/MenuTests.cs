@@ -399,6 +399,7 @@ namespace Game.Tests
             // With fuel switched off by the config, the menu shows no fuel.
             ConfigurationManager.Instancce.configuration.fuelAvailable = false;
             Host.Game.Back();
+            Menu.OpenMainMenu();
             Assert.DoesNotContain("_Fuel:", Host.Game.Screen());
             Assert.DoesNotContain("fuelTimerText:", Host.Game.Screen());
             Assert.False(Host.Game.Tap("Gas"));

@@ -31,7 +31,7 @@ namespace MIVEFEN.Localization
         public static Font CurrentFont { get; private set; }
 
         /// <summary>
-        /// Runs Init once on first use of the class; any exception is swallowed, so a missing
+        /// Runs Init once on first use of the class; an exception is logged, and a missing
         /// settings asset leaves English defaults and no loaded strings.
         /// </summary>
         static LocalizationManager()
@@ -41,8 +41,8 @@ namespace MIVEFEN.Localization
 				Init();
             } catch ( Exception ex )
             {
-                //
-			}
+                Debug.LogException( ex );
+            }
         }
         //
         //
@@ -293,7 +293,9 @@ namespace MIVEFEN.Localization
 		//
 		static void RefreshLang()
 		{
-			SwitchTo( LoadLang() );			
+			// Forced English is loaded without replacing the saved language.
+			if( forceEnglish ) { LoadLang( DefaultLangId ); LoadFont( langResource ); }
+			else SwitchTo( LoadLang() );
 		}
         //
         //

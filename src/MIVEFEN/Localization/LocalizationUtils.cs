@@ -51,7 +51,7 @@ namespace MIVEFEN.Localization
 			// Root objects are prefixed with the scene, e.g. "Main/Canvas/Button".
 			if( !current ) return "null";
 			if( current.parent == null )
-				return current.gameObject.scene + "/" + current.name;
+				return current.gameObject.scene.name + "/" + current.name;
 			return GetPath( current.parent ) + "/" + current.name;
 		}
 
