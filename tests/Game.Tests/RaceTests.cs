@@ -153,11 +153,15 @@ namespace Game.Tests
             Assert.True(Host.Build.Get<float>(Player.tachometerSpeed, "angle") > 0);
             Assert.True(Host.Build.Get<float>(Player.tachometeMotorRotation, "angle") > -120);
 
+            // A car without stop lights brakes and lets go as well.
+            Player.stopLights = null;
             float before = Player.currentSpeed;
             Assert.True(Host.Game.Hold("Brake"));
             Run(1f);
             Assert.True(Player.currentSpeed < before);
             Host.Game.Release();
+            Run(0.5f);
+            Assert.False(Host.Build.Get<bool>(Player, "braking"));
 
             // Tilting the phone steers toward the next lane.
             float z = Player.transform.position.z;
@@ -192,6 +196,23 @@ namespace Game.Tests
         public void TrafficSpawnsInFreeLanesChangesLaneAndIsRemovedBehind()
         {
             ToRace();
+            // With every lane blocked ahead no car is placed, and none is counted.
+            Drive(1f);
+            int counted = Host.Build.Get<int>(Race, "carCount");
+            var walls = new System.Collections.Generic.List<GameObject>();
+            foreach (var track in Race.tracks)
+                for (float x = 150; x < 3000; x += 20)
+                {
+                    var wall = new GameObject("Wall") { layer = Player.gameObject.layer };
+                    walls.Add(wall);
+                    wall.AddComponent<BoxCollider>().size = new Vector3(5, 2, 0.2f);
+                    wall.transform.position = new Vector3(Player.transform.position.x + x, 1, track.GetLeft());
+                }
+            Run(2f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<TrafficCar>());
+            Assert.Equal(counted, Host.Build.Get<int>(Race, "carCount"));
+            walls.ForEach(UnityEngine.Object.Destroy);
+
             // A car behind one that is leaving the lane brakes, and speeds up again once the lane
             // is free.
             var turning = TrafficAhead(80);
@@ -241,6 +262,7 @@ namespace Game.Tests
             car.transform.position += new Vector3(0, 0, -3);
             car.trackIndex = 2;
             RunUntil(() => Player.overTaked > missed, 5f);
+            float window = Host.Build.Get<float>(Player, "overTakingTime");
             var text = GameObject.Find("PointsText(Clone)");
             float y = text.transform.position.y;
             Run(0.5f);
@@ -248,6 +270,8 @@ namespace Game.Tests
             // In the second half of its life it fades.
             Run(0.5f);
             Assert.True(text.GetComponentsInChildren<Renderer>().Single().material.color.a < 1);
+            // The combo window runs down at the clock's pace.
+            Assert.Equal(window - 1f, Host.Build.Get<float>(Player, "overTakingTime"), 1);
             // One line shows no money on the HUD.
             Assert.False(Hud.statTexts[5].gameObject.activeInHierarchy);
             NoExceptions();
@@ -594,6 +618,13 @@ namespace Game.Tests
             Host.Game.Tilt(0f);
             Drive(8f);
             Assert.True(Player.transform.position.z < 0, "across the road at " + Player.transform.position.z);
+            // An oncoming car moving to the lower-index lane ends in that lane.
+            var oncoming = TrafficAhead(120, oncoming: true);
+            oncoming.transform.position = new Vector3(oncoming.transform.position.x, 0, Race.tracks[1].GetCenter());
+            oncoming.TryChangeTrack();
+            RunUntil(() => oncoming.transform.position.z > Race.tracks[0].GetCenter() + 0.2f, 5f);
+            Run(0.2f);
+            Assert.Equal(0, oncoming.trackIndex);
             Assert.True(Race.over100Time > 0, "over 100: " + Race.over100Time);
             Assert.Equal(0f, Race.oppositeDirectionTime);
             Host.Game.Tilt(-0.3f);
