@@ -326,7 +326,7 @@ public class GPSManager : MonoBehaviour
 		for (int i = 0; i < total; i++)
 		{
 			UserScore user = usersScores[i];
-			builder += string.Format("{0};{1};{2};{3}_" , user.ID , Uri.EscapeDataString(user.Name) , user.Rank , user.Score);
+			builder += string.Format("{0};{1};{2};{3}_" , user.ID , Uri.EscapeDataString(user.Name).Replace("_", "%5F") , user.Rank , user.Score);
 		}
 
 		currentScores[currenLeaderboardIndex] = builder;

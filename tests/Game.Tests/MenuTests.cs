@@ -55,6 +55,19 @@ namespace Game.Tests
             Host.Game.Back();
             Assert.False(Menu.panePlayerProfile.activeSelf);
 
+            // Back from the mode select leads to the garage, and from there to the menu.
+            Tap("Garage");
+            Tap("GaragePlay");
+            Host.Game.Back();
+            Assert.True(Menu.paneGarage.activeSelf && !Menu.paneModeSelect.activeSelf);
+            Host.Game.Back();
+            Assert.True(Menu.paneMainMenu.activeSelf && !Menu.paneGarage.activeSelf);
+
+            // On the menu back asks whether to quit, and closes the question again.
+            Host.Game.Back();
+            Assert.True(Menu.popupTwoButtons.gameObject.activeSelf);
+            Host.Game.Back();
+            Assert.False(Menu.popupTwoButtons.gameObject.activeSelf);
             Host.Game.Back();
             Assert.True(Menu.popupTwoButtons.gameObject.activeSelf);
             Assert.Equal("ARE YOU SURE YOU WANT TO QUIT?", Menu.popupTwoButtons.text.text);
@@ -120,6 +133,13 @@ namespace Game.Tests
             Restart();
             Assert.Equal("de", LocalizationManager.currentLangId);
             Assert.Equal("KAUFEN", LocalizationManager.GetText("button_buy"));
+
+            // Forced English holds on the next start, and the chosen language comes back when it is lifted.
+            LocalizationManager.ForceEnglish = true;
+            Restart();
+            Assert.Equal("BUY", LocalizationManager.GetText("button_buy"));
+            LocalizationManager.ForceEnglish = false;
+            Assert.Equal("KAUFEN", LocalizationManager.GetText("button_buy"));
         }
 
         [Fact]
@@ -181,6 +201,8 @@ namespace Game.Tests
             {
                 PlayerPrefs.SetString("dailyLastDate", System.DateTime.Today.AddDays(-1).ToString());
                 PlayerPrefs.SetInt("dailyRewardCount", 6);
+                // After a completed cycle the car is still the day's car.
+                PlayerPrefs.SetInt("dailyComboCount", 1);
             });
             Tap("buttons6");
             Assert.True(CarsData.carsInfo[2].available);
@@ -204,11 +226,15 @@ namespace Game.Tests
             Restart(() =>
             {
                 PlayerPrefs.SetInt(Global.PlayerPrefsName.racesPlayed, 1);
-                PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString());
-            });
-            Tap("buttons0");
-            Tap("DailyQuestPlay");
-            Assert.Null(Global.loadingOperation);
+                PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                // The phone's language changed since the lock was saved.
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                });
+                Tap("buttons0");
+                Tap("DailyQuestPlay");
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                Assert.Null(Global.loadingOperation);
+                NoExceptions();
         }
 
         [Fact]
@@ -556,8 +582,10 @@ namespace Game.Tests
             Assert.True(Menu.buyMoneyPopupController.gameObject.activeSelf);
             Assert.Equal("REFILL GAS", Menu.buyMoneyPopupController.reward1.text);
             Assert.Null(Global.loadingOperation);
-            // The stage menu's upgrade button leads to the garage.
-            Tap("BuyMoneyClose");
+            // Back closes the popup alone; the stage menu's upgrade button leads to the garage.
+            Host.Game.Back();
+            Assert.False(Menu.buyMoneyPopupController.gameObject.activeSelf);
+            Assert.True(Menu.paneStageSelect.activeSelf);
             Tap("StageUpgrade");
             Assert.True(Menu.paneGarage.activeSelf && !Menu.paneStageSelect.activeSelf);
         }

@@ -163,6 +163,15 @@ namespace Game.Tests
             Run(0.5f);
             Assert.False(Host.Build.Get<bool>(Player, "braking"));
 
+            // The pedal is let go when its finger lifts, while another rests on the empty road.
+            Assert.True(Host.Game.Hold("Brake"));
+            Input.touchList.Add(new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(Screen.width / 2f, Screen.height / 2f) });
+            Run(0.2f);
+            Input.touchList.RemoveAll(t => t.fingerId == 0);
+            Run(0.2f);
+            Assert.False(Hud.brakeButton.isPressed);
+            Host.Game.Release();
+
             // Tilting the phone steers toward the next lane.
             float z = Player.transform.position.z;
             Host.Game.Tilt(0.4f);
@@ -590,7 +599,7 @@ namespace Game.Tests
             Assert.True(Notifications.scheduled.ContainsKey(4));
             Tap("DailyQuestPlay");
             Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
-            Assert.Equal(System.DateTime.Today.AddDays(1).ToString(), PlayerPrefs.GetString(Global.PlayerPrefsName.lockTime));
+            Assert.Equal(System.DateTime.Today.AddDays(1).ToString(System.Globalization.CultureInfo.InvariantCulture), PlayerPrefs.GetString(Global.PlayerPrefsName.lockTime));
             RunUntil(() => Race != null && !Race.starting);
             Assert.Equal("Police", Player.carName);
             Global.dailyReward = 5;

@@ -17,11 +17,13 @@ namespace Game.Tests
         public void ReportedScoresAppearOnTheBoardPagesTurnAndLastWeekIsKept()
         {
             OpenMainMenu();
+            // A name with the cache's separators in it.
+            Social.localUser.GetType().GetProperty("userName").SetValue(Social.localUser, "Ann_B;C");
             GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.OneWay, 4321);
             GPSManager.instance.ResetCache();
             GPSManager.instance.ShowLeaderboards(GPSManager.LeaderboardType.OneWay);
             Run(1f);
-            Assert.Equal("PLAYER - 4,321", Row(0));
+            Assert.Equal("ANN_B;C - 4,321", Row(0));
             Assert.Equal("NONE", Row(1));
 
             // Forward paging goes through every board, the time board included.
@@ -31,13 +33,15 @@ namespace Game.Tests
             Tap("PreviousLeaderboard");
             Assert.Equal(2, Host.Build.Get<int>(GPSManager.instance, "currenLeaderboardIndex"));
 
-            // When the week has rolled over, last week shows what this week's board held.
+            // When the week has rolled over, last week shows what this week's board held; this week's
+            // comes from the cache.
             GPSManager.instance.ShowLeaderboards(GPSManager.LeaderboardType.OneWay);
             Run(1f);
+            Assert.Equal("ANN_B;C - 4,321", Row(0));
             GPSManager.instance.SaveLeaderboards();
-            PlayerPrefs.SetString("timeToReset", System.DateTime.Now.AddDays(-1).ToString());
+            PlayerPrefs.SetString("timeToReset", System.DateTime.Now.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
             Tap("LastWeek");
-            Assert.Equal("PLAYER - 4,321", Row(0));
+            Assert.Equal("ANN_B;C - 4,321", Row(0));
 
             // On a later start, the day's bonus taken, the board shows its rows, not its loader.
             Restart();
