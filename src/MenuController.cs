@@ -438,6 +438,8 @@ public class MenuController : MonoBehaviour {
         paneCurrent = paneGarage;
         paneGarage.SetActive(true);
         paneStageSelect.SetActive(false);
+        paneModeSelect.SetActive(false);
+        blend.SetActive(false);
         paneStageMenu.GetComponent<StageMenu>().Hide();
         backAction = BackGarage;
     }
