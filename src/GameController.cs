@@ -802,7 +802,7 @@ public class GameController : MonoBehaviour
             }
         }
 
-        }
+    }
 
 
     /// <summary>

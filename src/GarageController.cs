@@ -162,7 +162,7 @@ public class GarageController : MonoBehaviour
         {
             colorButtons[i].transform.position = new Vector3(leftPosition, colorButtons[i].transform.position.y,
                                                              colorButtons[i].transform.position.z);
-                                                             leftPosition += 110 + buttonDistance;
+            leftPosition += 110 + buttonDistance;
         }
     }
 

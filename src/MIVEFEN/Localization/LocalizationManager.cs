@@ -42,7 +42,7 @@ namespace MIVEFEN.Localization
             } catch ( Exception ex )
             {
                 Debug.LogException( ex );
-            }
+			}
         }
         //
         //
