@@ -24,7 +24,7 @@ public class OfferBox : MonoBehaviour {
             _Container.SetActive(true);
             // First shake after 5 seconds, then one every 15 seconds.
             InvokeRepeating("Shake", 5.0f, 15.0f);
-            StartCoroutine(CountDown());
+            StartCoroutine("CountDown");
         }
         else {
             _Container.SetActive(false);
@@ -33,8 +33,7 @@ public class OfferBox : MonoBehaviour {
 
     private void OnDisable() {
         CancelInvoke("Shake");
-        // This passes a new enumerator, so it does not stop the coroutine started in OnEnable.
-        StopCoroutine(CountDown());
+        StopCoroutine("CountDown");
     }
 
     public void Shake() {
