@@ -229,12 +229,12 @@ namespace Game.Tests
                 PlayerPrefs.SetString(Global.PlayerPrefsName.lockTime, System.DateTime.Today.AddDays(1).ToString(System.Globalization.CultureInfo.InvariantCulture));
                 // The phone's language changed since the lock was saved.
                 System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-                });
-                Tap("buttons0");
-                Tap("DailyQuestPlay");
-                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-                Assert.Null(Global.loadingOperation);
-                NoExceptions();
+            });
+            Tap("buttons0");
+            Tap("DailyQuestPlay");
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            Assert.Null(Global.loadingOperation);
+            NoExceptions();
         }
 
         [Fact]

@@ -252,7 +252,6 @@ namespace Game.Tests
             var behind = TrafficAhead(-300);
             Run(3f);
             Assert.False(behind);
-
             NoExceptions();
         }
 
