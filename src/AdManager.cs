@@ -68,7 +68,7 @@ public class AdManager : AdManagerBase<AdManager>
             hard = TSVManager.instance.BonusHard(Global.MaxGasSize);
             ShopManager.instance.CreditBalance(hard,ShopManager.CurrencyType.hard);
         }
-        else if (ConfigurationManager.Instancce.configuration.fuelAvailable)
+        else if (ConfigurationManager.Instance.configuration.fuelAvailable)
         {
             if (Global.ShowAdSliderGasOrHard == 0)
             {

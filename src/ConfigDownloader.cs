@@ -83,10 +83,10 @@ public class ConfigDownloader : MonoBehaviour {
 			// With nothing stored, the bundled kill_switch resource is used and saved as the first
 			// stored config.
 			TextAsset loadedData = Resources.Load ("kill_switch") as TextAsset;
-			ConfigurationManager.Instancce.configuration = JsonMapper.ToObject<DownloadedConfiguration> (loadedData.text);
+			ConfigurationManager.Instance.configuration = JsonMapper.ToObject<DownloadedConfiguration> (loadedData.text);
 			TrySaveFuelSystem (loadedData.text);
 		} else {
-			ConfigurationManager.Instancce.configuration = JsonMapper.ToObject<DownloadedConfiguration> (saveConfig);
+			ConfigurationManager.Instance.configuration = JsonMapper.ToObject<DownloadedConfiguration> (saveConfig);
 		}
 	}
 
@@ -107,7 +107,7 @@ public class ConfigDownloader : MonoBehaviour {
 			PlayerPrefs.SetString (lastConfigurationLabel, saveJson);
 			PlayerPrefs.Save ();
 		}
-		ConfigurationManager.Instancce.configuration = config;
+		ConfigurationManager.Instance.configuration = config;
 	}
 
 	private bool FirstSession()

@@ -14,7 +14,7 @@ public class ConfigurationManager {
 		configuration = new DownloadedConfiguration ();
 	}
 
-	public static ConfigurationManager  Instancce
+	public static ConfigurationManager Instance
 	{
 		get
 		{

@@ -73,11 +73,11 @@ public class CurrencyPanel : MonoBehaviour
         gameObject.SetActive(true);
         if (fuelGroup != null)
         {
-            fuelGroup.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+            fuelGroup.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
         }
 
         // Without fuel, the shop and hard-currency buttons move to the fuel-free layout anchors.
-        if (!ConfigurationManager.Instancce.configuration.fuelAvailable)
+        if (!ConfigurationManager.Instance.configuration.fuelAvailable)
         {
             shopButton.position = noFuelShopButton.position;
             shopButton.localScale = noFuelShopButton.localScale;

@@ -114,7 +114,7 @@ public class GPSManager : MonoBehaviour
 
 	private int playerRank = -1;
 	private List<UserScore> usersScores = new List<UserScore>();
-	private int currenLeaderboardIndex = 0;
+	private int currentLeaderboardIndex = 0;
 	public static GPSManager instance;
 	public static string token;
 
@@ -178,22 +178,22 @@ public class GPSManager : MonoBehaviour
 		{			
 			// Current resolves to the page last viewed. Because OneWay is 1, TwoWay is 0 and Time
 			// is 2, the enum value doubles as the index into currentScores and the page number.
-			leaderboardType = (LeaderboardType)currenLeaderboardIndex;
+			leaderboardType = (LeaderboardType)currentLeaderboardIndex;
 		}
 
 		string leaderboardID = GetLeaderboardID(leaderboardType);
-		currenLeaderboardIndex = (int)leaderboardType;
+		currentLeaderboardIndex = (int)leaderboardType;
 
 		/// <summary>
 		/// Load the top scores of platform
 		/// </summary>
-		LeaderboardUI.instance.SelectPage(currenLeaderboardIndex);
+		LeaderboardUI.instance.SelectPage(currentLeaderboardIndex);
 
 		// A cached page string is shown instead of a network request. This holds until ResetCache
 		// empties the cache.
-		if (!string.IsNullOrEmpty(currentScores[currenLeaderboardIndex]))
+		if (!string.IsNullOrEmpty(currentScores[currentLeaderboardIndex]))
 		{
-			RetrieveLeaderboard(currentScores[currenLeaderboardIndex]);
+			RetrieveLeaderboard(currentScores[currentLeaderboardIndex]);
 			return;
 		}		
 
@@ -329,7 +329,7 @@ public class GPSManager : MonoBehaviour
 			builder += string.Format("{0};{1};{2};{3}_" , user.ID , Uri.EscapeDataString(user.Name).Replace("_", "%5F") , user.Rank , user.Score);
 		}
 
-		currentScores[currenLeaderboardIndex] = builder;
+		currentScores[currentLeaderboardIndex] = builder;
 	}
 
 	private IEnumerator WaitForAvatar(IUserProfile user , int idx)
@@ -411,11 +411,11 @@ public class GPSManager : MonoBehaviour
 			return;
 		}
 
-		currenLeaderboardIndex++;
+		currentLeaderboardIndex++;
 		// Forward navigation cycles through indices 0, 1 and 2, the same pages as backward.
-		if (currenLeaderboardIndex > 2)
+		if (currentLeaderboardIndex > 2)
 		{
-			currenLeaderboardIndex = 0;
+			currentLeaderboardIndex = 0;
 		}
 
 		if (_IsCurrentWeekShown)
@@ -435,10 +435,10 @@ public class GPSManager : MonoBehaviour
 			return;
 		}
 
-		currenLeaderboardIndex--;
-		if (currenLeaderboardIndex < 0)
+		currentLeaderboardIndex--;
+		if (currentLeaderboardIndex < 0)
 		{
-			currenLeaderboardIndex = 2;
+			currentLeaderboardIndex = 2;
 		}
 
 		if (_IsCurrentWeekShown)
@@ -523,10 +523,10 @@ public class GPSManager : MonoBehaviour
 	{
 		if (type == LeaderboardType.Current)
 		{			
-			type = (LeaderboardType)currenLeaderboardIndex;
+			type = (LeaderboardType)currentLeaderboardIndex;
 		}
 
-		currenLeaderboardIndex = (int)type;
+		currentLeaderboardIndex = (int)type;
 
 		string LAST_LEAD_TIME_RESET = "timeToReset";
 		
@@ -543,9 +543,9 @@ public class GPSManager : MonoBehaviour
 		}
 		
 		// Retrieve last leaderboards
-		string lastLeaderboard = PlayerPrefs.GetString("lastWeek"+currenLeaderboardIndex,string.Empty);
+		string lastLeaderboard = PlayerPrefs.GetString("lastWeek"+currentLeaderboardIndex,string.Empty);
 		
-		LeaderboardUI.instance.SelectPage(currenLeaderboardIndex);
+		LeaderboardUI.instance.SelectPage(currentLeaderboardIndex);
 		
 		RetrieveLeaderboard(lastLeaderboard);
 	}

@@ -14,10 +14,10 @@ public class GameObjectController : MonoBehaviour
             GameObjectWithTime[i].gameObject.SetActive(false);
 
         for (int i = 0; i < GameObjectWithTime.Length; i++)
-            Invoke("SwitchCamera", GameObjectWithTime[i].time);
+            Invoke("SwitchObject", GameObjectWithTime[i].time);
     }
 
-    void SwitchCamera()
+    void SwitchObject()
     {
         if (index > 0)
             GameObjectWithTime[index - 1].gameObject.SetActive(false);

@@ -126,11 +126,11 @@ public static class GameServices {
 	/// <summary>
 	/// Scores made while signed out are dropped, not queued.
 	/// </summary>
-	public static void ReportScore(LeaderboardID leadeboardID, int score)
+	public static void ReportScore(LeaderboardID leaderboardID, int score)
 	{
 		if (IsPlayerAuthenticated())
 		{
-            string id = leaderboardIDMap[leadeboardID];
+            string id = leaderboardIDMap[leaderboardID];
             long processedScore = ProcessScore(score);
             GPSAndroid.ReportScore(id, processedScore);
         }
@@ -142,7 +142,7 @@ public static class GameServices {
     /// </summary>
     private static long ProcessScore(int preScore)
     {
-        return (long)preScore;
+        return preScore;
     }
 	
 	/// <summary>

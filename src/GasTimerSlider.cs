@@ -10,7 +10,7 @@ public class GasTimerSlider : MonoBehaviour
     public void SlideIn(float time = 1.0f)
     {
         // Does nothing while fuel is turned off in the configuration.
-        if (ConfigurationManager.Instancce.configuration.fuelAvailable == false)
+        if (ConfigurationManager.Instance.configuration.fuelAvailable == false)
             return;
 
         // MoveBy is relative, so this flag keeps calls from stacking. Slide-in snaps to posOut and

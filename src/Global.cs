@@ -431,7 +431,7 @@ public static class Global
     public static void RemoveFuel(int fuelCost)
     {
         // When the configuration disables fuel, races cost nothing.
-        if (ConfigurationManager.Instancce.configuration.fuelAvailable)
+        if (ConfigurationManager.Instance.configuration.fuelAvailable)
         {
             SetFuel(fuelCost * -1);
         }
@@ -458,7 +458,7 @@ public static class Global
 				return false;
 			//default value defined in Config.json or plist
 			case 0:
-				return ConfigurationManager.Instancce.configuration.defaultCameraFpp;
+				return ConfigurationManager.Instance.configuration.defaultCameraFpp;
 			//case for MenuButton (change camera settings)
 			case 1:
 				return true;
@@ -479,8 +479,7 @@ public static class Global
 
 	public static float GetScreenRatio()
 	{
-		float ratio = (float)Screen.width / (float)Screen.height;
-		return ratio;
+		return (float)Screen.width / Screen.height;
 	}
 
     public static bool isNotShowingAdsRewardPopup { get; set; }

@@ -17,8 +17,8 @@ public class Loader : MonoBehaviour
     public Camera interfaceCamera;
     private float speed = 200.0f;
 
-    private bool rollit = false;
-    private bool brik = false;
+    private bool loading = false;
+    private bool privacyClosed = false;
 
     public float adLoadTimeout = 20f;
 
@@ -64,9 +64,9 @@ public class Loader : MonoBehaviour
 
     IEnumerator Load()
     {
-        rollit = true;
+        loading = true;
         // The scene load waits until the privacy notice reports closed.
-        while (!brik) { yield return null; }
+        while (!privacyClosed) { yield return null; }
        
         AsyncOperation asyncOp = SceneManager.LoadSceneAsync("MainMenu");
         asyncOp.allowSceneActivation = false;
@@ -114,7 +114,7 @@ public class Loader : MonoBehaviour
 
     private void OnClose(bool b)
     {
-        brik = true;
+        privacyClosed = true;
     }
 
 

@@ -152,14 +152,14 @@ public class ResultWindow : MonoBehaviour {
 	public void Show()
 	{
 		gameObject.SetActive(true);
-		fuelButtonGroup.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+		fuelButtonGroup.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 		if (refillGasButton != null)
 		{
-			refillGasButton.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+			refillGasButton.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
 		if (hardPurchase != null)
 		{
-			hardPurchase.SetActive(!ConfigurationManager.Instancce.configuration.fuelAvailable);
+			hardPurchase.SetActive(!ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
 	}
 
@@ -221,13 +221,13 @@ public class ResultWindow : MonoBehaviour {
 
 		if (fuelButtonGroup != null)
 		{
-			fuelButtonGroup.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+			fuelButtonGroup.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
 		if (refillGasButton != null)
 		{
-			refillGasButton.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+			refillGasButton.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
-		if (ConfigurationManager.Instancce.configuration.fuelAvailable)
+		if (ConfigurationManager.Instance.configuration.fuelAvailable)
 		{
 			if (Global.CurrentFuel < Global.MaxGasSize)
 			{
@@ -242,11 +242,11 @@ public class ResultWindow : MonoBehaviour {
 		}
 		if (refillGasButton != null)
 		{
-			refillGasButton.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+			refillGasButton.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
 		if (hardPurchase != null)
 		{
-			hardPurchase.SetActive(!ConfigurationManager.Instancce.configuration.fuelAvailable);
+			hardPurchase.SetActive(!ConfigurationManager.Instance.configuration.fuelAvailable);
 		}
 
 		if (priceText != null)

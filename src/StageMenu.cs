@@ -120,7 +120,7 @@ public class StageMenu : MonoBehaviour
 
     public void Show()
     {
-        fuelGroup.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+        fuelGroup.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 
         UpdateInfo();
         StageController.Current.PinSelected(true);

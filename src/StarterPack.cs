@@ -95,7 +95,7 @@ public class StarterPack : MonoBehaviour
 	public void Show() {
 		transform.localPosition = _StartPos;
         StartCoroutine(Move(transform, -540, 0.5f));
-        gasBonusGroup.SetActive(ConfigurationManager.Instancce.configuration.fuelAvailable);
+        gasBonusGroup.SetActive(ConfigurationManager.Instance.configuration.fuelAvailable);
 	}
 
 	/// <summary>

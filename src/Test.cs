@@ -3,7 +3,7 @@ using System.Collections;
 
 public class Test : MonoBehaviour
 {
-    private bool brik;
+    private bool privacyClosed;
 
     private void Awake()
     {
@@ -13,7 +13,7 @@ public class Test : MonoBehaviour
     private IEnumerator Start()
     {
         // Waits frame by frame until the privacy popup raises onClosed.
-        while (!brik)
+        while (!privacyClosed)
         {
             yield return null;
         }
@@ -27,6 +27,6 @@ public class Test : MonoBehaviour
 
     private void OnClose(bool b)
     {
-        brik = true;
+        privacyClosed = true;
     }
 }

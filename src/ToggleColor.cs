@@ -29,9 +29,9 @@ public class ToggleColor : MonoBehaviour {
     /// <summary>
     /// Uses plain white rather than _InactiveColor in the false case.
     /// </summary>
-    public void SetColor(bool moreThaneOne)
+    public void SetColor(bool moreThanOne)
     {
-        if (moreThaneOne)
+        if (moreThanOne)
         {
             spriteRenderer.color = _ActiveColor;
         }

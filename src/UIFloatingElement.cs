@@ -50,7 +50,7 @@ public class UIFloatingElement : MonoBehaviour {
 		get
 		{
 			return Screen.width > Screen.height ? 
-				(float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
+				(float)Screen.width / Screen.height : (float)Screen.height / Screen.width;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Game.Tests
             Assert.True(Global.loaderDone);
             Assert.Null(Object.FindObjectOfType<Loader>());
             Assert.False(TouchManager.instance.blockTouch);
-            Assert.True(ConfigurationManager.Instancce.configuration.fuelAvailable);
+            Assert.True(ConfigurationManager.Instance.configuration.fuelAvailable);
             Assert.NotEmpty(PlayerPrefs.GetString(ConfigDownloader.lastConfigurationLabel));
             Assert.True(TSVManager.instance.IsAdManagementReady && TSVManager.instance.IsPackListReady);
             Assert.Equal(CarsData.instance.cars.Length - 1, CarsData.carsInfo.Length);

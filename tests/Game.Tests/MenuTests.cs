@@ -423,7 +423,7 @@ namespace Game.Tests
             Assert.False(Menu.buyMoneyPopupController.gameObject.activeSelf);
 
             // With fuel switched off by the config, the menu shows no fuel.
-            ConfigurationManager.Instancce.configuration.fuelAvailable = false;
+            ConfigurationManager.Instance.configuration.fuelAvailable = false;
             Host.Game.Back();
             Menu.OpenMainMenu();
             Assert.DoesNotContain("_Fuel:", Host.Game.Screen());
@@ -467,7 +467,7 @@ namespace Game.Tests
             Global.SetFuel(-5);
 
             // Without fuel in the game the video pays hard currency for the fuel held.
-            ConfigurationManager.Instancce.configuration.fuelAvailable = false;
+            ConfigurationManager.Instance.configuration.fuelAvailable = false;
             MIVEFEN.MoPubLib.AdManagerBase<AdManager>.MakeRewardedVideoReady();
             AdManager.ShowRewardedVideo();
             Run(0.2f);
@@ -478,7 +478,7 @@ namespace Game.Tests
             Assert.False(Menu.popupReceivedReward.gameObject.activeSelf);
 
             // At the last capacity level the gas comes from the table, and the popup counts it.
-            ConfigurationManager.Instancce.configuration.fuelAvailable = true;
+            ConfigurationManager.Instance.configuration.fuelAvailable = true;
             PlayerPrefs.SetInt("fuelCapacity", TSVManager.instance.GasUpdateCount);
             Global.SetFuel(-20);
             int before = Global.CurrentFuel;

@@ -332,7 +332,7 @@ namespace Game.Tests
         public void ResultsCreditTheMoneySaveTheBestScoreAndReportIt()
         {
             // With fuel switched off by the config, the results show no fuel.
-            ToRace(mode: "Mode_time_challenge", before: () => ConfigurationManager.Instancce.configuration.fuelAvailable = false);
+            ToRace(mode: "Mode_time_challenge", before: () => ConfigurationManager.Instance.configuration.fuelAvailable = false);
             RunUntil(() => Race.gameOver, 120f, openRoad: true);
             RunUntil(() => Hud.reviveWindow.gameObject.activeSelf, 5f);
             Tap("ReviveSkip");
