@@ -15,10 +15,10 @@ public class GameObjectFadeController : MonoBehaviour
             iTween.FadeTo(GameObjectWithTime[i].gameObject, iTween.Hash("alpha", 0.0f, "time", 1f));
 
         for (int i = 0; i < GameObjectWithTime.Length; i++)
-            Invoke("SwitchCamera", GameObjectWithTime[i].time);
+            Invoke("SwitchObject", GameObjectWithTime[i].time);
     }
 
-    void SwitchCamera()
+    void SwitchObject()
     {
         if (index > 0)
             iTween.FadeTo(GameObjectWithTime[index - 1].gameObject, iTween.Hash("alpha", 0.0f, "time", 1f));

@@ -29,9 +29,9 @@ namespace Game.Tests
             // Forward paging goes through every board, the time board included.
             Tap("NextLeaderboard");
             Tap("NextLeaderboard");
-            Assert.Equal(0, Host.Build.Get<int>(GPSManager.instance, "currenLeaderboardIndex"));
+            Assert.Equal(0, Host.Build.Get<int>(GPSManager.instance, "currentLeaderboardIndex"));
             Tap("PreviousLeaderboard");
-            Assert.Equal(2, Host.Build.Get<int>(GPSManager.instance, "currenLeaderboardIndex"));
+            Assert.Equal(2, Host.Build.Get<int>(GPSManager.instance, "currentLeaderboardIndex"));
 
             // When the week has rolled over, last week shows what this week's board held; this week's
             // comes from the cache.
