@@ -54,22 +54,22 @@ public class DisplayIndicators : MonoBehaviour
         // turns each copy 6 degrees more than the one before it.
         float rot = (2 * _FirstDot.transform.localEulerAngles.z) / _Count;
 
-        Transform toDatUsePos = _FirstDot.transform;
+        Transform previousDot = _FirstDot.transform;
         for (int i = 0; i < _Count; i++)
         {
             GameObject dot = Instantiate(_FirstDot);
             dot.transform.SetParent(_Container);
-            Vector3 position = toDatUsePos.localPosition;
+            Vector3 position = previousDot.localPosition;
             // Each copy steps from the previous copy along that copy's own right axis, so the row
             // follows the turning angle.
-            position -= toDatUsePos.right * distance;
+            position -= previousDot.right * distance;
             dot.transform.localPosition = position;
 
-            Vector3 eulerAngZ = toDatUsePos.localEulerAngles;
+            Vector3 eulerAngZ = previousDot.localEulerAngles;
             eulerAngZ.z -= rot;
             dot.transform.localEulerAngles = eulerAngZ;
 
-            toDatUsePos = dot.transform;
+            previousDot = dot.transform;
         }
     }
 

@@ -254,10 +254,10 @@ public class GameController : MonoBehaviour
             carPrefab += "Police";
         }
 
-        GameObject prefObj = (GameObject)Instantiate(Resources.Load<GameObject>(carPrefab));
+        GameObject prefObj = Instantiate(Resources.Load<GameObject>(carPrefab));
         prefObj.transform.localScale = Vector3.one * 1.1f;
 
-        playerObj = (PlayerCarControl)prefObj.GetComponent<PlayerCarControl>();
+        playerObj = prefObj.GetComponent<PlayerCarControl>();
 
         PlayerCarControl.carID = car;
 
@@ -383,7 +383,7 @@ public class GameController : MonoBehaviour
 
         playerObj.isMoving = false;
 
-        GameObject weatherObj = (GameObject)Instantiate(weatherPrefab);
+        GameObject weatherObj = Instantiate(weatherPrefab);
 
         weatherObj.transform.parent = playerObj.transform;
         weatherObj.transform.localPosition = new Vector3(0, 0, 0);
@@ -551,7 +551,7 @@ public class GameController : MonoBehaviour
                     over100TimeCurr += Time.deltaTime;
                     over100Time += Time.deltaTime;
 
-                    float accum = Mathf.Pow(playerObj.currentSpeed / SpeedingX, (float)SpeedingE) * PlayerCarControl.SpeedingScore;
+                    float accum = Mathf.Pow(playerObj.currentSpeed / SpeedingX, SpeedingE) * PlayerCarControl.SpeedingScore;
                     accum *= Time.deltaTime;
                     
                     score += accum;
@@ -587,7 +587,7 @@ public class GameController : MonoBehaviour
 
                     // Pays speed^R / T per second. At 90 with the defaults this is 8100 / 30 =
                     // 270, before the WrongWayScore factor.
-                    float accum = Mathf.Pow(playerObj.currentSpeed, (float)WrongWayR) / WrongWayT * PlayerCarControl.WrongWayScore;
+                    float accum = Mathf.Pow(playerObj.currentSpeed, WrongWayR) / WrongWayT * PlayerCarControl.WrongWayScore;
                     accum *= Time.deltaTime;
 
                     score += accum;
@@ -776,7 +776,7 @@ public class GameController : MonoBehaviour
                     if (!Physics.Raycast(_checkSpawnPlace, out _CheckSpawnHit, 26.6f, 1 << playerObj.gameObject.layer))
                     {
 
-                        GameObject trafficCar = (GameObject)Instantiate(trafficCars[_carID]);
+                        GameObject trafficCar = Instantiate(trafficCars[_carID]);
 
                         if (tracks[j].backward)
                         {

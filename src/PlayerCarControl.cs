@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 using VelneroUtils;
 
-public partial class PlayerCarControl : CarController
+public class PlayerCarControl : CarController
 {
 	/// <summary>
 	/// Unit speed that stands for 100 km/h on screen.
@@ -133,7 +133,7 @@ public partial class PlayerCarControl : CarController
 
 	private float overTakingDistance = 1f;
 	
-	private float currRMP = 1000;
+	private float currentRPM = 1000;
 
 	public static int Life_amount;
 
@@ -349,16 +349,16 @@ public partial class PlayerCarControl : CarController
 			float t = (currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel);
 			if(t > 1)
 				t = 1;
-			currRMP = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * t + gears[gearIndex].minRPM;
-			EngineSoundController.instance.SetRPM(currRMP);
+			currentRPM = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * t + gears[gearIndex].minRPM;
+			EngineSoundController.instance.SetRPM(currentRPM);
 		}
 		else
 		{
 			// During a gear change the RPM falls from this gear's maxRPM to the next gear's minRPM
 			// as gearTime runs down to zero. It reads gears[gearIndex+1]. gearTime is only set
 			// when a higher gear exists, so that index is in range.
-			currRMP = gears[gearIndex+1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
-			EngineSoundController.instance.SetRPM(currRMP);
+			currentRPM = gears[gearIndex+1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
+			EngineSoundController.instance.SetRPM(currentRPM);
 		}
 	}
 
@@ -421,8 +421,7 @@ public partial class PlayerCarControl : CarController
 			// in 4 seconds.
 			currentAccelerationTime += Time.deltaTime / gears[gearIndex].timeToMax;
 			float t = gears[gearIndex].curve.Evaluate(currentAccelerationTime);
-			float val = t * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
-			return  val;
+			return t * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
 		}
 
 		// Coasting with no throttle and no brake loses one speed unit per second.
@@ -1169,7 +1168,7 @@ public partial class PlayerCarControl : CarController
 		RotateHands ();
 
 		tachometerSpeed.moveTachometer(currentSpeed);
-		tachometeMotorRotation.moveTachometer (currRMP);
+		tachometeMotorRotation.moveTachometer (currentRPM);
 	}
 
 	void SetAccelerationAnim()
@@ -1381,7 +1380,7 @@ public partial class PlayerCarControl : CarController
 
 	public float CurrentRPM {
 		get {
-			return currRMP;
+			return currentRPM;
 		}
 	}
 	
@@ -1426,8 +1425,7 @@ public partial class PlayerCarControl : CarController
         public Gear Duplicate()
         {
             // The curve object is shared with the source gear, not copied.
-            Gear newGear = new Gear { acceleration = acceleration, minVel = minVel, maxVel = maxVel, timeToMax = timeToMax, curve = curve, minRPM = minRPM, maxRPM = maxRPM };
-            return newGear;
+            return new Gear { acceleration = acceleration, minVel = minVel, maxVel = maxVel, timeToMax = timeToMax, curve = curve, minRPM = minRPM, maxRPM = maxRPM };
         }
     }
 
@@ -1441,8 +1439,7 @@ public partial class PlayerCarControl : CarController
 
         public BreakController Duplicate()
         {
-            BreakController newBreakController = new BreakController { minVel = minVel, maxVel = maxVel, timeToMax = timeToMax, curve = curve };
-            return newBreakController;
+            return new BreakController { minVel = minVel, maxVel = maxVel, timeToMax = timeToMax, curve = curve };
         }
     }
 

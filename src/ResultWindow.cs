@@ -526,12 +526,12 @@ public class ResultWindow : MonoBehaviour {
             int missionsNum = StageController.Current.AvailableMissions.Length;
 			int index = 0;
 			foreach (StageMission mission in StageController.Current.AvailableMissions) {
-                var mui = Instantiate(_Mission);
-                mui.transform.SetParent(oneWheel.transform.parent.parent);
-                mui.transform.position = missionPosition;
+                var missionUI = Instantiate(_Mission);
+                missionUI.transform.SetParent(oneWheel.transform.parent.parent);
+                missionUI.transform.position = missionPosition;
 				missionPosition += missionDelta;
-				mui.Set(mission.MissionName.Replace(Environment.NewLine, " ").ToUpper(), mission.Condition, mission.Progress, stageMissions.missionSprites[(int)mission.Type]);
-				mui.gameObject.SetActive(true);
+				missionUI.Set(mission.MissionName.Replace(Environment.NewLine, " ").ToUpper(), mission.Condition, mission.Progress, stageMissions.missionSprites[(int)mission.Type]);
+				missionUI.gameObject.SetActive(true);
 				++index;
             }
 
@@ -549,17 +549,17 @@ public class ResultWindow : MonoBehaviour {
 
 		// The table multiplier and the car bonus are summed, minus 1, so both act as factors
 		// around 1. Example: a table value of 3 plus a bonus of 1.2 gives 3.2 cash per near miss.
-		float multTemp = TSVManager.instance.CashNearMiss(StageController.s_currentStageID) + GarageController.CurrentCarInfo.nearMissBonus - 1f;
-		sessionOvertakesMoney = (int)((float)GameController.instance.playerObj.overTaked * (multTemp)) - overtakesMoneyCount;
-		overtakesMoneyCount = (int)((float)GameController.instance.playerObj.overTaked * (multTemp));
+		float cashMultiplier = TSVManager.instance.CashNearMiss(StageController.s_currentStageID) + GarageController.CurrentCarInfo.nearMissBonus - 1f;
+		sessionOvertakesMoney = (int)(GameController.instance.playerObj.overTaked * (cashMultiplier)) - overtakesMoneyCount;
+		overtakesMoneyCount = (int)(GameController.instance.playerObj.overTaked * (cashMultiplier));
 
-		multTemp = TSVManager.instance.CashFast(StageController.s_currentStageID) + GarageController.CurrentCarInfo.speedingBonus - 1f;
-		sessionOver100Money = (int)(GameController.instance.over100Time * (multTemp)) - over100MoneyCount;
-		over100MoneyCount = (int)(GameController.instance.over100Time * (multTemp));
+		cashMultiplier = TSVManager.instance.CashFast(StageController.s_currentStageID) + GarageController.CurrentCarInfo.speedingBonus - 1f;
+		sessionOver100Money = (int)(GameController.instance.over100Time * (cashMultiplier)) - over100MoneyCount;
+		over100MoneyCount = (int)(GameController.instance.over100Time * (cashMultiplier));
 
-		multTemp = TSVManager.instance.CashWrongWay(StageController.s_currentStageID) + GarageController.CurrentCarInfo.wrongWayBonus - 1f;
-		sessionWrongWayMoney = (int)(GameController.instance.oppositeDirectionTime * (multTemp)) - wrongWayMoneyCount;
-		wrongWayMoneyCount = (int)(GameController.instance.oppositeDirectionTime * (multTemp));
+		cashMultiplier = TSVManager.instance.CashWrongWay(StageController.s_currentStageID) + GarageController.CurrentCarInfo.wrongWayBonus - 1f;
+		sessionWrongWayMoney = (int)(GameController.instance.oppositeDirectionTime * (cashMultiplier)) - wrongWayMoneyCount;
+		wrongWayMoneyCount = (int)(GameController.instance.oppositeDirectionTime * (cashMultiplier));
 
 		// oneWheel money is never assigned here, so those terms add whatever the fields already
 		// hold.
@@ -610,11 +610,11 @@ public class ResultWindow : MonoBehaviour {
         int missionsNum = StageController.Current.AvailableMissions.Length;
 		int index = 0;
         foreach (StageMission mission in StageController.Current.AvailableMissions) {
-            MissionUI mui = Instantiate(_Mission);
-            mui.transform.SetParent(_Mission.transform.parent);
-            mui.transform.localPosition = new Vector3(0, -70 * (missionsNum - index - 1), 0);
-            mui.Set(mission.MissionName.Replace(Environment.NewLine, " ").ToUpper(), mission.Condition, mission.Progress, stageMissions.missionSprites[(int)mission.Type]);
-            mui.gameObject.SetActive(true);
+            MissionUI missionUI = Instantiate(_Mission);
+            missionUI.transform.SetParent(_Mission.transform.parent);
+            missionUI.transform.localPosition = new Vector3(0, -70 * (missionsNum - index - 1), 0);
+            missionUI.Set(mission.MissionName.Replace(Environment.NewLine, " ").ToUpper(), mission.Condition, mission.Progress, stageMissions.missionSprites[(int)mission.Type]);
+            missionUI.gameObject.SetActive(true);
 			++index;
         }
 	}

@@ -270,7 +270,7 @@ public class StageController : MonoBehaviour
         {
             // Uses a pooled gate when one is free; every spawned gate is queued as in use in spawn
             // order.
-            spawned = Instantiate(gatePrefab, spawnPos, Quaternion.identity) as GameObject;
+            spawned = Instantiate(gatePrefab, spawnPos, Quaternion.identity);
             GameController.instance.timeGatesPoolInUse.Enqueue(spawned);
         }
         else

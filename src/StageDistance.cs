@@ -40,7 +40,7 @@ public class StageDistance : MonoBehaviour
 
         for (int i = 0; i < gatesDistances.Length; i++)
         {
-            GameObject midpoint = (GameObject)Instantiate(_MidPoint);
+            GameObject midpoint = Instantiate(_MidPoint);
             midpoint.transform.SetParent(transform);
             // The marker x is the gate's share of the stage length; for example a gate at 500 of
             // 1000 on a bar 200 long sits at 100.

@@ -38,7 +38,7 @@ public class StageMissions : MonoBehaviour
 
         foreach (StageMission mission in StageController.Current.AvailableMissions)
         {
-            ui = (MissionUI)Instantiate(_MissionUI);
+            ui = Instantiate(_MissionUI);
             ui.transform.SetParent(_MissionUI.transform.parent);
             ui.transform.localPosition = new Vector3(0, -75 * index, 0);
             // The sprite array is indexed by the enum value, so it needs at least 3 entries when

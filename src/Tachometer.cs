@@ -15,8 +15,7 @@ public class Tachometer:MonoBehaviour {
 	private float CountTachometerAngle(float v){
 		// Maps v from the range vMinORrotationMax..vMaxORrotationMax onto minAngle..maxAngle;
 		// InverseLerp clamps, so out-of-range values pin the needle at an end.
-		float resultAngle=Mathf.Lerp(minAngle,maxAngle,Mathf.InverseLerp(vMinORrotationMax,vMaxORrotationMax,v));
-		return resultAngle;
+		return Mathf.Lerp(minAngle,maxAngle,Mathf.InverseLerp(vMinORrotationMax,vMaxORrotationMax,v));
 	}
 	
 	public void moveTachometer(float v){

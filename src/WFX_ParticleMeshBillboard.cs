@@ -10,7 +10,7 @@ public class WFX_ParticleMeshBillboard : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {	
 		// Works on a copy so rewriting vertices never alters the shared mesh asset.
-		mesh = (Mesh)Instantiate(GetComponent<ParticleSystemRenderer>().mesh);
+		mesh = Instantiate(GetComponent<ParticleSystemRenderer>().mesh);
 		GetComponent<ParticleSystemRenderer>().mesh = mesh;
 
 		// Keeps the original vertices; each render rotates from these, not from the previous
