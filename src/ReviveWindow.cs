@@ -98,9 +98,9 @@ public class ReviveWindow : MonoBehaviour {
     public void HardRevive() {
         // Set before the balance check, so an unaffordable attempt also uses up the revive.
         s_CanRevive = false;
-        int monetAmount = TSVManager.instance.ReviveHardCost(StageController.s_currentStageID);
-        if (ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard) >= monetAmount) {
-            ShopManager.instance.DebitBalance(monetAmount, ShopManager.CurrencyType.hard);
+        int hardCost = TSVManager.instance.ReviveHardCost(StageController.s_currentStageID);
+        if (ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard) >= hardCost) {
+            ShopManager.instance.DebitBalance(hardCost, ShopManager.CurrencyType.hard);
             ExecuteRevive();
         }
         else {
