@@ -84,52 +84,52 @@ public class CarInfo
 	{
 		// Array lengths come from the current car data, not from the save, so a changed color or
 		// decal count is padded with false or truncated on load.
-		CarInfo tmp = new CarInfo();
+		CarInfo carInfo = new CarInfo();
 
-		tmp.name = carData.name;
-		tmp.colors = new bool[carData.paintColors.Length];
-		tmp.decals = new bool[carData.decals.Length];
-		string carData2 = PlayerPrefs.GetString(carData.name, string.Empty);
-		if (carData2 != string.Empty)
+		carInfo.name = carData.name;
+		carInfo.colors = new bool[carData.paintColors.Length];
+		carInfo.decals = new bool[carData.decals.Length];
+		string savedData = PlayerPrefs.GetString(carData.name, string.Empty);
+		if (savedData != string.Empty)
 		{
 			// Indices 0-14 are read without a length check, so a saved string with fewer than 15
 			// fields throws here.
-			string[] s = carData2.Split(CAR_INFO_SEPARATOR);// split the combined string by the semicolons
-			int.TryParse(s[0], out tmp.color);
-			int.TryParse(s[1], out tmp.decal);
-			int.TryParse(s[2], out tmp.decalColor);
-			int.TryParse(s[3], out tmp.speed);
-			int.TryParse(s[4], out tmp.steer);
-			int.TryParse(s[5], out tmp.brake);
-			int.TryParse(s[6], out tmp.races);
-			int.TryParse(s[7], out tmp.lives);
-			int.TryParse(s[8], out tmp.totalLives);
-			int.TryParse(s[9], out tmp.extraTime);
-			float.TryParse(s[10], out tmp.nearMissBonus);
-			float.TryParse(s[11], out tmp.speedingBonus);
-			float.TryParse(s[12], out tmp.wrongWayBonus);
+			string[] s = savedData.Split(CAR_INFO_SEPARATOR);// split the combined string by the semicolons
+			int.TryParse(s[0], out carInfo.color);
+			int.TryParse(s[1], out carInfo.decal);
+			int.TryParse(s[2], out carInfo.decalColor);
+			int.TryParse(s[3], out carInfo.speed);
+			int.TryParse(s[4], out carInfo.steer);
+			int.TryParse(s[5], out carInfo.brake);
+			int.TryParse(s[6], out carInfo.races);
+			int.TryParse(s[7], out carInfo.lives);
+			int.TryParse(s[8], out carInfo.totalLives);
+			int.TryParse(s[9], out carInfo.extraTime);
+			float.TryParse(s[10], out carInfo.nearMissBonus);
+			float.TryParse(s[11], out carInfo.speedingBonus);
+			float.TryParse(s[12], out carInfo.wrongWayBonus);
 			// Only an exact 1 counts as unlocked; any other value or an unparsable field gives
 			// false.
-			int tmpInt;
-			int.TryParse(s[13], out tmpInt);
-			tmp.available = tmpInt == 1;
-			float.TryParse(s[14], out tmp.displayDuration);
-			int countI = tmp.colors.Length;
-			for (int i = 0; i < tmp.colors.Length; ++i)
+			int availableValue;
+			int.TryParse(s[13], out availableValue);
+			carInfo.available = availableValue == 1;
+			float.TryParse(s[14], out carInfo.displayDuration);
+			int countI = carInfo.colors.Length;
+			for (int i = 0; i < carInfo.colors.Length; ++i)
 			{
 				if(i < countI && (15 + i) < s.Length)
 				{
 					int colorI = 0;
 					int.TryParse(s[15 + i], out colorI);
-					tmp.colors[i] = (colorI == 1);
+					carInfo.colors[i] = (colorI == 1);
 				}
 				else
 				{
-					tmp.colors[i] = false;
+					carInfo.colors[i] = false;
 				}
 			}
-			int countD = tmp.decals.Length;
-			for (int i = 0; i < tmp.decals.Length; ++i)
+			int countD = carInfo.decals.Length;
+			for (int i = 0; i < carInfo.decals.Length; ++i)
 			{
 				// Decal flags are offset by the color count, so the color count must match the one
 				// used when saving.
@@ -137,49 +137,49 @@ public class CarInfo
 				{
 					int decalI = 0;
 					int.TryParse(s[(15 + countI) + i], out decalI);
-					tmp.decals[i] = (decalI == 1);
+					carInfo.decals[i] = (decalI == 1);
 				}
 				else
 				{
-					tmp.decals[i] = false;
+					carInfo.decals[i] = false;
 				}
 			}
 		}
 		else
 		{
-			tmp.color = 0;
-			tmp.decal = 0;
-			tmp.decalColor = 0;
-			tmp.speed = 0;
-			tmp.steer = 0;
-			tmp.brake = 0;
-			tmp.races = 0;
-			tmp.lives = 0;
-			tmp.totalLives = 1;
-			tmp.extraTime = 0;
+			carInfo.color = 0;
+			carInfo.decal = 0;
+			carInfo.decalColor = 0;
+			carInfo.speed = 0;
+			carInfo.steer = 0;
+			carInfo.brake = 0;
+			carInfo.races = 0;
+			carInfo.lives = 0;
+			carInfo.totalLives = 1;
+			carInfo.extraTime = 0;
 			// Default bonuses come from this car's position in the car data.
 			int carIndex = System.Array.IndexOf(CarsData.instance.cars, carData);
-			tmp.nearMissBonus = TSVManager.instance.GetCarNearMissScore(carIndex);
-			tmp.speedingBonus = TSVManager.instance.GetCarSpeedingScore(carIndex);
-			tmp.wrongWayBonus = TSVManager.instance.GetCarWrongWayScore(carIndex);
+			carInfo.nearMissBonus = TSVManager.instance.GetCarNearMissScore(carIndex);
+			carInfo.speedingBonus = TSVManager.instance.GetCarSpeedingScore(carIndex);
+			carInfo.wrongWayBonus = TSVManager.instance.GetCarWrongWayScore(carIndex);
 			// With no saved data, only free cars start unlocked.
-			tmp.available = carData.price == 0;
-			tmp.displayDuration = 0.0f;
-			if (tmp.colors.Length > 0)
+			carInfo.available = carData.price == 0;
+			carInfo.displayDuration = 0.0f;
+			if (carInfo.colors.Length > 0)
 			{
 				// The first paint and first decal are owned by default; all others start locked.
-				tmp.colors[0] = true;
-				for (int i = 1; i < tmp.colors.Length; ++i)
-					tmp.colors[i] = false;
+				carInfo.colors[0] = true;
+				for (int i = 1; i < carInfo.colors.Length; ++i)
+					carInfo.colors[i] = false;
 			}
-			if (tmp.decals.Length > 0)
+			if (carInfo.decals.Length > 0)
 			{
-				tmp.decals[0] = true;
-				for (int i = 1; i < tmp.decals.Length; ++i)
-					tmp.decals[i] = false;
+				carInfo.decals[0] = true;
+				for (int i = 1; i < carInfo.decals.Length; ++i)
+					carInfo.decals[i] = false;
 			}
 		}
-		return tmp;
+		return carInfo;
 	}
 
 	/// <summary>
@@ -189,10 +189,10 @@ public class CarInfo
 	public static bool IsAvailable(CarsData.CarData carData)
 	{
 		int isValidI = 0;
-		string carData2 = PlayerPrefs.GetString(carData.name, string.Empty);
-		if (!string.IsNullOrEmpty(carData2))
+		string savedData = PlayerPrefs.GetString(carData.name, string.Empty);
+		if (!string.IsNullOrEmpty(savedData))
 		{
-			string[] s = carData2.Split(CAR_INFO_SEPARATOR);// split the combined string by the semicolons
+			string[] s = savedData.Split(CAR_INFO_SEPARATOR);// split the combined string by the semicolons
 			int.TryParse(s[13], out isValidI);
 		}
 		return carData.price == 0 || isValidI > 0;

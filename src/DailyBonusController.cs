@@ -125,7 +125,7 @@ public class DailyBonusController : MonoBehaviour
 			yield return null;
 		}
 		// Example: combo 2 with a week multiplier of 0.5 gives 1 + 2 * 0.5 = 2.
-		multiplier = 1f + (float)comboCount * TSVManager.instance.WeekMultiplier(0);
+		multiplier = 1f + comboCount * TSVManager.instance.WeekMultiplier(0);
 		UpdateButtons();
 	}
 
@@ -135,20 +135,20 @@ public class DailyBonusController : MonoBehaviour
 	/// </summary>
 	private int GetReward(int dayIndex)
 	{
-		int num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardSoft(dayIndex + 1));
+		int reward = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardSoft(dayIndex + 1));
 		bonusType = RewardType.Soft;
-		if (num <= 0)
+		if (reward <= 0)
 		{
-			num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardHard(dayIndex + 1));
+			reward = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardHard(dayIndex + 1));
 			bonusType = RewardType.Hard;
 		}
-		if (num <= 0)
+		if (reward <= 0)
 		{
 			// A car is one car, whatever the multiplier.
-			num = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
+			reward = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
 			bonusType = RewardType.Car;
 		}
-		return num;
+		return reward;
 	}
 
 	public void ClaimReward()
@@ -183,8 +183,8 @@ public class DailyBonusController : MonoBehaviour
 		}
 		else if (bonusType == RewardType.Car)
 		{
-			int num = GetReward(day % maxDays);
-			CarInfo carInfo = CarsData.carsInfo[num];
+			int carIndex = GetReward(day % maxDays);
+			CarInfo carInfo = CarsData.carsInfo[carIndex];
 			carInfo.available = true;
 			carInfo.Save();
 		}
@@ -205,10 +205,10 @@ public class DailyBonusController : MonoBehaviour
 			}
 			else
 			{
-				int num = GetReward(i);
+				int carIndex = GetReward(i);
 				buttons[i].rewardSprite.gameObject.transform.localScale = new Vector3(42f, 42f, 1f);
-				buttons[i].rewardText.text = CarsData.instance.cars[num].displayName;
-				buttons[i].rewardSprite.sprite = CarsData.instance.cars[num].carSprite;
+				buttons[i].rewardText.text = CarsData.instance.cars[carIndex].displayName;
+				buttons[i].rewardSprite.sprite = CarsData.instance.cars[carIndex].carSprite;
 			}
 			// Day numbers continue across cycles, e.g. combo 1 with 7 buttons shows index 0 as
 			// "Day 8".

@@ -115,7 +115,7 @@ public class DailyBonusControllerNew : MonoBehaviour
 		{
 			yield return null;
 		}
-		multiplier = 1f + (float)comboCount * TSVManager.instance.WeekMultiplier(0);
+		multiplier = 1f + comboCount * TSVManager.instance.WeekMultiplier(0);
 		UpdateButtons();
 	}
 
@@ -125,19 +125,19 @@ public class DailyBonusControllerNew : MonoBehaviour
 	/// </summary>
 	private int GetReward(int dayIndex)
 	{
-		int num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardSoft(dayIndex + 1));
+		int reward = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardSoft(dayIndex + 1));
 		bonusType = RewardType.Soft;
-		if (num <= 0)
+		if (reward <= 0)
 		{
-			num = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardHard(dayIndex + 1));
+			reward = Mathf.RoundToInt(multiplier * TSVManager.instance.DailyRewardHard(dayIndex + 1));
 			bonusType = RewardType.Hard;
 		}
-		if (num <= 0)
+		if (reward <= 0)
 		{
-			num = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
+			reward = TSVManager.instance.DailyRewardCarID(dayIndex + 1);
 			bonusType = RewardType.Car;
 		}
-		return num;
+		return reward;
 	}
 
 	public void ClaimReward()
@@ -171,8 +171,8 @@ public class DailyBonusControllerNew : MonoBehaviour
 		}
 		else if (bonusType == RewardType.Car)
 		{
-			int num = GetReward(day % maxDays);
-			CarInfo carInfo = CarsData.carsInfo[num];
+			int carIndex = GetReward(day % maxDays);
+			CarInfo carInfo = CarsData.carsInfo[carIndex];
 			carInfo.available = true;
 			carInfo.Save();
 		}
@@ -193,11 +193,11 @@ public class DailyBonusControllerNew : MonoBehaviour
 			}
 			else
 			{
-				int num = GetReward(i);
-				buttons[i].rewardText.text = CarsData.instance.cars[num].displayName;
+				int carIndex = GetReward(i);
+				buttons[i].rewardText.text = CarsData.instance.cars[carIndex].displayName;
 				// Car rewards hide the currency sprite and use rewardCar instead.
 				buttons[i].rewardSprite.gameObject.SetActive(false);
-				buttons[i].rewardCar.sprite = CarsData.instance.cars[num].carSprite;
+				buttons[i].rewardCar.sprite = CarsData.instance.cars[carIndex].carSprite;
 			}
 			// Example: index 2, combo 1, 7 buttons gives day 10.
 			buttons[i].dayText.text = string.Format(MIVEFEN.Localization.LocalizationManager.GetText("dailyRewards_day"), (i + comboCount * maxDays + 1).ToString());

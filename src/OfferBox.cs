@@ -83,7 +83,7 @@ public class OfferBox : MonoBehaviour {
             yield return new WaitForEndOfFrame();
             // Hours are not wrapped, so 26 hours 5 minutes shows as "26:05:00"; after HideDate the
             // fields go negative.
-            _Timer.text = string.Format("{0:0}:{1:00}:{2:00}", (int)span.TotalHours, (int)span.Minutes, (int)span.Seconds);
+            _Timer.text = string.Format("{0:0}:{1:00}:{2:00}", (int)span.TotalHours, span.Minutes, span.Seconds);
             yield return new WaitForSeconds(0.3f);
         }
     }

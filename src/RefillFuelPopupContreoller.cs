@@ -61,14 +61,14 @@ public class RefillFuelPopupContreoller : MoneyPopup
         else
         {
             // The shortfall, e.g. a price of 30 with 12 in hand asks for 18 more.
-            int chackMoney = (fuelPrice - (int)ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
+            int missingMoney = (fuelPrice - (int)ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
             if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1)
             {
-                MenuController.instance.ShowBuyMoneyPopup(chackMoney, ShopManager.CurrencyType.hard, null);
+                MenuController.instance.ShowBuyMoneyPopup(missingMoney, ShopManager.CurrencyType.hard, null);
             }
             else
             {
-                GameInterface.instance.ShowBuyHardPopup(chackMoney, ShopManager.CurrencyType.hard);
+                GameInterface.instance.ShowBuyHardPopup(missingMoney, ShopManager.CurrencyType.hard);
             }
         }
         gameObject.SetActive(false);
