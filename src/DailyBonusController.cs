@@ -59,30 +59,30 @@ public class DailyBonusController : MonoBehaviour
 	public bool ShowDaily()
 	{
 		bool result = false;
-		string @string = PlayerPrefs.GetString("dailyLastDate", string.Empty);
-		if (@string == string.Empty)
+		string dailyLastDate = PlayerPrefs.GetString("dailyLastDate", string.Empty);
+		if (dailyLastDate == string.Empty)
 		{
 			result = true;
 		}
 		else
 		{
-			string string2 = PlayerPrefs.GetString("lastActivity", string.Empty);
-			DateTime result2;
+			string lastActivity = PlayerPrefs.GetString("lastActivity", string.Empty);
+			DateTime lastDate;
 			// A failed parse leaves DateTime.MinValue, which compares as earlier than today and so
 			// counts as claimable.
-			DateTime.TryParse(@string, out result2);
-			if (string2 == string.Empty)
+			DateTime.TryParse(dailyLastDate, out lastDate);
+			if (lastActivity == string.Empty)
 			{
-				if (result2 <= DateTime.Today)
+				if (lastDate <= DateTime.Today)
 				{
 					result = true;
 				}
 			}
 			else
 			{
-				DateTime result3;
-				DateTime.TryParse(string2, out result3);
-				if (result3 <= DateTime.Now && result2 <= DateTime.Today)
+				DateTime lastActivityDate;
+				DateTime.TryParse(lastActivity, out lastActivityDate);
+				if (lastActivityDate <= DateTime.Now && lastDate <= DateTime.Today)
 				{
 					result = true;
 				}
@@ -90,7 +90,7 @@ public class DailyBonusController : MonoBehaviour
 		}
 		if (result)
 		{
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			StartCheckingTime();
 		}
 		return result;

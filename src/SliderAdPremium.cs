@@ -35,11 +35,11 @@ public class SliderAdPremium : MonoBehaviour
             {
                 if (Global.GetScreenRatio() < 1.5f)
                 {
-                    iTween.MoveBy(base.gameObject, new Vector3(-535, 0, 0), time);
+                    iTween.MoveBy(gameObject, new Vector3(-535, 0, 0), time);
                 }
                 else
                 {
-                    iTween.MoveBy(base.gameObject, new Vector3(-620, 0, 0), time);
+                    iTween.MoveBy(gameObject, new Vector3(-620, 0, 0), time);
 
                 }
 
@@ -50,11 +50,11 @@ public class SliderAdPremium : MonoBehaviour
                 transform.localPosition -= new Vector3(0, 352, 0);
                 if (Global.GetScreenRatio() < 1.5f)
                 {
-                    iTween.MoveBy(base.gameObject, new Vector3(-636, 0, 0), time);
+                    iTween.MoveBy(gameObject, new Vector3(-636, 0, 0), time);
                 }
                 else
                 {
-                    iTween.MoveBy(base.gameObject, new Vector3(-536, 0, 0), time);
+                    iTween.MoveBy(gameObject, new Vector3(-536, 0, 0), time);
                 }
             }
 
@@ -86,11 +86,11 @@ public class SliderAdPremium : MonoBehaviour
         {
             if (Global.GetScreenRatio() < 1.5f)
             {
-                iTween.MoveBy(base.gameObject, new Vector3(535, 0, 0), time);
+                iTween.MoveBy(gameObject, new Vector3(535, 0, 0), time);
             }
             else
             {
-                iTween.MoveBy(base.gameObject, new Vector3(620, 0, 0), time);
+                iTween.MoveBy(gameObject, new Vector3(620, 0, 0), time);
             }
 
         }
@@ -98,11 +98,11 @@ public class SliderAdPremium : MonoBehaviour
         {
             if (Global.GetScreenRatio() < 1.5f)
             {
-                iTween.MoveBy(base.gameObject, new Vector3(636, 0, 0), time);
+                iTween.MoveBy(gameObject, new Vector3(636, 0, 0), time);
             }
             else
             {
-                iTween.MoveBy(base.gameObject, new Vector3(536, 0, 0), time);
+                iTween.MoveBy(gameObject, new Vector3(536, 0, 0), time);
             }
         }
 
