@@ -786,15 +786,15 @@ public class GarageController : MonoBehaviour
         var upgrade = TSVManager.instance.GetCarSpeedMod(selectedCarIndex, CarsData.carsInfo[selectedCarIndex].speed);
         // Bars take a fraction of fixed maxima: speed 250, steering 50, brake 500. Top velocity
         // 200 with speed mod 1.1 gives 220 / 250 = 0.88.
-        var fraction = unityValue * upgrade / 250;
+        var fraction = unityValue * upgrade / Global.maxSpeed;
         barSpeed.SetValue(fraction);
 
         unityValue = TSVManager.instance.GetCarSteering(selectedCarIndex);
-        fraction = unityValue / 50;
+        fraction = unityValue / Global.maxSteer;
         barSteering.SetValue(fraction);
 
         unityValue = TSVManager.instance.GetBrakeVelocityMax(selectedCarIndex);
-        fraction = unityValue / 500;
+        fraction = unityValue / Global.maxBrake;
         barBrake.SetValue(fraction);
 
         carDisplayName.text = string.Format("{0} ({1})\nPower ({2} - {3})", CarsData.instance.cars[selectedCarIndex].displayName, TSVManager.instance.GetCarPower(selectedCarIndex, CurrentCarInfo.speed), TSVManager.instance.GetCarPower(selectedCarIndex, 0), TSVManager.instance.GetCarMaxPower(selectedCarIndex));
