@@ -583,7 +583,7 @@ public class GameController : MonoBehaviour
                     oppositeDirectionTime += Time.deltaTime;
 
                     // The 1.33 factor matches the one used for distanceTravelled.
-                    wrongWayDistance += Time.deltaTime * playerObj.currentSpeed*1.33f;
+                    wrongWayDistance += Time.deltaTime * playerObj.currentSpeed*Global.meter;
 
                     // Pays speed^R / T per second. At 90 with the defaults this is 8100 / 30 =
                     // 270, before the WrongWayScore factor.
@@ -634,7 +634,7 @@ public class GameController : MonoBehaviour
             {
                 // World x is divided by 1.33 to give distance units. The difference is rounded
                 // before it is added to the carried distance.
-                distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / 1.33f);
+                distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / Global.meter);
 
                 if (Global.isStoryMode)
                 {
@@ -757,19 +757,19 @@ public class GameController : MonoBehaviour
         {
             int j = (track + i) % tracks.Length;
 
-            Vector3 _spawnPos = new Vector3(playerObj.transform.position.x + 1.33f * dist, 1, tracks[j].GetLeft());
+            Vector3 _spawnPos = new Vector3(playerObj.transform.position.x + Global.meter * dist, 1, tracks[j].GetLeft());
             Ray _checkSpawnPlace = new Ray(_spawnPos, tracks[j].backward ? Vector3.left : Vector3.right);
             RaycastHit _CheckSpawnHit;
 
             if (!Physics.Raycast(_checkSpawnPlace, out _CheckSpawnHit, 26.6f, 1 << playerObj.gameObject.layer))
             {
-                _spawnPos = new Vector3(playerObj.transform.position.x + 1.33f * dist, 1, tracks[j].GetCenter());
+                _spawnPos = new Vector3(playerObj.transform.position.x + Global.meter * dist, 1, tracks[j].GetCenter());
                 _checkSpawnPlace = new Ray(_spawnPos, tracks[j].backward ? Vector3.left : Vector3.right);
 
                 if (!Physics.Raycast(_checkSpawnPlace, out _CheckSpawnHit, 26.6f, 1 << playerObj.gameObject.layer))
                 {
 
-                    _spawnPos = new Vector3(playerObj.transform.position.x + 1.33f * dist, 1, tracks[j].GetRight());
+                    _spawnPos = new Vector3(playerObj.transform.position.x + Global.meter * dist, 1, tracks[j].GetRight());
 
                     _checkSpawnPlace = new Ray(_spawnPos, tracks[j].backward ? Vector3.left : Vector3.right);
 
@@ -789,7 +789,7 @@ public class GameController : MonoBehaviour
 
                         }
 
-                        trafficCar.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * dist, trafficCar.transform.position.y, tracks[j].GetCenter());
+                        trafficCar.transform.position = new Vector3(playerObj.transform.position.x + Global.meter * dist, trafficCar.transform.position.y, tracks[j].GetCenter());
 
                         lastTrackIndex = j;
 

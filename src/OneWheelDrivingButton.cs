@@ -16,7 +16,7 @@ public class OneWheelDrivingButton : GameBoolButton {
     /// Distance since s_LastPosition along x, divided by 1.33 to turn world units into the counted
     /// distance unit; a 13.3 unit move gives 10.
     /// </summary>
-    public static float s_DistanceTravelledOnce         { get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition) / 1.33f; } }
+    public static float s_DistanceTravelledOnce         { get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition) / Global.meter; } }
     public static float s_LastPosition;
     public static float s_DistanceTravelled;
     public static float s_WrongWayTime;

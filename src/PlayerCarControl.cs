@@ -471,7 +471,7 @@ public class PlayerCarControl : CarController
 							float dist1 = Mathf.Abs (carCollider.bounds.min.z - tc.carCollider.bounds.max.z);
 							float dist2 = Mathf.Abs (carCollider.bounds.max.z - tc.carCollider.bounds.min.z);
 							float tcDist = dist1 < dist2 ? dist1 : dist2;
-							if (tcDist < 1.33f * overTakingDistance) {
+							if (tcDist < Global.meter * overTakingDistance) {
 								overTakingCar = tc;
 								overTaking = true;
 							}

@@ -262,7 +262,7 @@ public class StageController : MonoBehaviour
     {
         Vector3 initPos = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
         // Distances are scaled by 1.33 to world x units, measured from the player's start.
-        Vector3 spawnPos = initPos + Vector3.right * distance * 1.33f;
+        Vector3 spawnPos = initPos + Vector3.right * distance * Global.meter;
 
         GameObject spawned;
 

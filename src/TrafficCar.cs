@@ -394,7 +394,7 @@ public class TrafficCar : CarController {
 		RaycastHit hit;
 		// Range is scaled by 1.33, so a distance of 15 casts 19.95 units. Only colliders on this
 		// car's own layer are hit, and non-traffic hits return null.
-		if(Physics.Raycast(ray,out hit,distance*1.33f,1<<gameObject.layer)){
+		if(Physics.Raycast(ray,out hit,distance*Global.meter,1<<gameObject.layer)){
 			return hit.collider.gameObject.GetComponent<TrafficCar>();
 		}
 		else return null;
@@ -436,7 +436,7 @@ public class TrafficCar : CarController {
 			// Jump speed falls by 10 units/s each second, and the car lands when y would drop to 0
 			// or below.
 			currentJumpSpeed-=Time.deltaTime*10;
-			float newYposition=transform.position.y+currentJumpSpeed*Time.deltaTime*1.33f;
+			float newYposition=transform.position.y+currentJumpSpeed*Time.deltaTime*Global.meter;
 			if(newYposition<=0){
 				jumping=false;
 				transform.position=new Vector3(transform.position.x,0,transform.position.z);
