@@ -539,15 +539,15 @@ public class GameInterface : MonoBehaviour
         // Acceleration is 0 or 1, where 1 adds the throttle button. Steering is 0, 1 for the
         // arrows, or 2 for the swipe area. Every control below is shown or hidden from these two
         // values.
-        int accelerationType = PlayerPrefs.GetInt("acceleration", 0);
-        int steeringType = PlayerPrefs.GetInt("steering", 0);
+        int accelerationMode = PlayerPrefs.GetInt("acceleration", 0);
+        int steeringMode = PlayerPrefs.GetInt("steering", 0);
 
         //speed up button
-        throttleButton.gameObject.SetActive(accelerationType == 1);
+        throttleButton.gameObject.SetActive(accelerationMode == 1);
         //resize of the button
         if (throttleButton.gameObject.activeSelf)
         {
-            if (steeringType == 0)
+            if (steeringMode == 0)
             {
                 BoxCollider col = throttleButton.GetComponent<BoxCollider>();
                 // The collider takes half of the touch area width and is then shifted left by its
@@ -567,7 +567,7 @@ public class GameInterface : MonoBehaviour
         }
 
         //speed down button
-        brakeButton.gameObject.SetActive(!((steeringType == 1) && (accelerationType == 0)));
+        brakeButton.gameObject.SetActive(!((steeringMode == 1) && (accelerationMode == 0)));
         //resize of the button
         if (brakeButton.gameObject.activeSelf)
         {
@@ -575,7 +575,7 @@ public class GameInterface : MonoBehaviour
             // back afterwards.
             bool brakeEnabled = brakeButton.GetComponent<BoxCollider>().enabled;
             brakeButton.GetComponent<BoxCollider>().enabled = true;
-            if (steeringType == 0)
+            if (steeringMode == 0)
             {
                 // The brake mirrors the throttle around x=0 so the two split the screen into
                 // halves.
@@ -606,14 +606,14 @@ public class GameInterface : MonoBehaviour
         }
 
         //steering left right in one wheel mode
-        leftArrow.SetActive(steeringType == 1);
+        leftArrow.SetActive(steeringMode == 1);
         // The left arrow's collider is enabled temporarily only so its bounds can be read for
         // placing the right arrow.
         bool leftEnabled = leftArrow.GetComponent<BoxCollider>().enabled;
         leftArrow.GetComponent<BoxCollider>().enabled = true;
 
-        rightArrow.SetActive(steeringType == 1);
-        if (accelerationType == 1)
+        rightArrow.SetActive(steeringMode == 1);
+        if (accelerationMode == 1)
         {
             // With the throttle present, the right arrow sits 100 units right of the left arrow,
             // measured to the right arrow's centre. Otherwise it mirrors the left arrow.
@@ -631,17 +631,17 @@ public class GameInterface : MonoBehaviour
         leftArrow.GetComponent<BoxCollider>().enabled = leftEnabled;
 
         //big brake to brake with all inputs
-        bigBrakeButton.gameObject.SetActive(accelerationType == 0);
+        bigBrakeButton.gameObject.SetActive(accelerationMode == 0);
 
         if (bigBrakeButton.gameObject.activeSelf)
         {
-            if (steeringType == 0)
+            if (steeringMode == 0)
             {
                 bigBrakeButton.GetComponent<BoxCollider>().size = colliderBigBrakeSize;
                 bigBrakeButton.transform.localPosition = new Vector3(0, bigBrakeButton.transform.localPosition.y,
                     bigBrakeButton.transform.localPosition.z);
             }
-            else if (steeringType == 1)
+            else if (steeringMode == 1)
             {
                 BoxCollider col = bigBrakeButton.GetComponent<BoxCollider>();
                 // The big brake fills the gap between the two arrows, less 20 units, and is
@@ -670,7 +670,7 @@ public class GameInterface : MonoBehaviour
         }
 
         // The swipe area is used only in steering mode 2.
-        swipe.SetActive(steeringType == 2);
+        swipe.SetActive(steeringMode == 2);
 
         hornButton.gameObject.SetActive(true);
         pauseButton.SetActive(true);
