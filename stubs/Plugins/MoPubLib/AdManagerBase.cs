@@ -39,7 +39,7 @@ namespace MIVEFEN.MoPubLib
 
         public virtual void Init() { }
 
-        public void Init(int counter, string key1, string key2, string key3, string key4, string key5, bool flag1, bool flag2, bool flag3, bool flag4)
+        public void Init(int counter, string entryFullscreenId, string inGameFullscreenId, string rewardedVideoId, string key4, string key5, bool flag1, bool flag2, bool flag3, bool flag4)
         {
             initialized = true;
             AdNetwork.tryShowEntry = ShowInterstitial;
