@@ -34,8 +34,8 @@ public class AvatarsCache : MonoBehaviour
 
         // Avatars are keyed by texture name, which is the user id. Duplicates are neither added
         // nor rewritten to disk.
-        var tmpTex = _Avatars.Find(a => a.name == tex.name);
-        if(tmpTex == null)
+        var cached = _Avatars.Find(a => a.name == tex.name);
+        if(cached == null)
         {
             _Avatars.Add(tex);
             byte[] bytes = tex.EncodeToPNG();

@@ -103,7 +103,7 @@ public class MultiTouchManager : MonoBehaviour
 			// A held object is kept while its finger is down, or while another touch still hits it.
 			for (int i = 0; i < pressedObjectList.Count; i ++)
 			{
-				GameObject value =((MultiTouch)(pressedObjectList[i])).touchObject.gameObject;
+				GameObject heldObject =((MultiTouch)(pressedObjectList[i])).touchObject.gameObject;
 				bool exist = false;
 				foreach (Touch touch in Input.touches)
 					if (touch.fingerId == ((MultiTouch)(pressedObjectList[i])).fingerId) exist = true;
@@ -117,7 +117,7 @@ public class MultiTouchManager : MonoBehaviour
 						//touch raycast
 						if (Physics.Raycast (ray, out hit, 300, 1 << gameObject.layer))
 						{
-							if(value == hit.collider.gameObject)
+							if(heldObject == hit.collider.gameObject)
 							{
 								exist = true;
 								break;
