@@ -84,7 +84,7 @@ public class MenuController : MonoBehaviour {
                 waitTimeTotal = 60;
             }
             Alarm = Alarm.AddMinutes(waitTimeTotal);
-            string ALm = LocalizationManager.GetText("notification_gas");
+            string notificationText = LocalizationManager.GetText("notification_gas");
             // The reminder is kept inside a daytime window. An alarm later than 21:00 today is moved
             // to 9:00 tomorrow, one earlier than 9:00 today to 9:00 today.
             DateTime DateTimeMax = DateTime.Now.Date.AddHours(21);
@@ -96,7 +96,7 @@ public class MenuController : MonoBehaviour {
                                      "\n***************************************";
             // The localized "notification_gas" text is scheduled as a local notification for the
             // clamped time.
-            Notifications.CreateNotification(Alarm, ALm, 5);
+            Notifications.CreateNotification(Alarm, notificationText, 5);
         }
     }
 
@@ -723,16 +723,16 @@ public class MenuController : MonoBehaviour {
             // night city need their PlayerPrefs unlock flag set to 1.
             bool[] unlockedMaps = { true, true, PlayerPrefs.GetInt(Global.SceneType.snow.ToString(), 0) == 1, PlayerPrefs.GetInt(Global.SceneType.night_city.ToString(), 0) == 1 };
 
-            int Rand = UnityEngine.Random.Range(0, 4);
-            while (!unlockedMaps[Rand]) {
-                Rand = UnityEngine.Random.Range(0, 4);
+            int mapIndex = UnityEngine.Random.Range(0, 4);
+            while (!unlockedMaps[mapIndex]) {
+                mapIndex = UnityEngine.Random.Range(0, 4);
             }
 
             // The index is cast to sceneType using the same 0–3 order as the named cases of the
             // switch above.
-            Global.sceneType = (Global.SceneType)Rand;
+            Global.sceneType = (Global.SceneType)mapIndex;
 
-            switch (Rand) {
+            switch (mapIndex) {
                 case 0:
                     Global.sceneToLoad = "Hawaii_Final";
                     break;
