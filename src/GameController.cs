@@ -263,11 +263,11 @@ public class GameController : MonoBehaviour
 
         if (Global.playModeType != Global.PlayModeType.daily_race)
         {
-            CarInfo _carInfo = CarInfo.Load(CarsData.instance.cars[car]);
+            CarInfo carInfo = CarInfo.Load(CarsData.instance.cars[car]);
             foreach(Renderer r in playerObj.bodyRenderers)
             {
-                r.material.SetColor("_Color", CarsData.instance.cars[car].paintColors[_carInfo.color]);
-                r.material.SetColor("_SpecularColor", CarsData.instance.cars[car].specularColors[_carInfo.color]);
+                r.material.SetColor("_Color", CarsData.instance.cars[car].paintColors[carInfo.color]);
+                r.material.SetColor("_SpecularColor", CarsData.instance.cars[car].specularColors[carInfo.color]);
             }
 
             // Gears and brakes are duplicated here because the loop below writes tuned values into
@@ -283,25 +283,25 @@ public class GameController : MonoBehaviour
 
             playerObj.brakeController = CarsData.instance.cars[car].brakeController.Duplicate();
 
-            playerObj.speedUpgrade = _carInfo.speed;
+            playerObj.speedUpgrade = carInfo.speed;
 
 
             for (int i = 0; i < playerObj.gears.Length; i++)
             {
                 playerObj.gears[i].timeToMax = TSVManager.instance.GetTimeToMax(car, i);
-                playerObj.gears[i].minVel = TSVManager.instance.GetVelocityMin(car, i) * TSVManager.instance.GetCarSpeedMod(car, _carInfo.speed);
-                playerObj.gears[i].maxVel = TSVManager.instance.GetVelocityMax(car, i) * TSVManager.instance.GetCarSpeedMod(car, _carInfo.speed);
+                playerObj.gears[i].minVel = TSVManager.instance.GetVelocityMin(car, i) * TSVManager.instance.GetCarSpeedMod(car, carInfo.speed);
+                playerObj.gears[i].maxVel = TSVManager.instance.GetVelocityMax(car, i) * TSVManager.instance.GetCarSpeedMod(car, carInfo.speed);
             }
 
             // The top gear's RPM ceiling depends on the car index: car 2 gives 3000 + 2*100 =
             // 3200.
             playerObj.gears[playerObj.gears.Length - 1].maxRPM = 3000 + car * 100;
 
-            playerObj.steerUpgrade = _carInfo.steer;
+            playerObj.steerUpgrade = carInfo.steer;
 
             UpdateTurnSpeed();
 
-            playerObj.brakeUpgrade = _carInfo.brake;
+            playerObj.brakeUpgrade = carInfo.brake;
 
             playerObj.brakeController.minVel = TSVManager.instance.GetBrakeVelocityMin(car);
             playerObj.brakeController.maxVel = TSVManager.instance.GetBrakeVelocityMax(car);
@@ -323,7 +323,7 @@ public class GameController : MonoBehaviour
             size.y = TSVManager.instance.ColliderWidth(car);
             size.z = TSVManager.instance.ColliderHeight(car);
 
-            playerObj.ChangeDecal(_carInfo.decal, _carInfo.decalColor);
+            playerObj.ChangeDecal(carInfo.decal, carInfo.decalColor);
 
             
         }
@@ -331,21 +331,21 @@ public class GameController : MonoBehaviour
         {
             // Daily race uses the last car in CarsData. Its gears and brakes are assigned
             // directly, without duplicating or upgrade scaling.
-            int _car = CarsData.instance.cars.Length - 1;
+            int policeCarIndex = CarsData.instance.cars.Length - 1;
 
-            playerObj.gears = CarsData.instance.cars[_car].gears;
+            playerObj.gears = CarsData.instance.cars[policeCarIndex].gears;
 
-            playerObj.brakeController = CarsData.instance.cars[_car].brakeController;
+            playerObj.brakeController = CarsData.instance.cars[policeCarIndex].brakeController;
 
 
-            playerObj.turnSpeed = CarsData.instance.cars[_car].turnSpeed;
+            playerObj.turnSpeed = CarsData.instance.cars[policeCarIndex].turnSpeed;
 
-            playerObj.rotTimeLR = CarsData.instance.cars[_car].rotTimeLR;
-            playerObj.rotTimeF = CarsData.instance.cars[_car].rotTimeF;
-            playerObj.rotTimeB = CarsData.instance.cars[_car].rotTimeB;
-            playerObj.maxRotLR = CarsData.instance.cars[_car].maxRotLR;
-            playerObj.maxCarRot = CarsData.instance.cars[_car].maxCarRot;
-            playerObj.maxRotFB = CarsData.instance.cars[_car].maxRotFB;
+            playerObj.rotTimeLR = CarsData.instance.cars[policeCarIndex].rotTimeLR;
+            playerObj.rotTimeF = CarsData.instance.cars[policeCarIndex].rotTimeF;
+            playerObj.rotTimeB = CarsData.instance.cars[policeCarIndex].rotTimeB;
+            playerObj.maxRotLR = CarsData.instance.cars[policeCarIndex].maxRotLR;
+            playerObj.maxCarRot = CarsData.instance.cars[policeCarIndex].maxCarRot;
+            playerObj.maxRotFB = CarsData.instance.cars[policeCarIndex].maxRotFB;
         }
 
 
@@ -389,7 +389,6 @@ public class GameController : MonoBehaviour
         weatherObj.transform.localPosition = new Vector3(0, 0, 0);
         weatherObj.transform.localEulerAngles = new Vector3(0, 0, 0);
 
-        WeatherController weather =  weatherObj.GetComponent<WeatherController>();
 
         SoundManager.instance.PlayWheelSpinSound();
 
