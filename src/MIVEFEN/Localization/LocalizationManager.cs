@@ -110,7 +110,7 @@ namespace MIVEFEN.Localization
 				try {
     				return System.String.Format(rawText, args);
                 }
-                catch (System.Exception ex)
+                catch (System.Exception)
                 {
                     return InvalidFormatPlaceholder;
                 }
