@@ -91,9 +91,6 @@ public class MenuController : MonoBehaviour {
             DateTime DateTimeMin = DateTime.Now.Date.AddDays(1).AddHours(9);
             if (Alarm > DateTimeMax) Alarm = DateTimeMin;
             if (Alarm < DateTimeMin.AddDays(-1)) Alarm = DateTimeMin.AddDays(-1);
-            string NotificationDebug = "***************** Gas *****************" +
-                                     "\n*    Czas: " + Alarm.ToString() + "        *" +
-                                     "\n***************************************";
             // The localized "notification_gas" text is scheduled as a local notification for the
             // clamped time.
             Notifications.CreateNotification(Alarm, notificationText, 5);
