@@ -523,7 +523,6 @@ public class ResultWindow : MonoBehaviour {
 				}
 			}
 
-            int missionsNum = StageController.Current.AvailableMissions.Length;
 			int index = 0;
 			foreach (StageMission mission in StageController.Current.AvailableMissions) {
                 var missionUI = Instantiate(_Mission);
