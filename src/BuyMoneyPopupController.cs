@@ -168,6 +168,11 @@ public class BuyMoneyPopupController : MoneyPopup
                     GameInterface.instance.ShowBuyHardPopup(purchaseTypeCost, ShopManager.CurrencyType.hard);
                 }
             }
+            // In the main menu, closing the refill popup gives back the back action beneath.
+            if (SceneManager.GetActiveScene().buildIndex == 1)
+            {
+                MenuController.instance.BuyMoneyPopupBack();
+            }
         }
         // The popup always closes, whatever branch ran.
         gameObject.SetActive(false);
@@ -192,6 +197,11 @@ public class BuyMoneyPopupController : MoneyPopup
             if (AdManager.IsRewardedVideoReady())
             {
                 AdManager.ShowRewardedVideo();
+            }
+            // In the main menu, closing the refill popup gives back the back action beneath.
+            if (SceneManager.GetActiveScene().buildIndex == 1)
+            {
+                MenuController.instance.BuyMoneyPopupBack();
             }
         }
         gameObject.SetActive(false);

@@ -459,7 +459,7 @@ public class MenuController : MonoBehaviour {
 
     void BackFreeModeSelect() {
         paneModeSelect.SetActive(true);
-        paneCurrent = paneFreeModeSelect;
+        paneCurrent = paneModeSelect;
         paneFreeModeSelect.SetActive(false);
         blend.SetActive(true);
         backAction = BackModeSelect;
@@ -539,7 +539,7 @@ public class MenuController : MonoBehaviour {
 
     void BackSceneSelect() {
         paneFreeModeSelect.SetActive(true);
-        paneCurrent = paneModeSelect;
+        paneCurrent = paneFreeModeSelect;
         paneSceneSelect.SetActive(false);
         backAction = BackFreeModeSelect;
     }

@@ -63,6 +63,34 @@ namespace Game.Tests
             Host.Game.Back();
             Assert.True(Menu.paneMainMenu.activeSelf && !Menu.paneGarage.activeSelf);
 
+            // A pane that back led to is the one the gas pane covers and shows again.
+            Tap("Garage");
+            Tap("GaragePlay");
+            Tap("FreeModes");
+            Host.Game.Back();
+            Tap("Gas");
+            Assert.False(Menu.paneModeSelect.activeSelf);
+            Host.Game.Back();
+            Assert.True(Menu.paneModeSelect.activeSelf && !Menu.paneFreeModeSelect.activeSelf);
+            Tap("FreeModes");
+            Tap("Mode_one_line");
+            Host.Game.Back();
+            Tap("Gas");
+            Host.Game.Back();
+            Assert.True(Menu.paneFreeModeSelect.activeSelf && !Menu.paneModeSelect.activeSelf);
+            // After a refill from the stage's popup the first back leaves the stage map.
+            Host.Game.Back();
+            Tap("Story");
+            Tap("Pin1");
+            Global.SetFuel(-15);
+            ShopManager.instance.CreditBalance(200, ShopManager.CurrencyType.hard);
+            Tap("PlayStage");
+            Tap("BuyMoney1");
+            Assert.Equal(Global.MaxGasSize, Global.CurrentFuel);
+            Host.Game.Back();
+            Assert.True(Menu.paneGarage.activeSelf && !Menu.paneStageSelect.activeSelf);
+            Host.Game.Back();
+
             // On the menu back asks whether to quit, and closes the question again.
             Host.Game.Back();
             Assert.True(Menu.popupTwoButtons.gameObject.activeSelf);
